@@ -1,0 +1,9 @@
+namespace Pelsara.Mirage.Client.Board
+{
+    /// <summary>
+    /// Enum helpers for board layouts.
+    /// </summary>
+    public class BoardLayoutExtensions : EnumExtensions<BoardLayout>
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using Pelsara.Mirage.Data;
+using Pelsara.Mirage.Data.Collections;
+using Pelsara.Mirage.Configs.Cards;
+using UnityEngine;
+using Pelsara.Mirage.Client.Cards;
+
+namespace Pelsara.Mirage.Client
+{
+    public class CollectionDataStorage : DataStorage<string>
+    {
+        /// <summary>
+        /// Runs on load and sets up storage under this fixed key.
+        /// </summary>
+        [RuntimeInitializeOnLoadMethod]
+        private static void Initialize()
+        {
+            Initialize("MIRAGE_COLLECTION_DATA");
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using Pelsara.Mirage.Multiplayer.Socket.MessageData;
+using Pelsara.Mirage.Multiplayer.Socket.Messages;
+
+namespace Pelsara.Mirage.Multiplayer
+{
+	/// <summary>
+	/// RECEIVE_REWARD rewards use the shared reward parser. They never count as a ranked win, and
+	/// the result is always true.
+	/// </summary>
+	public class ReceiveRewardListener : ServerMessageListener<ReceivedRewardsData, UserDataUpdate>
+	{
+        protected override Socket.Messages.SocketReceiveMessageType socketMessageType
+        {
+            get
+            {
+                return Socket.Messages.SocketReceiveMessageType.RECEIVE_REWARD;
+            }
+        }
+
+        protected override bool ParseMessage(ReceivedRewardsData message, out UserDataUpdate userDataUpdate)
+        {
+            TrophyRewardData trophyData = message.trophies;
+            bool firstWin = message.hasFirstWin;
+            bool bonusStar = message.hasBonusStar;
+
+            userDataUpdate = MessageDataUtility.ParseRewardsData(trophyData, message.rankReward, false, bonusStar, firstWin, message.level, message.resources, message.cards, message.chests);
+
+            return true;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Mirage.Multiplayer;
+using Pelsara.Mirage.Scripting.Commands;
+using UnityEngine;
+
+namespace Pelsara.Mirage.StateMachine.Game
+{
+    /// <summary>
+    /// Base for all states of the overall game flow.
+    /// </summary>
+    public class GameState : State
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using Pelsara.Mirage.Scripting.Commands;
+
+namespace Pelsara.Mirage.StateMachine.Game
+{
+    /// <summary>
+    /// Base for all transitions of the game flow.
+    /// </summary>
+    public class GameTransition : Transition
+    {
+    }
+}

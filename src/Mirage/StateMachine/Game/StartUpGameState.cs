@@ -1,0 +1,9 @@
+namespace Pelsara.Mirage.StateMachine.Game
+{
+	/// <summary>
+	/// The initial state of the game flow.
+	/// </summary>
+	public class StartUpGameState : GameState
+	{
+	}
+}

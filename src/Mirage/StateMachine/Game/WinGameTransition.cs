@@ -1,0 +1,9 @@
+namespace Pelsara.Mirage.StateMachine.Game
+{
+	/// <summary>
+	/// Goes from gameplay to game over.
+	/// </summary>
+	public class WinGameTransition : GameTransition
+	{
+	}
+}

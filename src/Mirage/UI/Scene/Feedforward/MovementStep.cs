@@ -1,0 +1,9 @@
+namespace Pelsara.Mirage.UI.Scene.Feedforward
+{
+    public class MovementStep : Step
+    {
+        public MovementStep(IntVector2 position) : base(position)
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using Pelsara.Mirage.Rewards;
+
+/// <summary>
+/// Holds no members.
+/// </summary>
+public class RewardSequenceData
+{
+}
