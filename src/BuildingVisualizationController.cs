@@ -3,7 +3,6 @@ using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Graphics;
-using Pelsara.Mirage.Graphics.Field;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -13,4 +13,11 @@ public static class GameObjectExtension {
             child.gameObject.SetLayer(layer, recursive);
         }
     }
+
+    /// <summary>
+    /// Copies the component's object under the same parent and returns the copy's component.
+    /// </summary>
+    public static T InstantiateAsSibling<T>(this T component) where T : Component {
+        return Object.Instantiate(component, component.transform.parent, false);
+    }
 }

@@ -1,5 +1,5 @@
 using Pelsara.Framework.Core;
-using Pelsara.Framework.Extensions.Vectors;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.StateMachine.Game;
 using UnityEngine;

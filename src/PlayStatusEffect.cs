@@ -12,7 +12,6 @@ using Pelsara.Pooling;
 using UnityEngine;
 
 using Pelsara.Mirage.Camera;
-using Pelsara.Mirage.CameraEffects;
 
 public class PlayStatusEffect : MonoBehaviour, IOnPool, IOnDespawn
 {

@@ -5,7 +5,6 @@ using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Client.Tasks;
 using Pelsara.Mirage.Graphics;
-using Pelsara.Mirage.Graphics.Field;
 using Pelsara.Mirage.Pooling;
 using Pelsara.Pooling;
 using System;

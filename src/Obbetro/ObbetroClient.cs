@@ -346,6 +346,9 @@ namespace Obbetro
 				ws = null;
 			}
 
+			// Forgets the socket state last seen, so the next Connect raises CONNECT again.
+			wsConnected = false;
+
 			KillThreads ();
 
 
@@ -376,6 +379,8 @@ namespace Obbetro
 			if (pingThread.ThreadState == ThreadState.Unstarted)
 			{
 				pingThread.Start(ws);
+				// Made a background thread, as it cannot be aborted: it ends by itself once connected is off.
+				pingThread.IsBackground = true;
 			}
 
 			if (socketThread.ThreadState == ThreadState.Unstarted)
@@ -395,13 +400,13 @@ namespace Obbetro
 
 			if (socketThread != null)
 			{
-				socketThread.Abort();
+				// Threads cannot be aborted here; the socket thread ends within its one-second tick.
+				socketThread.Join();
 				socketThread = null;
 			}
 			
 			if (pingThread != null)
 			{
-				pingThread.Abort();
 				pingThread = null;
 			}
 

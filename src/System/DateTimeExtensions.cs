@@ -10,7 +10,7 @@ namespace System
         /// <summary>
         /// Create a time base on a Java timestamp
         /// </summary>
-        public static DateTime FromUnixTimestamp(ulong timestamp)
+        public static DateTime FromUnixTimestamp(this ulong timestamp)
         {
             DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, 0);
             // The timestamp is in milliseconds; for example, 1500 gives 1.5 seconds after the

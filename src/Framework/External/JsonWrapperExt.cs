@@ -7,7 +7,7 @@ namespace Pelsara.Framework.External
     /// Converts objects to and from JSON through a single FullSerializer instance that every call
     /// shares.
     /// </summary>
-    public static class JsonWrapperExt
+    public static class JsonWrapper
     {
         private static fsSerializer serializer =
             new fsSerializer();
@@ -35,7 +35,7 @@ namespace Pelsara.Framework.External
         /// when the input is null or empty, and returns false after logging when deserialization
         /// fails.
         /// </summary>
-        public static bool FromJson<T>(string json, ref T instance)
+        public static bool FromJson<T>(this string json, ref T instance)
         {
             if (string.IsNullOrEmpty(json)) return false;
             fsData data = fsJsonParser.Parse(json);

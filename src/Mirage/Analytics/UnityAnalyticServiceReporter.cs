@@ -1,4 +1,5 @@
 using Pelsara.Framework.Core;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 using UnityEngine;
 
 namespace Pelsara.Mirage.Analytics 

@@ -2,7 +2,7 @@ using Pelsara.Framework.Animations;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Results;
-using Pelsara.Mirage.Game;
+using Pelsara.Mirage.Configs.Players;
 using UnityEngine;
 
 namespace Pelsara.Mirage.Camera

@@ -2,10 +2,7 @@ using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Configs;
-using Pelsara.Mirage.Configs.Abilities.Custom;
 using Pelsara.Mirage.Configs.Cards;
-using Pelsara.Mirage.Configs.StatusEffects;
-using Pelsara.Util;
 using UnityEngine;
 
 namespace Pelsara.Mirage.Client

@@ -1,5 +1,4 @@
 using Pelsara.Mirage.Data;
-using Pelsara.Mirage.Data.Collections;
 using Pelsara.Mirage.Configs.Cards;
 using UnityEngine;
 using Pelsara.Mirage.Client.Cards;

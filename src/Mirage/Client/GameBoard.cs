@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Pelsara.Framework.Core.Pooling;
 using Pelsara.Mirage.Client.Board;
 
 namespace Pelsara.Mirage.Client

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Pelsara.Framework.Core;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client.Board;
-using Pelsara.Mirage.Client.Cards.Runtime;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Socket.MessageData;
 

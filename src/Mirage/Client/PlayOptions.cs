@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Cards;
-using Pelsara.Mirage.Configs.Level;
 
 namespace Pelsara.Mirage.Client
 {

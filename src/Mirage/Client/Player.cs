@@ -19,7 +19,7 @@ namespace Pelsara.Mirage.Client
         private int maxMana         = 0;
         private List<Card>  hand    = new List<Card>();
 		private Color       color;
-        private IntVector2  direction = null;
+        private IntVector2  direction = default;
 
         protected ServiceReference<IGameService> gameService    = new ServiceReference<IGameService>();
 

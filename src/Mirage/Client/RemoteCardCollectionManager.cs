@@ -2,7 +2,6 @@ using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Configs.Cards;
-using Pelsara.Framework.Core.Pooling;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Configs.Decks;
 using Pelsara.Mirage.Multiplayer;

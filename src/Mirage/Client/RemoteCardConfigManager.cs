@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using Pelsara.Mirage.Configs;
 using Pelsara.Mirage.Configs.Cards;
-using Pelsara.Mirage.Configs.Conditions;
-using Pelsara.Mirage.Configs.Effects;
 using Pelsara.Mirage.Multiplayer;
-using Pelsara.Mirage.Multiplayer.Messages;
 using UnityEngine;
 
 namespace Pelsara.Mirage.Client

@@ -7,21 +7,16 @@ using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Configs.General;
 using Pelsara.Mirage.Configs.Players;
-using Pelsara.Mirage.DebugManagers;
 using Pelsara.Mirage.Exceptions;
-using Pelsara.Mirage.GlobalSystems.ResourceManagement;
 using Pelsara.Mirage.GameFlow;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Ranking;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
 using Pelsara.Mirage.SceneManagement;
-using Pelsara.Mirage.Sfx.SoundService;
-using Pelsara.Mirage.Startup;
 using Pelsara.Mirage.StateMachine.Game;
 using Pelsara.Mirage.Timers;
 using Pelsara.Mirage.UI;
 using Pelsara.Mirage.UI.Windows;
-using Pelsara.Mirage.Vfx;
 using Promises;
 using UnityEngine;
 using Pelsara.Framework.Routines;
@@ -238,7 +233,7 @@ namespace Pelsara.Mirage.Client
                 // display uses only the data captured from the message.
                 Reset();
                 UserDataUpdate userUpdate = matchEndData.UserDataUpdate;
-                var progressReward = new RewardDisplay.ProgressReward(userUpdate, matchEndData.DidWin, !matchEndData.DidWin);
+                var progressReward = new UI.Windows.RewardDisplay.ProgressReward(userUpdate, matchEndData.DidWin, !matchEndData.DidWin);
                 if (matchEndData.DidWin)
                     gameStateMachine.Reference.DoTransition<WinGameTransition>();
                 else

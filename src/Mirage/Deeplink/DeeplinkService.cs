@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Pelsara.Framework.Core;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Multiplayer;
 using UnityEngine;
 

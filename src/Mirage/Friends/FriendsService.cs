@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
-using Pelsara.Framework.Loading;
 using Pelsara.Mirage.Deeplink;
 using Pelsara.Mirage.Client;
 using Pelsara.Obbetro;

@@ -7,7 +7,6 @@ using Pelsara.Mirage.SceneManagement;
 using Pelsara.Framework.External;
 using Scripts.Utilities;
 using Promises;
-using Pelsara.Mirage.Client.Authentication;
 using Pelsara.Pangaea.Client.Authentication;
 
 namespace Pelsara.Mirage.GameActivities {
@@ -51,7 +50,7 @@ namespace Pelsara.Mirage.GameActivities {
             var success = false;
             var json = PlayerPrefs.GetString(saveKey, string.Empty);
             if (!string.IsNullOrEmpty(json)) {
-                success = JsonWrapper.FromJson<AchievementData>(json, out data);
+                success = JsonWrapper.FromJson<AchievementData>(json, ref data);
             }
             if (data == null || success == false) {
                 ResetData();

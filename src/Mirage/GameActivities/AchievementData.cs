@@ -1,5 +1,4 @@
 using System;
-using Pelsara.Mirage.Client.Authentication;
 using Pelsara.Framework.External;
 using UnityEngine;
 using UnityEngine.Networking;

@@ -3,7 +3,6 @@ using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using Pelsara.Mirage.Client.Authentication;
 using Scripts.Utilities;
 using Pelsara.Pangaea.Client.Authentication;
 using Promises;

@@ -1,4 +1,3 @@
-using Pelsara.Mirage.Client.Authentication;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 

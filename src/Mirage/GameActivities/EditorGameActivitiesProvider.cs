@@ -1,7 +1,6 @@
 using Promises;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using Pelsara.Mirage.Client.Authentication;
 using Scripts.Utilities;
 using Pelsara.Pangaea.Client.Authentication;
 using System;

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Pelsara.Framework.Core;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Configs.Cards;
 using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Windows.Collection;
-using Pelsara.Mirage.Utils;
 
 namespace Pelsara.Mirage.Gameplay
 {

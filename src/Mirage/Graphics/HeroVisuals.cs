@@ -1,7 +1,6 @@
 using DG.Tweening;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
-using Pelsara.Mirage.Cards;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Cards;

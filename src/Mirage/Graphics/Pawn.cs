@@ -4,13 +4,9 @@ using System.Collections.Generic;
 using DG.Tweening;
 using Pelsara.Framework.Animations;
 using Pelsara.Framework.Audio;
-using Pelsara.Framework.Core.StateMachines;
 using Pelsara.Framework.Routines;
-using Pelsara.Mirage.Anchors;
-using Pelsara.Mirage.General;
 using Pelsara.Mirage.Pooling;
 using Pelsara.Pooling;
-using Pelsara.TweakDb;
 using UnityEngine;
 using Pelsara.Mirage.Client.Tasks;
 using Pelsara.Mirage.Configs.Players;
@@ -91,7 +87,7 @@ namespace Pelsara.Mirage.Graphics
             animator.WaitForStateFinish(spawnAnimationWaitState, onFinished);
         }
 
-        public IEnumerator MovePawn(Vector3 targetPosition, bool playRunAnimation)
+        public IEnumerator MovePawn(Vector3 targetPosition, bool playRunAnimation = false)
         {
             // A stopped or finished sequence is completed and dropped. Kill(true) snaps it to its
             // end state, so the piece is not left partway through a move.

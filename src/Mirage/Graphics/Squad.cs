@@ -1,7 +1,6 @@
 using DG.Tweening;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
-using Pelsara.Framework.Serialization;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Configs;
 using Pelsara.Mirage.Configs.Players;

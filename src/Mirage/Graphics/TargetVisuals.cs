@@ -8,7 +8,6 @@ using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Configs.Cards;
 using Pelsara.Mirage.Pooling;
-using Pelsara.Mirage.UI.Scene.Behaviours;
 using Pelsara.Mirage.UI.Scene.Feedforward;
 using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Pooling;

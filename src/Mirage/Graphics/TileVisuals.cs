@@ -2,7 +2,6 @@ using Pelsara.Framework.Attributes;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Board;
-using Pelsara.Mirage.Client.Controllers;
 using Pelsara.Mirage.Configs;
 using Pelsara.Mirage.Configs.Units;
 using Pelsara.Mirage.EditorTools.Formations;

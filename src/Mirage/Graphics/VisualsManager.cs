@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Pelsara.Framework.Core;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.UI;
 using Pelsara.Mirage.UI.Visualizers;

@@ -6,7 +6,6 @@ using Pelsara.Framework.TweakPanel;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Configs.Cards;
 using Pelsara.Mirage.Exceptions;
-using Pelsara.Mirage.Framework;
 
 namespace Pelsara.Mirage.IAP
 {

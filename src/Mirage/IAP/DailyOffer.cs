@@ -23,7 +23,7 @@ namespace Pelsara.Mirage.IAP
         private ServiceReference<MultiplayerService> multiplayerService;
         private int offerIndex;
         
-        public abstract MessageData.DailyOfferType OfferType { get; }
+        public abstract Multiplayer.Socket.MessageData.DailyOfferType OfferType { get; }
 
         public DailyOffer(int offerIndex, string productId, int cost, string resource, bool maxReached)
         {

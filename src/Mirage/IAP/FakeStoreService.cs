@@ -1,9 +1,7 @@
 using Pelsara.Framework.Core;
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.Core.Services;
 using Pelsara.Mirage.Analytics;
 using Pelsara.Mirage.Exceptions;
-using Pelsara.Mirage.Framework;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Socket;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;

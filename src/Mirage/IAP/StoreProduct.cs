@@ -1,5 +1,6 @@
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
+using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Configs.Decks;

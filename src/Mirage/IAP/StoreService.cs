@@ -3,7 +3,6 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Configs.Cards;
 using Pelsara.Mirage.Configs.General;
-using Pelsara.Mirage.Configs.Recipe;
 using Pelsara.Mirage.Exceptions;
 using Pelsara.Mirage.IAP;
 using Pelsara.Mirage.Multiplayer;

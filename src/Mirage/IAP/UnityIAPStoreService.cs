@@ -31,7 +31,7 @@ namespace Pelsara.Mirage.IAP
 		protected override string Currency { get { return "USD"; } }
 		
 		private readonly Dictionary<string, StoreProduct> storeProductByStoreId = new Dictionary<string, StoreProduct>();
-		private readonly Dictionary<string, Product> unityProductByStoreId = new Dictionary<string, Product>();
+		private readonly Dictionary<string, UnityEngine.Purchasing.Product> unityProductByStoreId = new Dictionary<string, UnityEngine.Purchasing.Product>();
 		/// <summary>
 		/// Keyed by store id. Holds at most one promise per store id, and the entry is removed when
 		/// that promise settles.
@@ -183,7 +183,7 @@ namespace Pelsara.Mirage.IAP
 		/// This also handles purchases with no pending promise, such as restored or promotional
 		/// ones. Their receipt is still verified, but nothing waits on the result.
 		/// </summary>
-		private PurchaseProcessingResult ProcessPurchase(Product unityProduct)
+		private PurchaseProcessingResult ProcessPurchase(UnityEngine.Purchasing.Product unityProduct)
 		{
 			if (storeProductByStoreId.TryGetValue(unityProduct.definition.id, out var product))
 			{
@@ -232,7 +232,7 @@ namespace Pelsara.Mirage.IAP
 			return PurchaseProcessingResult.Complete;
 		}
 
-		void IStoreListener.OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
+		void IStoreListener.OnPurchaseFailed(UnityEngine.Purchasing.Product product, PurchaseFailureReason failureReason)
 		{
 			if (pendingPurchases.TryGetValue(product.definition.id, out var pendingPromise))
 			{
@@ -250,7 +250,7 @@ namespace Pelsara.Mirage.IAP
 			Debug.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}", product.definition.storeSpecificId, failureReason));
 		}
 
-		private IPromise VerifyReceipt(StoreProduct storeProduct, Product unityProduct)
+		private IPromise VerifyReceipt(StoreProduct storeProduct, UnityEngine.Purchasing.Product unityProduct)
 		{
 			ReceiptData receipt = null;
 			UnityReceiptData unityReceiptData = null;
@@ -349,7 +349,7 @@ namespace Pelsara.Mirage.IAP
 
 		#region Get Promoted
 
-		private void OnPromotionalPurchase(Product product)
+		private void OnPromotionalPurchase(UnityEngine.Purchasing.Product product)
 		{
 			Debug.Log("OnPromotionalPurchase: " + product.definition.id);
 			pendingPromotedPurchase = true;

@@ -15,7 +15,7 @@ namespace Pelsara.Mirage.Multiplayer
         {
             // If message.card is null this throws, because the card fields are read directly.
             cardDataUpdate = new CardDataUpdate(message.card.cardId, message.card.exp, message.card.level);
-            userDataUpdate = MessageDataUtility.ParseRewardsData(levels: message.level, resources: message.resources);
+            userDataUpdate = MessageDataUtility.ParseRewardsData(levelData: message.level, resourceRewardData: message.resources);
             
             // Always returns true, so every fused message is passed on.
             return true;

@@ -13,7 +13,7 @@ namespace Pelsara.Mirage.Multiplayer
 
         protected override bool ParseMessage(MessageReceiveCardUnlocked message, out UserDataUpdate userDataUpdate)
         {
-            userDataUpdate = MessageDataUtility.ParseRewardsData(levels: message.level, resources: message.resources, cards: message.cards);
+            userDataUpdate = MessageDataUtility.ParseRewardsData(levelData: message.level, resourceRewardData: message.resources, cardRewardData: message.cards);
 
             return true;
         }

@@ -1,10 +1,10 @@
 using System.Collections;
 using Pelsara.Framework.Core;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Account;
 using Pelsara.Mirage.Analytics;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Configs.General;
-using Pelsara.Mirage.Core;
 using Pelsara.Mirage.DonkeyKong;
 using Pelsara.Mirage.GameActivities;
 using Pelsara.Mirage.GameFlow;

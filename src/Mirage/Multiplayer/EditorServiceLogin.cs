@@ -1,9 +1,9 @@
 using Pelsara.Framework.Core;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
 using Pelsara.Mirage.DonkeyKong;
 using Pelsara.Mirage.UI.Widgets.Buttons;
 using Pelsara.Mirage.UI.Windows;
-using Pelsara.Mirage.VO;
 using Promises;
 using UnityEngine;
 using UnityEngine.UI;

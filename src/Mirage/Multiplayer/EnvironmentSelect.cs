@@ -1,5 +1,6 @@
 using System.Linq;
 using Pelsara.Framework.Core;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.DonkeyKong;
 using Pelsara.Pangaea.Client;
 using Pelsara.Pangaea.Client.Authentication;

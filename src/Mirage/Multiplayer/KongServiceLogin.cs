@@ -1,5 +1,6 @@
 using Kongregate;
 using Pelsara.Framework.Core;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
 using Pelsara.Mirage.UI.Widgets.Buttons;
 using Pelsara.Mirage.UI.Windows;

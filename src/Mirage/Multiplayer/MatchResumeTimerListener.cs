@@ -20,7 +20,7 @@ namespace Pelsara.Mirage.Multiplayer
         {
             // It takes the first player marked isActive. With none, it returns false with
             // DateTime.MaxValue and a null username.
-            var player = message.matchSpecificUserData.players.FirstOrDefault(p => p.isActive);
+            var player = message.matchState.players.FirstOrDefault(p => p.isActive);
 
             if (player == null)
             {
@@ -29,8 +29,8 @@ namespace Pelsara.Mirage.Multiplayer
                 return false;
             }
 
-            turnEnd = player.turnEnd;
-            username = MessageDataUtility.ParseKongregateUserName(player.kongregateId);
+            turnEnd = DateTimeExtensions.FromUnixTimestamp(message.turnEndsAt);
+            username = player.uid;
             return true;
         }
     }

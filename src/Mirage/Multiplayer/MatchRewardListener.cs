@@ -1,5 +1,4 @@
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.Utility;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;

@@ -20,7 +20,7 @@ namespace Pelsara.Mirage.Multiplayer
         {
             // Only the first player flagged isActive is used. With none, DateTime.MaxValue stands
             // for a deadline that never arrives and the method returns false.
-            var player = message.matchSpecificUserData.players.FirstOrDefault(p => p.isActive);
+            var player = message.matchState.players.FirstOrDefault(p => p.isActive);
 
             if (player == null)
             {
@@ -29,8 +29,8 @@ namespace Pelsara.Mirage.Multiplayer
                 return false;
             }
 
-            turnEnd = player.turnEnd;
-            username = MessageDataUtility.ParseKongregateUserName(player.kongregateId);
+            turnEnd = DateTimeExtensions.FromUnixTimestamp(message.turnEndsAt);
+            username = player.uid;
             return true;
         }
     }

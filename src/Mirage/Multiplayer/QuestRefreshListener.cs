@@ -1,5 +1,6 @@
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
 using Pelsara.Mirage.Multiplayer.Socket.MessageData;
+using System;
 using System.Collections.Generic;
 
 namespace Pelsara.Mirage.Multiplayer

@@ -5,8 +5,6 @@ using Pelsara.Mirage.Configs.Units;
 using Pelsara.Mirage.Data;
 using Pelsara.Mirage.Multiplayer.Socket.MessageData;
 using Pelsara.Mirage.Network;
-using Pelsara.Mirage.Scenes.UI;
-using Pelsara.Mirage.Utils;
 
 namespace Pelsara.Mirage.Multiplayer {
 

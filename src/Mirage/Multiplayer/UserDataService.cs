@@ -1,8 +1,6 @@
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Configs.Cards;
-using Pelsara.Mirage.Configs.Chests;
 using Pelsara.Mirage.Multiplayer.Ranking;
-using Pelsara.Mirage.Multiplayer.Shared;
 using Pelsara.Mirage.Multiplayer.Socket.MessageData;
 using Pelsara.Mirage.Shop;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Pelsara.Mirage.Utils;
 
 namespace Pelsara.Mirage.Pooling
 {

@@ -1,4 +1,3 @@
-using Pelsara.Mirage.Utils;
 using UnityEngine;
 
 namespace Pelsara.Mirage.Pooling

@@ -4,6 +4,7 @@ using Pelsara.Mirage.Configs.Cards;
 using Pelsara.Mirage.UI.Visualizers;
 using UnityEngine;
 using Pelsara.Mirage.UI.Windows;
+using RewardDisplay = Pelsara.Mirage.UI.Windows.RewardDisplay;
 using Pelsara.Mirage.Graphics;
 
 namespace Pelsara.Mirage.Rewards

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Pelsara.Mirage.UI.Windows;
+using RewardDisplay = Pelsara.Mirage.UI.Windows.RewardDisplay;
 
 namespace Pelsara.Mirage.Rewards
 {

@@ -1,6 +1,7 @@
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Quest;
 using Pelsara.Mirage.UI.Windows;
+using RewardDisplay = Pelsara.Mirage.UI.Windows.RewardDisplay;
 using UnityEngine;
 
 namespace Pelsara.Mirage.Rewards

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Pelsara.Mirage.UI.Windows;
+using RewardDisplay = Pelsara.Mirage.UI.Windows.RewardDisplay;
 using UnityEngine;
 
 namespace Pelsara.Mirage.Rewards

@@ -1,4 +1,5 @@
 using Pelsara.Mirage.UI.Windows;
+using RewardDisplay = Pelsara.Mirage.UI.Windows.RewardDisplay;
 using UnityEngine;
 
 namespace Pelsara.Mirage.Rewards

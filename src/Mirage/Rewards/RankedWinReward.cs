@@ -1,4 +1,5 @@
 using Pelsara.Mirage.UI.Windows;
+using RewardDisplay = Pelsara.Mirage.UI.Windows.RewardDisplay;
 
 namespace Pelsara.Mirage.Rewards
 {

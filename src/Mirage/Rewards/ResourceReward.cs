@@ -2,6 +2,7 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Resources;
 using UnityEngine;
 using Pelsara.Mirage.UI.Windows;
+using RewardDisplay = Pelsara.Mirage.UI.Windows.RewardDisplay;
 using RewardType = Pelsara.Mirage.UI.Windows.RewardDisplay.RewardType;
 
 namespace Pelsara.Mirage.Rewards

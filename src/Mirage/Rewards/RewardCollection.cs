@@ -6,6 +6,7 @@ using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.Client;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.UI.Windows;
+using RewardDisplay = Pelsara.Mirage.UI.Windows.RewardDisplay;
 using RewardType = Pelsara.Mirage.UI.Windows.RewardDisplay.RewardType;
 using Pelsara.Mirage.Graphics;
 

@@ -5,6 +5,7 @@ using Pelsara.Mirage.Analytics;
 using Pelsara.Mirage.Client.Board;
 using UnityEngine;
 using UnityEngine.Events;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 
 namespace Pelsara.Mirage.SceneManagement
 {

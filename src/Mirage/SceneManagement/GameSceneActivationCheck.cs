@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.StateMachine.Game;
 using UnityEngine;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 
 namespace Pelsara.Mirage.SceneManagement
 {

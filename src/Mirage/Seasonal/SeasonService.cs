@@ -1,5 +1,4 @@
 using Pelsara.Mirage.Multiplayer;
-using Pelsara.Framework.Extensions;
 using Pelsara.Framework.Enums;
 using System;
 using Pelsara.Framework.Core.ServiceLocator;

@@ -1,4 +1,5 @@
 using Pelsara.Framework.Core;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.SceneManagement;

@@ -1,4 +1,5 @@
 using Pelsara.Framework.Core;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.UserInterface;
 using System.Linq;
 using UnityEngine;

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Framework.Core;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 
 namespace Pelsara.Mirage.UI
 {

@@ -62,6 +62,14 @@ namespace System.Linq
                 return min;
             }
         }
+
+        /// <summary>
+        /// Returns whether the sequence has no elements.
+        /// </summary>
+        public static bool IsEmpty<TSource>(this IEnumerable<TSource> source)
+        {
+            return !source.Any();
+        }
     }
 }
 
@@ -108,6 +116,14 @@ namespace System.Collections.Generic
         public static bool IsIndexInRange<T>(this IList<T> list, int index)
         {
             return index >= 0 && index < list.Count;
+        }
+
+        /// <summary>
+        /// Returns a random element of the list, which must not be empty.
+        /// </summary>
+        public static T Random<T>(this IList<T> list)
+        {
+            return list[rng.Next(list.Count)];
         }
     }
 }

@@ -87,6 +87,24 @@ namespace UnityEngine.UI
             }
 
             /// <summary>
+            /// Matches the views to new items: the existing views are kept in order, missing ones
+            /// are created and surplus ones are reset and released from the end.
+            /// </summary>
+            public void Update(List<TData> newItems, Func<TVisualizer> create, Action<TVisualizer> onResetCallback)
+            {
+                items = newItems;
+                while (visualizers.Count < items.Count)
+                {
+                    visualizers.Add(create());
+                }
+                for (int i = visualizers.Count - 1; i >= items.Count; i--)
+                {
+                    DeleteVisualizer(visualizers[i], onResetCallback, usePooling);
+                    visualizers.RemoveAt(i);
+                }
+            }
+
+            /// <summary>
             /// Resets every visualizer and then destroys or despawns it. The lists themselves are
             /// left untouched, so the caller must also drop this entry from the dictionary.
             /// </summary>
@@ -166,6 +184,37 @@ namespace UnityEngine.UI
             return cachedVisualizers.GetVisualizers();
         }
         
+        /// <summary>
+        /// Like <see cref="Populate{TData, TVisualizer}"/>, but reuses the views the group already
+        /// shows for the same types, so only the difference in count is created or released. A
+        /// group not yet populated with these types is populated.
+        /// </summary>
+        /// <returns>The visualizers, one per item.</returns>
+        public static List<TVisualizer> Update<TData, TVisualizer>(
+            this LayoutGroup layoutGroup,
+            List<TData> items,
+            GameObject prefab,
+            Action<TVisualizer> onCreatedCallback = null,
+            Action<TVisualizer> onResetCallback = null,
+            bool usePooling = true)
+            where TVisualizer : DataVisualizer<TData>
+        {
+            CachedVisualizers cached;
+            CachedVisualizers<TData, TVisualizer> cachedVisualizers = visualizersPerLayoutGroup.TryGetValue(layoutGroup, out cached)
+                ? cached as CachedVisualizers<TData, TVisualizer>
+                : null;
+            if (cachedVisualizers == null)
+            {
+                return Populate(layoutGroup, items, prefab, onCreatedCallback, usePooling);
+            }
+
+            cachedVisualizers.Update(items, () => CreateVisualizer(layoutGroup, prefab, onCreatedCallback, usePooling), onResetCallback);
+            cachedVisualizers.Initialize();
+            cachedVisualizers.Refresh();
+
+            return cachedVisualizers.GetVisualizers();
+        }
+
         private static TVisualizer CreateVisualizer<TVisualizer>(
             LayoutGroup layoutGroup,
             GameObject prefab,

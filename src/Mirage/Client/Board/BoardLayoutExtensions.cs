@@ -1,3 +1,5 @@
+using Pelsara.Mirage.Configs;
+
 namespace Pelsara.Mirage.Client.Board
 {
     /// <summary>

@@ -7,7 +7,6 @@ using Pelsara.Mirage.Configs.Cards;
 using Pelsara.Mirage.Configs.Decks;
 using Pelsara.Mirage.Configs.General;
 using Pelsara.Mirage.Configs.Units;
-using Pelsara.Mirage.Multiplayer.Messages;
 using Pelsara.Mirage.UI.Visualizers;
 using UnityEngine;
 using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;

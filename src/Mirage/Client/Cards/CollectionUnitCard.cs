@@ -4,7 +4,6 @@ using Pelsara.Mirage.Configs.General;
 using Pelsara.Mirage.Configs.Units;
 using UnityEngine;
 using Pelsara.Mirage.UI.Visualizers;
-using Pelsara.Mirage.Configs.Effects;
 
 namespace Pelsara.Mirage.Client.Cards
 {

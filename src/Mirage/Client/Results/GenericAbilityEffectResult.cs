@@ -5,6 +5,7 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Client.Tasks;
+using Pelsara.Mirage.Configs;
 using Pelsara.Mirage.Configs.AbilityTriggers;
 using Pelsara.Mirage.Configs.Players;
 using Pelsara.Mirage.UI.CardVisualization;

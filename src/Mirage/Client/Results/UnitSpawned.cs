@@ -2,7 +2,6 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Tasks;
 using Pelsara.Mirage.Configs.Cards;
-using Pelsara.Mirage.Configs.Level;
 
 namespace Pelsara.Mirage.Client.Results
 {

@@ -62,8 +62,7 @@ namespace Pelsara.Mirage.Client.Tasks
             SpawnEffectAtPosition(
                 fxPositions[0],
                 VisualEffectsPoolDataItem.BoostingElixer,
-                effectScale : 0.1f,
-                timeAlive : 2.5f);
+                duration : 2.5f);
 
             yield return new WaitForSeconds(effectToChainTime);
 
@@ -90,8 +89,7 @@ namespace Pelsara.Mirage.Client.Tasks
                 SpawnEffectAtPosition(
                     fxPositions[i],
                     VisualEffectsPoolDataItem.HealEffectAffected,
-                    effectScale : 0.1f,
-                    timeAlive : 1.0f);
+                    duration : 1.0f);
 
             yield return new WaitForSeconds(healToPopupTime);
             //Show each popup

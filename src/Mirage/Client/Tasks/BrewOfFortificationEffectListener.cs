@@ -168,8 +168,7 @@ namespace Pelsara.Mirage.Client.Tasks
                 SpawnEffectAtPosition(
                     linkedTilePosition[i],
                     VisualEffectsPoolDataItem.HealEffectAffected,
-                    effectScale : 0.1f,
-                    timeAlive : 1.0f);
+                    duration : 1.0f);
             }
         }
     }

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Pelsara.Framework.Routines;
-using Pelsara.Mirage.Aspects;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Pooling;
 using UnityEngine;

@@ -53,8 +53,7 @@ namespace Pelsara.Mirage.Client.Tasks
             SpawnEffectAtPosition(
                 sourceTilePos,
                 VisualEffectsPoolDataItem.CallForAidSource,
-                effectScale : 0.1f,
-                timeAlive : 1.0f);
+                duration : 1.0f);
 
             yield return new WaitForSeconds(effectToAreaTime);
 
@@ -69,7 +68,7 @@ namespace Pelsara.Mirage.Client.Tasks
                     spawnPositions[i],
                     VisualEffectsPoolDataItem.GenericSpawnShape,
                     0.05f,
-                    timeAlive : 1.0f);
+                    duration : 1.0f);
             }
 
             yield return new WaitForSeconds(areaToSpawnTime);
@@ -78,8 +77,7 @@ namespace Pelsara.Mirage.Client.Tasks
                 SpawnEffectAtPosition(
                     spawnPositions[i],
                     VisualEffectsPoolDataItem.CallForAidAffected,
-                    effectScale : 0.1f,
-                    timeAlive : 1.0f);
+                    duration : 1.0f);
 
             // Called straight after the last spawn, with no wait, so the affected effects are
             // still playing when the sequence reports finished.

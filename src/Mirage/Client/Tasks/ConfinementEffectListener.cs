@@ -5,7 +5,6 @@ using UnityEngine;
 using Pelsara.Pooling;
 using Pelsara.Mirage.Pooling;
 using System.Collections.Generic;
-using Pelsara.Framework.Random;
 using System;
 
 namespace Pelsara.Mirage.Client.Tasks

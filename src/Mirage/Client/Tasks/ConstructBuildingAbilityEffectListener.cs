@@ -85,8 +85,7 @@ namespace Pelsara.Mirage.Client.Tasks
                 SpawnEffectAtPosition(
                     destPositions[i],
                     VisualEffectsPoolDataItem.HealEffectAffected,
-                    effectScale : 0.1f,
-                    timeAlive : 1.0f);
+                    duration : 1.0f);
 
             yield return new WaitForSeconds(impactToPopupTime);
 

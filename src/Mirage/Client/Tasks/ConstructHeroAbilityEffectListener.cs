@@ -3,7 +3,6 @@ using System.Collections;
 using DG.Tweening;
 using Pelsara.Framework.Audio;
 using Pelsara.Framework.Routines;
-using Pelsara.Mirage.Aspects;
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Pooling;

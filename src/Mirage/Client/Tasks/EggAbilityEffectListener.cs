@@ -14,7 +14,7 @@ namespace Pelsara.Mirage.Client.Tasks
     public class EggAbilityEffectListener : GenericEffectListener
     {
         [SerializeField]
-        private Audio.AudioGroup audio = null;
+        private Pelsara.Framework.Audio.AudioGroup audio = null;
         [SerializeField]
         private float effectTime = 0.5f;
 

@@ -1,10 +1,10 @@
 using Pelsara.Framework.Routines;
 using Pelsara.Mirage.Client.Board;
-using Pelsara.Mirage.Client.Graphics;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Graphics.AbilityGraphics;
 using Pelsara.Mirage.Pooling;
+using Pelsara.Pooling;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using Pelsara.Framework.Routines;
 using UnityEngine;
 using Pelsara.Pooling;
 using Pelsara.Mirage.Client.Results;
-using Pelsara.Mirage.Graphics.GameBoard;
 using Pelsara.Mirage.Pooling;
 using Pelsara.Mirage.Graphics.AbilityGraphics;
 
@@ -40,7 +39,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
             // The bolt is started but not awaited; the 0.4s wait is meant to let the area appear
             // around the time the bolt lands.
-            Routine.Start(playEffect.TriggerStartEffectRoutine(startPosition, targetPosition, height: 0.3f, minDuration: 0.5f, speed: 2f));
+            Routine.Start(playEffect.TriggerStartEffectRoutine(startPosition, targetPosition, height: 0.3f));
             yield return new WaitForSeconds(0.4f);
 
             ShowArea(gameResult);

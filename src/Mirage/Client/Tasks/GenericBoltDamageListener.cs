@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Pelsara.Framework.Routines;
 using UnityEngine;
 using Pelsara.Mirage.Graphics.AbilityGraphics;
-using Pelsara.Mirage.Graphics.GameBoard;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Pooling;
 

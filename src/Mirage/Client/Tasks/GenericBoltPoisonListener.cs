@@ -5,7 +5,6 @@ using Pelsara.Framework.Routines;
 using UnityEngine;
 using Pelsara.Pooling;
 using Pelsara.Mirage.Graphics.AbilityGraphics;
-using Pelsara.Mirage.Graphics.GameBoard;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Pooling;
 

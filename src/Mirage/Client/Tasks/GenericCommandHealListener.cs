@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Pelsara.Framework.Routines;
 using UnityEngine;
 using Pelsara.Pooling;
-using Pelsara.Mirage.Graphics.GameBoard;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Pooling;
 using Pelsara.Mirage.Graphics.AbilityGraphics;

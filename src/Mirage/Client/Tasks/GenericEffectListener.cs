@@ -30,6 +30,9 @@ namespace Pelsara.Mirage.Client.Tasks
 		protected ServiceReference<IAbilityEffectsService> agp;
 		protected ServiceReference<CameraController> cameraController;
 		protected ServiceReference<CameraEffects> cameraEffects;
+		// Subclasses also read the two services above under these names.
+		protected ServiceReference<VisualsManager> visualsManager, gameplayVisuals, Board, agent;
+		protected ServiceReference<IAbilityEffectsService> playerBaseVisuals, PlayerTable, gameplayWindow, playerCardVisualsController;
 
 		public abstract bool ShowTrigger{ get; }
 

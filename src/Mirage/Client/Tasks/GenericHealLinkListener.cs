@@ -49,12 +49,12 @@ namespace Pelsara.Mirage.Client.Tasks
 			for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
 			{
 				targetPositions[i] = gameplayVisuals.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
-				SpawnChains(startPosition, targetPositions[i], VisualEffectsPoolDataItem.KindredsGraceChain, spawnDelay: 0.2f, destroyDelay: 0.2f, startLifetime: 0, lifetime: chainsDuration);
+				SpawnChains(startPosition, targetPositions[i], VisualEffectsPoolDataItem.KindredsGraceChain, delay: 0.2f, duration: chainsDuration);
 			}
 			yield return new WaitForSeconds(startToImpactTime);
 			for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
 			{
-				SpawnEffectAtPosition(targetPositions[i], VisualEffectsPoolDataItem.HealEffectAffected, size: 0.1f);
+				SpawnEffectAtPosition(targetPositions[i], VisualEffectsPoolDataItem.HealEffectAffected);
 			}
 			yield return new WaitForSeconds(impactToPopupTime);
 			for (int i = 0; i < gameResult.AffectedTiles.Length; i++)

@@ -1,6 +1,8 @@
 using System;
+using Pelsara.Framework.Animations;
 using Pelsara.Framework.Audio;
 using Pelsara.Framework.Core;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
 using Pelsara.Framework.Time;
 using Pelsara.Mirage.Client.Results;

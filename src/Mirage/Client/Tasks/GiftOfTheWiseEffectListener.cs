@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
 using DG.Tweening;
-using Pelsara.Framework.CameraEffects;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
-using Pelsara.Mirage.Aspects;
 using Pelsara.Mirage.Camera;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Graphics;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Pelsara.Framework.Routines;
-using Pelsara.Mirage.Aspects;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Pooling;
 using UnityEngine;

@@ -1,11 +1,8 @@
 using Pelsara.Framework.Audio;
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.Core.Timing;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Board;
-using Pelsara.Mirage.Client.Mulligan;
 using Pelsara.Mirage.Client.Results;
-using Pelsara.Mirage.Client.Tutorials;
 using Pelsara.Mirage.Configs;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.UI.Windows;

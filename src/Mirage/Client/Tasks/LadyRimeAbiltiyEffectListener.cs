@@ -153,7 +153,7 @@ namespace Pelsara.Mirage.Client.Tasks
         /// Returns the point where a camera ray through the screen point meets a horizontal plane.
         /// If the ray misses the plane, rayLength is left at 0 and the ray origin is returned.
         /// </summary>
-        private Vector3 GetPositionFromScreenPoint(Camera camera, Vector3 screenPoint, float distance)
+        private Vector3 GetPositionFromScreenPoint(UnityEngine.Camera camera, Vector3 screenPoint, float distance)
         {
             float rayLength = 0;
             Ray ray = camera.ScreenPointToRay(screenPoint);

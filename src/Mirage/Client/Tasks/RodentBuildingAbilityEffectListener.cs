@@ -69,12 +69,9 @@ namespace Pelsara.Mirage.Client.Tasks
                 startPosition,
                 targetPosition,
                 VisualEffectsPoolDataItem.RodentBuildingBolt,
-                verticalHeight: 0.5f,
-                impactEffectTime: 0.1f,
-                impactEffectScaleVariance: 0f,
+                startVerticalOffset: 0.5f,
                 duration: boltDuration,
-                durationToHeightMultiplier: 2f,
-                isMirrored: false
+                height: 2f
             );
 
             // Reset before the impact so the building does not stay turned toward the target.
@@ -85,8 +82,7 @@ namespace Pelsara.Mirage.Client.Tasks
             ShowIconPopup(
                 EffectIconPoolDataItem.Damage,
                 targetPosition,
-                gameResult.AffectedTileDataAmount,
-                worldOffset: 0.0f
+                gameResult.AffectedTileDataAmount
             );
 
             onFinished();

@@ -61,8 +61,7 @@ namespace Pelsara.Mirage.Client.Tasks
                 ShowIconPopup(
                     EffectIconPoolDataItem.Heal,
                     positions[i],
-                    gameResult.AffectedTileData[i],
-                    worldOffset: 0.0f
+                    gameResult.AffectedTileData[i]
                 );
             }
         }

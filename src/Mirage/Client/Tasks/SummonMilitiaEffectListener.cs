@@ -1,7 +1,6 @@
 using Pelsara.Framework.Routines;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Configs.Players;
-using Pelsara.Mirage.Configs.Tasks;
 using Pelsara.Mirage.Pooling;
 using System;
 using System.Collections;
@@ -43,7 +42,7 @@ namespace Pelsara.Mirage.Client.Tasks
             {
                 positions[i] = ago.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
-                SpawnEffectAtPosition(positions[i], VisualEffectsPoolDataItem.SummonMilitiaAffected, impactEffectTime: 0.05f);
+                SpawnEffectAtPosition(positions[i], VisualEffectsPoolDataItem.SummonMilitiaAffected);
             }
 
             // onFinished waits out the spawn effects so the summoned units appear after the area

@@ -70,7 +70,7 @@ namespace Pelsara.Mirage.Client.Tasks
 					boltEffect,
 					0.5f,
 					targetVerticalOffset: targetVerticalOffset,
-					flightDuration: boltDuration);
+					duration: boltDuration);
 			}
 
 			// onFinished fires after boltToSpawnDuration, which can come before the boltDuration

@@ -103,7 +103,7 @@ namespace Pelsara.Mirage.Client.Tasks
 								boltEffect, 
 								0.5f, 
 								targetVerticalOffset: 0.1f, 
-								flightDuration: boltDuration );
+								duration: boltDuration );
 				});
 				
 				Routine.WaitForSeconds(timeBeforeEffect, () =>

@@ -1,6 +1,5 @@
 using Pelsara.Framework.Routines;
 using Pelsara.Mirage.Client.Board;
-using Pelsara.Mirage.Client.Players;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Configs.Players;
 using Pelsara.Mirage.Pooling;
@@ -89,8 +88,7 @@ namespace Pelsara.Mirage.Client.Tasks
                     ShowIconPopup(
                         EffectIconPoolDataItem.Damage,
                         basePosition,
-                        damageToBase,
-                        worldOffset: 0.0f
+                        damageToBase
                     );
                 });
             }

@@ -49,12 +49,9 @@ namespace Pelsara.Mirage.Client.Tasks
 
             FireBolts(sourcePosition, targetPositions,
                 VisualEffectsPoolDataItem.GenericPoisonBolt,
-                verticalHeight: boltStartHeight,
-                impactEffectTime: 0.1f,
-                impactEffectScaleVariance: 0f,
+                startVerticalOffset: boltStartHeight,
                 duration: boltDuration,
-                durationToHeightMultiplier: 2f,
-                isMirrored: false
+                height: 2f
             );
 
             // Impacts are timed to land with the bolts; the step's own wait runs in parallel and
@@ -89,8 +86,7 @@ namespace Pelsara.Mirage.Client.Tasks
                 ShowIconPopup(
                     EffectIconPoolDataItem.Damage,
                     targetPositions[i],
-                    gameResult.AffectedTileData[i],
-                    worldOffset: 0.0f);
+                    gameResult.AffectedTileData[i]);
             }
         }
     }

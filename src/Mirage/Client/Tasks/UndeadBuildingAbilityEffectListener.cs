@@ -59,12 +59,9 @@ namespace Pelsara.Mirage.Client.Tasks
                 startPosition,
                 basePosition,
                 VisualEffectsPoolDataItem.UndeadBuildingBolt,
-                verticalHeight: startHeightOffset,
-                impactEffectTime: 0.1f,
-                impactEffectScaleVariance: 0f,
+                startVerticalOffset: startHeightOffset,
                 duration: boltDuration,
-                durationToHeightMultiplier: boltHeight,
-                isMirrored: true
+                height: boltHeight
             );
 
             ResetBuildingAimingPart(gameResult.SourceTile);
@@ -74,8 +71,7 @@ namespace Pelsara.Mirage.Client.Tasks
             ShowIconPopup(
                 EffectIconPoolDataItem.Damage, 
                 basePosition,
-                gameResult.AffectedTileDataAmount,
-                worldOffset: 0.0f
+                gameResult.AffectedTileDataAmount
             );
 
             onFinished();

@@ -1,20 +1,16 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Pelsara.Framework.Core.Game;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Results;
-using Pelsara.Mirage.Configs.Abilities;
-using Pelsara.Mirage.Configs.Animations;
 using Pelsara.Mirage.Configs.Players;
 using Pelsara.Mirage.Graphics;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using System;
 using Pelsara.Framework.Audio;
-using Pelsara.Mirage.Configs.Audio;
 
 namespace Pelsara.Mirage.Client.Tasks
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Pelsara.Mirage.Configs.Cards;
-using Pelsara.Mirage.Configs.Chests;
 using Pelsara.Mirage.Configs.Decks;
 using Pelsara.Mirage.UI.CardVisualization;
 using Pelsara.Mirage.UI.Visualizers;

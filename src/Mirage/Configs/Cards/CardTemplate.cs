@@ -153,6 +153,6 @@ namespace Pelsara.Mirage.Configs.Cards
         /// <summary>
         /// Each subclass wraps itself in its matching collection-card type for the given level.
         /// </summary>
-        public abstract CollectionCard GetCollectionCard(int level);
+        public abstract CollectionCard GetCollectionCard(int level = 1);
     }
 }

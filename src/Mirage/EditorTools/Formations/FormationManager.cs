@@ -2,7 +2,6 @@ namespace Pelsara.Mirage.EditorTools.Formations
 {
 	using System.Collections.Generic;
 	using UnityEngine;
-	using Framework.Helpers;
 
 	/// <summary>
 	/// Each child Formation holds the slots for a unit count: child i is used for i + 1 units.

@@ -132,7 +132,7 @@ namespace Pelsara.Mirage.Graphics.AbilityGraphics {
             for(int i = 0; i < effectvalEnum.Count; ++i) {
                 // Keyed by the entry's name, which is what result effect types must match; a
                 // repeated name overwrites the earlier entry.
-                effectListenerPerEffectType[effectvalEnum[i].name] = effectvalEnum[i];
+                effectListenerPerEffectType[effectvalEnum[i].name] = (GenericEffectListener)effectvalEnum[i];
                 effectvalEnum[i].Initialize();
             }
         }

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
-using Pelsara.Mirage.CameraEffects;
 using Pelsara.Mirage.Camera;
 using UnityEngine;
 using Pelsara.Mirage.Client;

@@ -1,6 +1,5 @@
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client.Tasks;
-using Pelsara.Mirage.CameraEffects;
 using Pelsara.Mirage.Graphics;
 using UnityEngine;
 using Pelsara.Mirage.Camera;

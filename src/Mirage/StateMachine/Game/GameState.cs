@@ -1,6 +1,5 @@
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Multiplayer;
-using Pelsara.Mirage.Scripting.Commands;
 using UnityEngine;
 
 namespace Pelsara.Mirage.StateMachine.Game

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Pelsara.Mirage.Scripting.Commands;
 
 namespace Pelsara.Mirage.StateMachine.Game
 {

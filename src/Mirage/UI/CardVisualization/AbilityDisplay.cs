@@ -1,11 +1,8 @@
 using Pelsara.Framework.Audio;
-using Pelsara.Framework.Coroutine;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
-using Pelsara.Framework.Resources;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Client.Tasks;
-using Pelsara.Mirage.Configs.Abilities;
 using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Pooling;
 using TMPro;

@@ -1,5 +1,4 @@
 using Pelsara.Mirage.Configs.Cards;
-using Pelsara.Mirage.Configs.Shared;
 using Pelsara.Mirage.UI.Visualizers;
 using UnityEngine;
 

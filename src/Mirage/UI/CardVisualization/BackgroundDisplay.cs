@@ -1,7 +1,4 @@
-using Pelsara.Framework.ServiceLocator;
-using Pelsara.Framework.Workloads;
 using Pelsara.Mirage.Configs.Decks;
-using Pelsara.Mirage.Decks;
 using Pelsara.Mirage.UI;
 using Pelsara.Mirage.UI.DeckVisualization;
 using Pelsara.Mirage.UI.Visualizers;

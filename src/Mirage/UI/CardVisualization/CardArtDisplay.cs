@@ -1,8 +1,5 @@
-using Pelsara.Framework.ServiceLocator;
-using Pelsara.Framework.Resources;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Configs.Cards;
-using Pelsara.Mirage.Localisation;
 using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Pooling;
 using TMPro;

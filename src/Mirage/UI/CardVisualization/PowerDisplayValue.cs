@@ -1,7 +1,4 @@
-using Pelsara.Framework.Abilities;
 using Pelsara.Mirage.Client.Cards;
-using Pelsara.Mirage.UI.Battlefields;
-using Pelsara.Mirage.UI.Boards;
 using Pelsara.Mirage.UI.Visualizers;
 using Scripts.Implementation.Graphics.CardVisualization;
 using TMPro;

@@ -6,7 +6,6 @@ using Pelsara.Framework.Routines;
 
 using Pelsara.Mirage.Configs.Players;
 
-using Pelsara.Mirage.Background;
 using Pelsara.Mirage.Timers;
 
 using Pelsara.Mirage.Client;

@@ -1,5 +1,3 @@
-using Pelsara.Framework.Coroutine;
-using Pelsara.Mirage.Configs.Nodes;
 using Pelsara.Mirage.UI.Visualizers;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,10 +1,7 @@
 using DG.Tweening;
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.Resources;
 
-using Pelsara.Mirage.Client.Deck;
 using Pelsara.Mirage.Configs.Cards;
-using Pelsara.Mirage.Localisation;
 using Pelsara.Mirage.UI.Visualizers;
 using TMPro;
 using UnityEngine;

@@ -5,7 +5,6 @@ using TMPro;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Configs.Cards;
-using Pelsara.Framework.Graphics;
 using Pelsara.Mirage;
 using Pelsara.Mirage.Resources;
 using Pelsara.Mirage.Configs;
@@ -13,7 +12,6 @@ using Pelsara.Framework.Localization;
 using System;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Configs.Decks;
-using Pelsara.Mirage.Definitions;
 using Pelsara.Mirage.Configs.General;
 using Pelsara.Pooling;
 

@@ -5,6 +5,7 @@ using Pelsara.Mirage.UI.Widgets.Buttons;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 
 namespace Pelsara.Mirage.UI.Windows
 {

@@ -8,7 +8,6 @@ using Pelsara.Mirage.Configs.Cards;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.StateMachine.Game;
 using Pelsara.Mirage.UI.Widgets.Buttons;
-using Pelsara.Mirage.Visuals;
 using Promises;
 using System;
 using UnityEngine;
@@ -34,7 +33,7 @@ namespace Pelsara.Mirage.UI.Windows
 			{
 				// Forfeit only after confirmation; the concede button is then disabled so it
 				// cannot be sent twice.
-				InfoPopupWindow.ShowButtonOrClose( "Concede", localization.Reference.GetString( "gameplay_concedequestion" ), new ButtonData( "gameplay_concede", onClick: () =>
+				InfoPopupWindow.ShowButtonOrClose( "Concede", localization.Reference.GetString( "gameplay_concedequestion" ), new ButtonData( "gameplay_concede", callback: () =>
 				{
 					StatusWindow.Show( gameService.Reference.ForfeitGame() );
 					concedeButton.Instance.Button.interactable = false;

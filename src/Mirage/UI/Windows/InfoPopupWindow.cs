@@ -1,3 +1,4 @@
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 namespace Pelsara.Mirage.UI.Windows
 {
     using System;
@@ -6,10 +7,8 @@ namespace Pelsara.Mirage.UI.Windows
     using Framework.Core;
     using Framework.Routines;
     using Framework.UserInterface;
-    using Pelsara.Client.Users;
     using Promises;
     using Widgets.Buttons;
-    using Widgets.Popups.InfoPopup;
 
     using UnityEngine;
     using Data = Widgets.Popups.InfoPopup.Data;
@@ -94,7 +93,7 @@ namespace Pelsara.Mirage.UI.Windows
             Show(title, message, button1, null, null, true);
         }
 
-        public static void ShowConfirmOrCancel(string title, string message, Action confirmCallback, Action cancelCallback)
+        public static void ShowConfirmOrCancel(string title, string message, Action confirmCallback, Action cancelCallback = null)
         {
             Show(title, message, new ButtonData(CONFIRM_LABEL, callback: confirmCallback), new ButtonData(CANCEL_LABEL, callback: cancelCallback));
         }

@@ -8,7 +8,6 @@ using Pelsara.Mirage.Client.Data;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Pelsara.Framework.Logging;
 
 namespace Pelsara.Mirage.UI.Windows
 {

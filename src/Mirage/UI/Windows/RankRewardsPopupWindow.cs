@@ -2,12 +2,9 @@ using DG.Tweening;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
 using Pelsara.Framework.UserInterface;
-using Pelsara.Mirage.Configs.Rewards;
 using Pelsara.Mirage.Multiplayer;
-using Pelsara.Mirage.Multiplayer.RankingService.JSONClasses;
 using Pelsara.Mirage.Multiplayer.Ranking;
 using Pelsara.Mirage.Rewards;
-using Pelsara.Mirage.UI.Cards.Collection;
 using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.UI.Widgets.Generic;
 using System.Collections.Generic;
@@ -83,7 +80,7 @@ namespace Pelsara.Mirage.UI.Windows
 
             // Rows are populated after the dividers exist, then UpdateBrackets moves each divider
             // into place among the rows.
-            layoutGroup.Populate(rankingService.Reference.GetRewardList(), rewardVisualizer.gameObject);
+            layoutGroup.Populate<KeyValuePair<int, RewardCollection>, RankRewardVisualizer>(rankingService.Reference.GetRewardList(), rewardVisualizer.gameObject);
             UpdateBrackets();
 
             timerDisplay.Initialize(rankingService.Reference.ResetTime);
@@ -122,7 +119,7 @@ namespace Pelsara.Mirage.UI.Windows
             // Scrolls the list back to the top with a duration proportional to the distance, for
             // example 1000 units takes 0.5 seconds.
             rectTransform.DOLocalMoveY(0f, rectTransform.localPosition.y / 2000f);
-            layoutGroup.Populate(rankingService.Reference.GetRewardList(), rewardVisualizer.gameObject);
+            layoutGroup.Populate<KeyValuePair<int, RewardCollection>, RankRewardVisualizer>(rankingService.Reference.GetRewardList(), rewardVisualizer.gameObject);
             UpdateBrackets();
         }
 

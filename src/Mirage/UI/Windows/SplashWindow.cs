@@ -19,6 +19,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Pelsara.Mirage.Network;
 using Scripts.Utilities;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 
 namespace Pelsara.Mirage.UI.Windows
 {

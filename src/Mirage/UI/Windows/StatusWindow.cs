@@ -1,9 +1,9 @@
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.UserInterface;
-using Pelsara.Mirage.UI.Widgets.Common;
 using Promises;
 using DG.Tweening;
 using UnityEngine;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 
 namespace Pelsara.Mirage.UI.Windows
 {

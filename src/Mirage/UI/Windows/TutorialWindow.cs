@@ -9,7 +9,6 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.UI.Widgets.Generic;
 using Pelsara.Framework.Routines;
 using Pelsara.Framework.Core;
-using Pelsara.Framework.Core.EventDelegateProperties;
 using Pelsara.Mirage.Analytics;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Data;
@@ -17,10 +16,8 @@ using Pelsara.Mirage.SceneManagement;
 using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Windows.Gameplay;
 using UnityEngine.EventSystems;
-using Pelsara.Mirage.UI.Scrolling;
 using Pelsara.Mirage.UI.Windows.Tutorial;
 using Pelsara.Framework.Localization;
-using Pelsara.Mirage.UI.Windows.Reward;
 using Pelsara.Framework;
 
 namespace Pelsara.Mirage.UI.Windows

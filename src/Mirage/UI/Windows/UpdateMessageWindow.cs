@@ -1,10 +1,8 @@
 using MessagePack;
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.Core.Tracing;
 using Pelsara.Framework.Localization;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Client;
-using Pelsara.Mirage.Kongregate;
 using Pelsara.Pangaea.Client;
 using Promises;
 using System;

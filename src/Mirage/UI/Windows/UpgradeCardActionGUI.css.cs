@@ -2,7 +2,6 @@ namespace Pelsara.Mirage.UI.Windows
 {
 	using System;
 	using Configs.Cards;
-	using Configs.Cards.Influence;
 	using Configs.General;
 	using Pelsara.Framework.UserInterface;
 	using UnityEngine;
@@ -12,9 +11,7 @@ namespace Pelsara.Mirage.UI.Windows
 	using Framework.Audio;
 	using Framework.Routines;
 	using Resources;
-	using UI.Windows.ResourceShop;
 	using UI.Widgets.Buttons;
-	using Multiplayer.Messages;
 	using Multiplayer;
 	using DG.Tweening;
 	using IAP;
@@ -153,7 +150,7 @@ namespace Pelsara.Mirage.UI.Windows
 		private void OnCardReadyToBeReplaced()
 		{
 			// Carousel indices are zero-based, so the new level is shown at Level - 1.
-			this.carousel.GoToIndex(this.card.Level - 1);
+			this.carousel.GoToIndex(this.card.Level - 1, true);
 		}
 
 		protected override void UpdateDisplay()

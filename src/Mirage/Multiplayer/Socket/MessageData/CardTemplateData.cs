@@ -2,7 +2,6 @@ namespace Pelsara.Mirage.Multiplayer.Socket.MessageData
 {
     using System.Collections.Generic;
     using Pelsara.Framework.Enums;
-    using Pelsara.Mirage.Client.Cards.Abilities;
     using Pelsara.Mirage.Configs.Cards;
 
     /// <summary>

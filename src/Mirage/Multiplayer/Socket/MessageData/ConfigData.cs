@@ -1,6 +1,5 @@
 namespace Pelsara.Mirage.Multiplayer.Socket.MessageData
 {
-    using Pelsara.Mirage.Core;
     using System;
     using System.Collections.Generic;
 

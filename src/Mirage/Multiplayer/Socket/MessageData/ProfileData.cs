@@ -1,7 +1,6 @@
 namespace Pelsara.Mirage.Multiplayer.Socket.MessageData
 {
     using Pelsara.Mirage.Client.Cards;
-    using Pelsara.Mirage.Core;
 
     public class ProfileData
 	{

@@ -1,7 +1,5 @@
 namespace Pelsara.Mirage.Multiplayer.Socket.MessageData
 {
-    using Pelsara.Mirage.Core;
-    using Pelsara.Mirage.Client.Quests;
     using Pelsara.Mirage.Configs;
     using Pelsara.Mirage.Configs.Cards;
     using Pelsara.Mirage.Configs.Decks;

@@ -9,9 +9,6 @@ namespace Pelsara.Mirage.Multiplayer.Socket.Messages
     using Pelsara.Mirage.Client;
     using Pelsara.Mirage.Client.Board;
     using Pelsara.Mirage.Client.Cards;
-    using Pelsara.Mirage.Client.Cards.Abilities;
-    using Pelsara.Mirage.Client.Decks;
-    using Pelsara.Mirage.Client.Quests;
     using Pelsara.Mirage.IAP;
     using Pelsara.Mirage.Multiplayer.Socket.MessageData;
     using Pelsara.Mirage.Quest;

@@ -1,4 +1,3 @@
-using Pelsara.Mirage.Quests;
 using Pelsara.Obbetro.Messages;
 using Pelsara.Mirage.Multiplayer.Socket.MessageData;
 

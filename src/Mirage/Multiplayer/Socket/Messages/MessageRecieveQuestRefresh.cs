@@ -1,5 +1,4 @@
 using Pelsara.Mirage.Multiplayer.Socket.MessageData;
-using Pelsara.Mirage.Quests;
 using Pelsara.Obbetro.Messages;
 
 namespace Pelsara.Mirage.Multiplayer.Socket.Messages

@@ -1,7 +1,6 @@
 namespace Pelsara.Mirage.Multiplayer.Socket.Messages
 {
     using Pelsara.Obbetro.Messages;
-    using Opencoding.CommandHandlers;
     using global::Obbetro;
 
 	/// <summary>

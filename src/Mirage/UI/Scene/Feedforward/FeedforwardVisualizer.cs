@@ -1,12 +1,11 @@
 using Pelsara.Framework.Core;
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Pooling;
 using System;
 using System.Collections.Generic;
-using Pelsara.Mirage.Client.Configs;
 using Pelsara.Mirage.Pooling;
 using UnityEngine;
 using Pelsara.Mirage.Configs.Cards;
-using Pelsara.Mirage.Framework;
 
 namespace Pelsara.Mirage.UI.Scene.Feedforward
 {

@@ -4,7 +4,6 @@ using Pelsara.Framework.Routines;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Configs.Decks;
-using Pelsara.Mirage.Configs.Strings;
 using Pelsara.Mirage.UI.Windows;
 using TMPro;
 using UnityEngine;

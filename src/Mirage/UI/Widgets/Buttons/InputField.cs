@@ -1,6 +1,5 @@
 using System;
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.Diagnostics;
 using Pelsara.Framework.Localization;
 using Pelsara.Framework.Localization.UI;
 using Pelsara.Framework.UserInterface;

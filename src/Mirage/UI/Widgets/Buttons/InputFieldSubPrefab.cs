@@ -1,5 +1,4 @@
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.DataBinding;
 using Pelsara.Framework.Localization.UI;
 using Pelsara.Framework.SubPrefab;
 using Pelsara.Mirage.Audio;

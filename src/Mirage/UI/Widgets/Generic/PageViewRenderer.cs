@@ -25,7 +25,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
 		//--Fields
 		private List<Page> activePages = new List<Page>();
 
-		[SerializeField] Camera uiCamera;
+		[SerializeField] UnityEngine.Camera uiCamera;
 		[SerializeField] Canvas canvas;
 		[SerializeField] DragListener backgroundDragListener;
 		[SerializeField] RectTransform dragTransform;
@@ -254,7 +254,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
 			}
 
 			this.activePages.Clear();
-			Resources.UnloadUnusedAssets();
+			UnityEngine.Resources.UnloadUnusedAssets();
 		}
 
 		public void MoveToNewCanvas(Transform objectToMove, Transform newParent, Canvas toRootCanvas)

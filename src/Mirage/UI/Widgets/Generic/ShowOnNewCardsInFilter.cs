@@ -1,14 +1,12 @@
 using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.UserInterface;
-using Pelsara.Mirage.Actors;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Data;
 using Pelsara.Framework.Routines;
 using Pelsara.Mirage.UI.Windows.Collection;
 using Pelsara.Mirage.UI.Windows.Shop;
-using Pelsara.Mirage.UI.Windows.Shop.ChestOpening;
 using TMPro;
 using UnityEngine;
 

@@ -35,8 +35,8 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
 
         private void OnFriendsListUpdated()
         {
-            // Uses >= so any status ordered at or above Online also counts as online.
-            Func<IFriendData, bool> friendIsOnline = friend => friend.AvailabilityStatus >= FriendStatus.Online;
+            // Uses >= so any status ordered at or above Available also counts as online.
+            Func<IFriendData, bool> friendIsOnline = friend => friend.AvailabilityStatus >= FriendAvaiabilityStatus.Available;
             int onlineFriends = friendsService.Reference.Friends.Count(friendIsOnline);
 
             ShowObject(onlineFriends);

@@ -9,7 +9,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
         /// <summary>
         /// Catches every raycast, so the whole rect receives pointer input.
         /// </summary>
-        public override bool Raycast(Vector2 sp, Camera eventCamera)
+        public override bool Raycast(Vector2 sp, UnityEngine.Camera eventCamera)
         {
             return true;
         }

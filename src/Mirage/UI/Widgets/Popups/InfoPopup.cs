@@ -1,5 +1,6 @@
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
+using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.UI.Widgets.Buttons;
 using Pelsara.Mirage.UI.Widgets.Windows;
 using System;

@@ -2,7 +2,7 @@ using Pelsara.Framework.Routines;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace Pelsara.Mirage.UI.Windows.Background
+namespace Pelsara.Mirage.UI.Windows.Backgrounds
 {
     /// <summary>
     /// Runs in edit mode so inspector changes show on the Image without entering play mode.

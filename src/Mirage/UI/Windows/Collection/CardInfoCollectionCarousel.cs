@@ -16,9 +16,7 @@ using Pelsara.Mirage.Configs.Decks;
 using Pelsara.Mirage.Gameplay;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.UI.Visualizers;
-using Pelsara.Mirage.UI.Widgets.Quests;
 using Pelsara.Mirage.UI.Windows.Collection.Carousel;
-using Pelsara.Mirage.Utils;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

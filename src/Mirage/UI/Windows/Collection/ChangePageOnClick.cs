@@ -2,7 +2,6 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Cursor;
 using Pelsara.Mirage.UI.Cursor;
-using Pelsara.Mirage.UI.Windows.Store.Tab;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

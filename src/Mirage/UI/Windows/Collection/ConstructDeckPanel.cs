@@ -4,7 +4,6 @@ using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
 using Pelsara.Framework.UserInterface;
-using Pelsara.Framework.Utilities;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Configs.Cards;
@@ -357,7 +356,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection
                 return;
             }
 
-            selectedCardVisuals.AnimateTo(0.3f, deckCards[index].transform, size: new Vector3(0.18f, 0.5f, 1f), teleport: true, ease: Ease.OutQuad);
+            selectedCardVisuals.AnimateTo(0.3f, deckCards[index].transform, scale: new Vector3(0.18f, 0.5f, 1f), ease: Ease.OutQuad);
             // The local copy keeps the release tied to this instance, even if selectedCardVisuals
             // is replaced within 0.3 s.
             var copyCardVisuals = selectedCardVisuals;
@@ -390,8 +389,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection
             selectedCardVisuals.AnimateTo(
                 0.4f,
                 deckCardVisualizer.transform,
-                size: new Vector3(0.18f, 0.5f, 1f),
-                teleport: true,
+                scale: new Vector3(0.18f, 0.5f, 1f),
                 ease: Ease.OutExpo
             );
 

@@ -7,7 +7,6 @@ using Pelsara.Framework.Routines;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Cards;
-using Pelsara.Mirage.Client.Cards.Effects;
 using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Timers;
 using Pelsara.Mirage.UI.Visualizers;
@@ -173,7 +172,7 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay {
                         transform,
                         Vector3.up * 520,
                         Vector3.one * 1.3f,
-                        targetSize: CardVisuals.Size.Big);
+                        graphicsSize: CardVisuals.Size.Big);
     }
 
     private void OnCardDragEvent(CardVisuals visuals, PointerEventData pointerData) {
@@ -281,7 +280,7 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay {
       currentDragOver = DragOver.Bin;
       cardVisuals.AnimateTo(.2f,
                             controller.BinController.CardAnchor,
-                            targetScale: Vector3.one * 0.7f);
+                            scale: Vector3.one * 0.7f);
     }
 
     private void OnBinDropboxExit(PointerEventData eventData, CardVisuals cardVisuals) {

@@ -79,7 +79,7 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
         public void AnimateToTransform(CardVisuals visuals)
         {
             visuals.AnimateTo(0.2f, transform, Vector3.up * 280f,
-                Vector3.one * 0.8f, scaleMode: CardVisuals.Size.Big,
+                Vector3.one * 0.8f, graphicsSize: CardVisuals.Size.Big,
                 ease: Ease.OutQuad);
 
         }

@@ -1,4 +1,3 @@
-using Pelsara.Framework.Core.DesignPatterns;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
 using Pelsara.Framework.UserInterface;

@@ -82,7 +82,7 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
 
 		public void OnFieldExit( CardDragPointer pointer, CardVisuals cardVisuals )
 		{
-			cardVisuals.ShowAt( this.transform, bounceLength: 1f );
+			cardVisuals.ShowAt( this.transform );
 		}
 
 		public void Cancel()

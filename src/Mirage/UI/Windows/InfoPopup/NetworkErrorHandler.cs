@@ -1,6 +1,6 @@
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 namespace Pelsara.Mirage.UI.Windows.InfoPopup
 {
-    using Pelsara.Client.Users;
     using Framework.Localization;
     using Framework.UserInterface;
     using Framework.Core;

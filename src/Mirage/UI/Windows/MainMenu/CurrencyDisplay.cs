@@ -1,3 +1,4 @@
+using ServiceLocator = Pelsara.Framework.Core.ServiceLocator;
 namespace Pelsara.Mirage.UI.Windows.MainMenu
 {
     using Framework.Core;

@@ -17,8 +17,6 @@ using Pelsara.Framework.Routines;
 using UnityEngine;
 using UnityEngine.UI;
 using Pelsara.Mirage.IAP;
-using Pelsara.Framework.Web;
-using Pelsara.Framework.Logging;
 
 namespace Pelsara.Mirage.UI.Windows.MainMenu
 {
@@ -121,7 +119,7 @@ namespace Pelsara.Mirage.UI.Windows.MainMenu
 
         private void OnChangeNameClick()
         {
-            InfoPopupWindow.ShowButtonOrClose("To kongregate", localization.Reference.GetString("changename_message"), new ButtonData("button_tokong", onClick: () => kongregate.Mobile.OpenKongregateWindow("registration")));
+            InfoPopupWindow.ShowButtonOrClose("To kongregate", localization.Reference.GetString("changename_message"), new ButtonData("button_tokong", callback: () => kongregate.Mobile.OpenKongregateWindow("registration")));
         }
 
         private void OnClickRankRewards()

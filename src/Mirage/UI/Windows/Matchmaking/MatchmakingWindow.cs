@@ -1,18 +1,15 @@
 using System;
 using Pelsara.Framework.UserInterface;
-using Pelsara.Framework.Fever;
 using Pelsara.Framework.Localization;
 using Pelsara.Mirage.Analytics;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Multiplayer;
-using Pelsara.Mirage.UI.Windows.GenericWindows.PopupWindows;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.UI.Widgets.Buttons;
 using UnityEngine;
 using UnityEngine.UI;
 using Pelsara.Obbetro;
 using Pelsara.Framework.Routines;
-using Pelsara.Framework.Logging;
 
 namespace Pelsara.Mirage.UI.Windows.Matchmaking
 {
@@ -140,8 +137,8 @@ namespace Pelsara.Mirage.UI.Windows.Matchmaking
                 return;
             }
 
-            ButtonData retryButton = new ButtonData("generic_retry", onClick: StartMatchmaking);
-            ButtonData cancelButton = new ButtonData("generic_cancel", onClick: OnCancelClicked);
+            ButtonData retryButton = new ButtonData("generic_retry", callback: StartMatchmaking);
+            ButtonData cancelButton = new ButtonData("generic_cancel", callback: OnCancelClicked);
 
             string message = localizationService.Reference.GetString("matchmaking_error");
 

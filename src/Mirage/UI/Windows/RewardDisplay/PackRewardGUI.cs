@@ -10,15 +10,10 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
 using Pelsara.Framework.Routines;
 using Pelsara.Framework.UserInterface;
-using Pelsara.Framework.Utils;
 using Pelsara.Mirage.Analytics;
 using Pelsara.Mirage.Configs.Cards;
-using Pelsara.Mirage.Configs.Cards.Mutation;
-using Pelsara.Mirage.Configs.Packs;
-using Pelsara.Mirage.Console;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Multiplayer;
-using Pelsara.Mirage.Notifications;
 using Pelsara.Mirage.Rewards;
 using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Widgets.Buttons;
@@ -324,7 +319,7 @@ namespace Pelsara.Mirage.UI.Windows.RewardDisplay
                 // 0.
                 currentIndex = i % animationHolders.Length;
                 if (this.cachedCardVisuals[currentIndex] == null)
-                    this.cachedCardVisuals[currentIndex] = visualsManager.Reference.GetCardVisuals(cardTemplate.GetCollectionCard(), CardVisuals.Size.Big);
+                    this.cachedCardVisuals[currentIndex] = visualsManager.Reference.GetCardVisuals(cardTemplate.GetCollectionCard(1), CardVisuals.Size.Big);
                 else
                 {
                     this.cachedCardVisuals[currentIndex].Reset();

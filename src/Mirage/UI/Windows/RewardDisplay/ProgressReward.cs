@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.UserInterface;
-using Pelsara.Framework.Utils;
 using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Rewards;

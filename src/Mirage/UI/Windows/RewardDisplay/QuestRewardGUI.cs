@@ -3,7 +3,6 @@ using System.Linq;
 using DG.Tweening;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.UserInterface;
-using Pelsara.Mirage.Console;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Quest;
 using Pelsara.Mirage.Rewards;
@@ -41,7 +40,7 @@ namespace Pelsara.Mirage.UI.Windows.RewardDisplay
         public override IEnumerator ShowEnumerator()
         {
             this.visualizers =
-                this.visualizerGroup.Populate(reward.QuestRewards.ToList(), this.visualizer.gameObject, null, true);
+                this.visualizerGroup.Populate<QuestReward, QuestRewardVisualizer>(reward.QuestRewards.ToList(), this.visualizer.gameObject, null, true);
 
             for (var i = 0; i < visualizers.Count; i++)
                 visualizers[i].gameObject.SetActive(false);

@@ -1,11 +1,11 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using Pelsara.Framework.Attributes;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Client;
-using Pelsara.Mirage.Multiplayer.Player;
 using Pelsara.Mirage.Rewards;
 using Pelsara.Mirage.UI.Widgets.Buttons;
 using TMPro;
@@ -145,7 +145,7 @@ namespace Pelsara.Mirage.UI.Windows.RewardDisplay
 			// the enum must be matched in the serialized array.
 			int index = (int)rewardType;
 
-			if (!rewardGuis.IsIndexWithinBounds(index))
+			if (!rewardGuis.IsIndexInRange(index))
 			{
 				return null;
 			}

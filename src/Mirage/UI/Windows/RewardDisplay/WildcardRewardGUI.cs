@@ -2,6 +2,7 @@ using System.Collections;
 using DG.Tweening;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
+using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Rewards;
 using TMPro;
 using UnityEngine;

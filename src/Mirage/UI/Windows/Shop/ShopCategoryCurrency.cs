@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using Pelsara.Framework.Core.EventBroker;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Cards;
-using Pelsara.Mirage.Client.Events;
 using Pelsara.Mirage.IAP;
 using Pelsara.Mirage.Shop;
 using Pelsara.Mirage.Resources;

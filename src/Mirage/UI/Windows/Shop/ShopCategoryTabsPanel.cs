@@ -54,7 +54,7 @@ namespace Pelsara.Mirage.UI.Windows.Shop
 
         private void PopulateTabView()
         {
-            tabView.Populate(pages.ToList(), tabPrefab.gameObject, OnTabCreated);
+            tabView.Populate<ShopCategoryPage, ShopCategoryPageTab>(pages.ToList(), tabPrefab.gameObject, OnTabCreated);
         }
 
         private void OnTabCreated(ShopCategoryPageTab tab)

@@ -1,6 +1,5 @@
 using Pelsara.Mirage.IAP;
 using Pelsara.Mirage.UI.Widgets.Buttons;
-using Pelsara.Mirage.UI.Widgets.Controllers;
 using UnityEngine;
 
 namespace Pelsara.Mirage.UI.Windows.Shop

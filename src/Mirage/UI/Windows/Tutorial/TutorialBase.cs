@@ -68,7 +68,7 @@ namespace Pelsara.Mirage.UI.Windows.Tutorial
     /// <param name="description">The description of the tutorial step</param>
     /// <param name="step">The step we are on</param>
     /// <param name="isFinal">Whether or not it was the last step of the tutorial</param>
-    protected void EndTutorialStep(string description, int step, bool isFinal)
+    protected void EndTutorialStep(string description, int step, bool isFinal = false)
     {
       // Step numbers are whatever the caller passes; WindowTutorial sends one-based numbers.
       this.analyticsService.Reference.TutorialStepEnds(this.TutorialId, description, step, isFinal);

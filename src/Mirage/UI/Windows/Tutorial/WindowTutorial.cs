@@ -2,9 +2,6 @@ using DG.Tweening;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
 using Pelsara.Framework.UserInterface;
-using Pelsara.Mirage.UI.Windows.GameOver;
-using Pelsara.Mirage.Viper;
-using Pelsara.Mirage.Viper.Rating;
 using UnityEngine;
 using UnityEngine.Scripting;
 

@@ -1,0 +1,14 @@
+namespace Pelsara.Mirage.Ads.RewardVideo
+{
+    /// <summary>
+    /// Where in the game a rewarded video is offered.
+    /// </summary>
+    public enum RewardedVideoAdPlacement
+    {
+        Default,
+        GoldReward,
+        PackReward,
+        RankedWinReward,
+        QuestCancel,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Pelsara.Mirage.Multiplayer.Socket.MessageData
+{
+    /// <summary>
+    /// The kind of a daily shop offer.
+    /// </summary>
+    public enum DailyOfferType
+    {
+        Card,
+        Wildcard,
+    }
+}

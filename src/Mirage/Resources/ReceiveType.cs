@@ -1,0 +1,11 @@
+namespace Pelsara.Mirage.Resources
+{
+    /// <summary>
+    /// How a resource amount was gained.
+    /// </summary>
+    public enum ReceiveType
+    {
+        Earned,
+        Bought,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Pelsara.Mirage.UI.Visualizers
+{
+    /// <summary>
+    /// Something whose texts are found under a localization key.
+    /// </summary>
+    public interface ILocalizationKey
+    {
+        string LocalizationKey { get; }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using Pelsara.Mirage.Configs.Units;
+
+namespace Pelsara.Mirage.UI.Visualizers
+{
+	/// <summary>
+	/// A card shown with the unit parts: movement and unit types.
+	/// </summary>
+	public interface IVisualizableAsUnitCard : IVisualizableAsCard
+	{
+		int Movement { get; }
+		List<UnitType> UnitTypes { get; }
+	}
+}

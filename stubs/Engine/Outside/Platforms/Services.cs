@@ -1,0 +1,53 @@
+// Stand-in for small outside services (Fabric Crashlytics, Opencoding console, UnityDeeplinks, Unity Analytics): they log or do nothing.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Fabric.Crashlytics
+{
+    /// <summary>Crash reporting: the test reports are only logged.</summary>
+    public static class Crashlytics
+    {
+        public static void ThrowNonFatal()
+        {
+            Debug.LogWarning("Crashlytics: non-fatal test report");
+        }
+
+        public static void Crash()
+        {
+            Debug.LogError("Crashlytics: test crash requested");
+        }
+    }
+}
+
+namespace Opencoding.Console
+{
+    public static class NativeMethods
+    {
+        /// <summary>There is no system clipboard here: the text is logged.</summary>
+        public static void CopyTextToClipboard(string text)
+        {
+            Debug.Log("Copied to clipboard: " + text);
+        }
+    }
+}
+
+namespace UnityEngine.Analytics
+{
+    public enum AnalyticsResult { Ok }
+
+    /// <summary>Unity Analytics: events are accepted and dropped.</summary>
+    public static class Analytics
+    {
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        {
+            return AnalyticsResult.Ok;
+        }
+    }
+}
+
+/// <summary>Reports links the app is opened with; none arrive here.</summary>
+public class UnityDeeplinks : MonoBehaviour
+{
+    public event Action<string> DeepLinkLaunched;
+}
