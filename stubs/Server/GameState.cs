@@ -24,15 +24,15 @@ namespace MirageServer
     /// <summary>One player's account and progress.</summary>
     sealed class User
     {
-        public string Uid, Password, Token, Name;
+        public string Uid, Password, Token, Name, Queued;
         public int Level = 1, Xp, Trophies, Rank, HighestRank, BonusStars;
         public Dictionary<string, int> Res = new();
         public Dictionary<string, int[]> Cards = new();           // cardId -> [level, exp]
         public List<JsonObject> Decks = new();                    // DeckTemplateData
         public List<string[]> Quests = new();                     // [type, questId, rewardsGranted, progress, canCancel]
-        public Dictionary<string, int> Campaign = new();          // stageId -> wins
+        public Dictionary<string, int> Campaign = new();          // stageId -> Progress (0 locked, 1 available, 2 completed)
         public List<JsonObject> Offers = new();                   // DailyOfferData
-        public DateTime OffersDay, RewardDay;
+        public DateTime OffersDay, RewardDay, FirstWinDay;
         public HashSet<string> Seen = new();
         public List<string> Consumed = new();
         public Dictionary<string, int> Friends = new();           // uid -> FriendListStatus (0 accepted, 1 pending, 2 request)
@@ -49,7 +49,7 @@ namespace MirageServer
         public readonly string ConfigHash, BaseUrl;
         public readonly Dictionary<string, string> Csv = new();
         public readonly Dictionary<string, User> Users = new(), Tokens = new();
-        public readonly Dictionary<string, string> Links = new();  // "serviceId:serviceUserId" -> uid
+        public readonly Dictionary<string, string> Links = new(), ServiceTokens = new();  // "serviceId:serviceUserId" -> uid; service token -> that key
         public readonly Dictionary<string, (User from, User to, string deckId, string mode)> Challenges = new();
         public readonly List<JsonObject> Templates = new();
         public readonly Random Rng = new();
@@ -78,15 +78,11 @@ namespace MirageServer
                 cards[names[I(c, "cardType")]].AsArray().Add(t);
                 Templates.Add(t);
             }
+            // A limited product's ttl is its end as a Unix time in ms: the seed's duration from now.
+            foreach (var p in Seed["shop"].AsObject().Where(p => S(p.Value, "at") == "Limited")) p.Value["ttl"] = J.Now + (ulong)p.Value["ttl"].GetValue<long>();
             Config["cards"] = cards;
-            Config["ranks"] = J.Copy(Seed["ranks"]);
-            Config["levels"] = J.Copy(Seed["levels"]);
-            Config["chests"] = J.Copy(Seed["chests"]);
-            Config["general"] = J.Copy(Seed["general"]);
-            Config["shop"] = J.Copy(Seed["shop"]);
+            foreach (var key in new[] { "ranks", "levels", "chests", "general", "shop", "campaign", "quests" }) Config[key] = J.Copy(Seed[key]);
             Config["discounts"] = new JsonObject();
-            Config["campaign"] = J.Copy(Seed["campaign"]);
-            Config["quests"] = J.Copy(Seed["quests"]);
             var localization = new JsonObject();
             foreach (var lang in Seed["texts"].AsObject())
             {
@@ -126,7 +122,8 @@ namespace MirageServer
             u.Cards = s["cards"].AsArray().ToDictionary(c => c[0].ToString(), c => new[] { c[1].GetValue<int>(), c[2].GetValue<int>() });
             u.Decks.Clear(); GrantDecks(u);
             u.Quests = s["quests"].AsArray().Select(q => NewQuest(q.ToString(), true)).ToList();
-            u.Campaign.Clear(); u.Consumed.Clear(); u.Pending.Clear(); u.Offers.Clear();
+            u.Campaign = Seed["campaign"]["stages"].AsArray().Select((st, i) => (S(st, "id"), i == 0 ? 1 : 0)).ToDictionary(p => p.Item1, p => p.Item2);
+            u.Consumed.Clear(); u.Pending.Clear(); u.Offers.Clear();
         }
 
         /// <summary>Gives the user each starter deck it lacks, with the cards it does not own yet.</summary>
@@ -224,6 +221,7 @@ namespace MirageServer
         readonly JsonArray contents = new(), visualIds = new();
         JsonObject trophies;
         int rankReward;
+        public bool FirstWin;
 
         public Grant(GameState g, User u) { this.g = g; this.u = u; }
 
@@ -301,7 +299,7 @@ namespace MirageServer
 
         public JsonObject Json() => new JsonObject
         {
-            ["resources"] = J.Copy(resources), ["cards"] = J.Copy(cards), ["rankReward"] = rankReward, ["hasBonusStar"] = false, ["hasFirstWin"] = false,
+            ["resources"] = J.Copy(resources), ["cards"] = J.Copy(cards), ["rankReward"] = rankReward, ["hasBonusStar"] = false, ["hasFirstWin"] = FirstWin,
             ["level"] = g.LevelArray(u), ["trophies"] = J.Copy(trophies),
             ["chests"] = visualIds.Count == 0 ? null : new JsonObject { ["contents"] = J.Copy(contents), ["visualIds"] = J.Copy(visualIds) },
         };

@@ -67,7 +67,7 @@ namespace MirageServer
                 {
                     string key = J.S(request["service"], "serviceId") + ":" + J.S(request["service"], "serviceUserId");
                     string serviceToken = state.NewId("st");
-                    state.Links[serviceToken] = key;
+                    state.ServiceTokens[serviceToken] = key;
                     if (!state.Links.TryGetValue(key, out var linked) || linked == user.Uid)
                     {
                         state.Links[key] = user.Uid;
@@ -79,7 +79,7 @@ namespace MirageServer
                 }
                 case "auth/link":
                 {
-                    if (!state.Links.TryGetValue(J.S(request, "serviceToken") ?? "", out var key) || !state.Links.TryGetValue(key, out var linked))
+                    if (!state.ServiceTokens.TryGetValue(J.S(request, "serviceToken") ?? "", out var key) || !state.Links.TryGetValue(key, out var linked))
                     {
                         status = 400;
                         return Error("unknown service token");

@@ -19,6 +19,7 @@ namespace MirageServer
             public List<(JsonObject card, List<string> tiles)> Plays = new();
             public List<JsonObject> Recycles = new();
             public bool Recycled;
+            public int Timeouts;
         }
 
         sealed class Piece { public string Id, TId, Owner; public int Tile, Lvl, Str, Type = -1; }
@@ -33,7 +34,7 @@ namespace MirageServer
         readonly GameState g;
         readonly Side[] sides;
         readonly List<Piece> pieces = new();
-        int active;
+        int active, turns;
         ulong turnEndsAt;
         List<(JsonObject result, string onlyFor)> results = new();
         JsonObject[] ended;
@@ -160,25 +161,32 @@ namespace MirageServer
             Add("MaxManaChangedResult", new JsonObject { ["playerId"] = side.Uid, ["newValue"] = side.Max });
             Add("ManaChangedResult", new JsonObject { ["playerId"] = side.Uid, ["newValue"] = side.Mana });
             Draw(side, true);
-            turnEndsAt = J.Now + (ulong)J.I(g.Seed, "turnSeconds", 60) * 1000;
+            int seconds = J.I(g.Seed, "turnSeconds", 60), turn = ++turns;
+            turnEndsAt = J.Now + (ulong)seconds * 1000;
+            // A turn not ended in time is ended by the server.
+            System.Threading.Tasks.Task.Delay(seconds * 1000).ContinueWith(_ =>
+            {
+                lock (g)
+                {
+                    if (turn != turns || ended != null) return;
+                    Program.Log($"{Id}: turn of {sides[active].Uid} timed out");
+                    if (++sides[active].Timeouts >= 3) End(Other(sides[active]), 2); else EndTurn();
+                    Report(null, null);
+                }
+            });
         }
 
         /// <summary>Handles the match messages 81-86 and the cheats 1073/1076 of one user.</summary>
         public void Handle(User u, int type, JsonNode data)
         {
             var side = SideOf(u);
+            side.Timeouts = 0;
             string echo = J.S(data, "echo");
             bool myTurn = sides[active] == side;
             switch (type)
             {
                 case 81 when myTurn:
-                    Add("TurnEndedResult", new JsonObject { ["playerId"] = side.Uid });
-                    StartTurn(1 - active);
-                    if (sides[active].User == null)   // the bot just ends its turn
-                    {
-                        Add("TurnEndedResult", new JsonObject { ["playerId"] = sides[active].Uid });
-                        StartTurn(1 - active);
-                    }
+                    EndTurn();
                     break;
                 case 83 when myTurn:
                 {
@@ -224,6 +232,23 @@ namespace MirageServer
             Report(echo, side);
         }
 
+        void EndTurn()
+        {
+            Add("TurnEndedResult", new JsonObject { ["playerId"] = sides[active].Uid });
+            StartTurn(1 - active);
+            if (sides[active].User != null) return;
+            Add("TurnEndedResult", new JsonObject { ["playerId"] = sides[active].Uid });   // the bot just ends its turn
+            StartTurn(1 - active);
+        }
+
+        /// <summary>Leaves the match (a new one is starting for the user): it counts as a concession, reported to the other side only.</summary>
+        public void Abandon(User u)
+        {
+            var side = SideOf(u);
+            End(Other(side), 1);
+            Report(null, null, side);
+        }
+
         void Play(Side side, JsonObject card, string tileId)
         {
             var t = g.Template(J.S(card, "tId"));
@@ -254,13 +279,13 @@ namespace MirageServer
         }
 
         /// <summary>Sends the collected results as MATCH_RESULT (with matchResults once ended): with the echo to the acting user, without to the other.</summary>
-        void Report(string echo, Side actor)
+        void Report(string echo, Side actor, Side skip = null)
         {
             var matchResults = ended;
             for (int i = 0; i < 2; i++)
             {
                 var side = sides[i];
-                if (side.User == null) continue;
+                if (side.User == null || side == skip) continue;
                 g.Send(side.User, 80, new JsonObject { ["echo"] = side == actor ? echo : null, ["turnEndsAt"] = turnEndsAt,
                     ["options"] = matchResults == null ? Options(side) : new JsonObject { ["playOptions"] = new JsonArray(), ["recycleOptions"] = new JsonArray() },
                     ["gameResults"] = Results(side), ["matchResults"] = matchResults?[i] });
@@ -268,7 +293,7 @@ namespace MirageServer
             results.Clear();
         }
 
-        /// <summary>Ends the match (reason 0 default, 1 conceded), grants each user's rewards and reports matchResults.</summary>
+        /// <summary>Ends the match (reason 0 default, 1 conceded, 2 timed out three turns in a row), grants each user's rewards and reports matchResults.</summary>
         void End(Side winner, int reason)
         {
             Add("GameEndedResult", new JsonObject { ["winningPlayerId"] = winner.Uid });
@@ -286,17 +311,24 @@ namespace MirageServer
                 grant.Xp(J.I(rule, "xp"));
                 if (Mode == "ranked") grant.Trophies(J.I(rule, "trophies"));
                 if (won && Mode == "ranked") grant.Res("soft", g.GeneralInt("ranked-play-coin-reward-amount"));
-                var stage = g.Seed["campaign"]["stages"].AsArray().FirstOrDefault(st => J.S(st, "id") == StageId);
-                if (won && stage != null)
+                if (won && Mode == "ranked" && u.FirstWinDay != DateTime.UtcNow.Date)   // first ranked win of the day
                 {
-                    grant.Apply(stage[u.Campaign.ContainsKey(StageId) ? "rewardsRepeat" : "rewardsFirstTime"]);
-                    u.Campaign[StageId] = u.Campaign.GetValueOrDefault(StageId) + 1;
+                    u.FirstWinDay = DateTime.UtcNow.Date;
+                    grant.Res("soft", g.GeneralInt("first-win-currency")).FirstWin = true;
+                }
+                var stages = g.Seed["campaign"]["stages"].AsArray();
+                int stage = stages.ToList().FindIndex(st => J.S(st, "id") == StageId);
+                if (won && stage >= 0)   // a won stage is completed and opens the next one
+                {
+                    grant.Apply(stages[stage][u.Campaign.GetValueOrDefault(StageId) == 2 ? "rewardsRepeat" : "rewardsFirstTime"]);
+                    u.Campaign[StageId] = 2;
+                    if (stage + 1 < stages.Count && u.Campaign.GetValueOrDefault(J.S(stages[stage + 1], "id")) == 0) u.Campaign[J.S(stages[stage + 1], "id")] = 1;
                 }
                 g.Progress(u, "play-units", side.Units);
                 g.Progress(u, "play-spells", side.Spells);
                 g.Progress(u, "matches", 1);
                 var quests = g.Progress(u, "win", won ? 1 : 0);
-                outcome[i] = new JsonObject { ["winner"] = won, ["reason"] = reason == 1 ? "Conceded" : "Default", ["rewards"] = grant.Json(),
+                outcome[i] = new JsonObject { ["winner"] = won, ["reason"] = new[] { "Default", "Conceded", "Timeout" }[reason], ["rewards"] = grant.Json(),
                     ["players"] = J.Copy(players), ["quests"] = new JsonArray(quests.Select(q => (JsonNode)q).ToArray()) };
             }
             ended = outcome;

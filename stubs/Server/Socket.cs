@@ -111,7 +111,8 @@ namespace MirageServer
             var packet = JsonNode.Parse(text);
             int type = J.I(packet, "type");
             var data = packet["data"] ?? new JsonObject();
-            Program.Log($"WS {user.Uid} <- {type} {data.ToJsonString()}");
+            string shown = data.ToJsonString();
+            Program.Log($"WS {user.Uid} <- {type} {(shown.Length > 300 ? shown.Substring(0, 300) + "..." : shown)}");
             lock (state)
             {
                 try { Dispatch(state, user, type, data); }
@@ -159,12 +160,26 @@ namespace MirageServer
                     u.Pending.Clear();
                     return;
                 case 50:
+                {
+                    // The bot is "found" after a short search, which MATCHMAKING_CANCEL can still stop.
+                    string ticket = u.Queued = g.NewId("queue"), deckId = S("deckId"), mode = S("mode") ?? "casual";
                     g.Send(u, 50, new JsonObject());
-                    if (u.Match == null) Match.Start(g, u, S("deckId"), null, null, S("mode") ?? "casual");
+                    Task.Delay(J.I(g.Seed, "matchmakingMs", 1000)).ContinueWith(_ =>
+                    {
+                        lock (g)
+                        {
+                            if (u.Queued != ticket) return;
+                            u.Queued = null;
+                            u.Match?.Abandon(u);
+                            Match.Start(g, u, deckId, null, null, mode);
+                        }
+                    });
                     return;
-                case 51: g.Send(u, 51, new JsonObject()); return;
+                }
+                case 51: u.Queued = null; g.Send(u, 51, new JsonObject()); return;
                 case 55:
-                    if (u.Match == null) Match.Start(g, u, S("deckId"), null, null, "campaign", S("stageId"));
+                    u.Match?.Abandon(u);
+                    Match.Start(g, u, S("deckId"), null, null, "campaign", S("stageId"));
                     return;
                 case 70:
                 case 71:
@@ -305,8 +320,12 @@ namespace MirageServer
                 case 142:
                 {
                     if (!g.Challenges.Remove(S("token") ?? "", out var c)) { g.Fail(u, type, 0, "unknown challenge"); return; }
-                    if (type == 141 && J.B(d, "accept") && c.from.Match == null && c.to.Match == null)
+                    if (type == 141 && J.B(d, "accept") && c.from.Session != null)
+                    {
+                        c.from.Match?.Abandon(c.from);
+                        c.to.Match?.Abandon(c.to);
                         Match.Start(g, c.from, c.deckId, c.to, S("deckId"), "challenge");
+                    }
                     else
                         g.Send(u == c.from ? c.to : c.from, 141, new JsonObject { ["from"] = u.Uid, ["cancel"] = true });
                     return;
@@ -325,7 +344,7 @@ namespace MirageServer
                     return;
                 case 1072: g.Send(u, 1072, grant.Res(S("resource") ?? "soft", I("amount")).Json()); return;
                 case 1075: g.GrantDecks(u, grant); g.Send(u, 1071, grant.Json()); return;
-                case 1077: u.Match = null; g.Reset(u); return;
+                case 1077: u.Match?.Abandon(u); g.Reset(u); return;
                 case 1078:
                 {
                     var q = u.Quests.ElementAtOrDefault(I("index"));

@@ -6,14 +6,15 @@ using UnityEngine;
 namespace Pelsara.Framework.Enums
 {
     /// <summary>
-    /// Finds the enum registries by GUID. Each concrete registry type ships as the data asset
-    /// Resources/Enums/&lt;TypeName&gt;; all of them are loaded on first use.
+    /// Finds the enum registries by GUID among the loaded assets. Each concrete registry type
+    /// ships as the data asset Resources/Enums/&lt;TypeName&gt;; all of them are loaded on first
+    /// use, and a registry loaded from another path is found as well.
     /// </summary>
     public static class EnumRegistry
     {
         private const string ResourcesFolder = "Enums/";
 
-        private static List<EnumAsset> enums;
+        private static bool loaded;
 
         public static EnumAsset GetEnum(string guid)
         {
@@ -28,33 +29,35 @@ namespace Pelsara.Framework.Enums
             return Enums.OfType<Enum<T>>().FirstOrDefault();
         }
 
-        private static List<EnumAsset> Enums
+        private static IEnumerable<EnumAsset> Enums
         {
             get
             {
-                if (enums == null)
+                if (!loaded)
                 {
-                    enums = typeof(EnumAsset).Assembly.GetTypes()
-                        .Where(type => typeof(EnumAsset).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters)
-                        .Select(Load)
-                        .Where(asset => asset != null)
-                        .ToList();
+                    loaded = true;
+                    foreach (Type type in typeof(EnumAsset).Assembly.GetTypes())
+                    {
+                        if (typeof(EnumAsset).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters)
+                        {
+                            Load(type);
+                        }
+                    }
                 }
-                return enums;
+                return Resources.FindObjectsOfTypeAll<EnumAsset>();
             }
         }
 
-        private static EnumAsset Load(Type type)
+        private static void Load(Type type)
         {
             try
             {
-                return Resources.Load(ResourcesFolder + type.Name, type) as EnumAsset;
+                Resources.Load(ResourcesFolder + type.Name, type);
             }
             catch (Exception exception)
             {
                 // One registry that fails to load leaves the others usable.
                 Debug.LogException(exception);
-                return null;
             }
         }
     }

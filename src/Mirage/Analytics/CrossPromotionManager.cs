@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Kongregate;
 using Pelsara.Mirage.SceneManagement;
 using UnityEngine;
-using Opencoding.CommandHandlerSystem;
 
 namespace Pelsara.Mirage.Analytics
 {

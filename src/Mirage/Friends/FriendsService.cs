@@ -153,7 +153,7 @@ namespace Pelsara.Mirage.Friends {
 			if (modeString.Contains("{0}")) {
 				modeString = string.Format(modeString, friends[challengeData.FriendUid].Name);
 			}
-			InfoPopupWindow.Show(string.Empty, modeString, new UI.Widgets.Buttons.ButtonData("generic_accept", onClick: onAccept), new UI.Widgets.Buttons.ButtonData("generic_cancel", onClick: onCancel));
+			InfoPopupWindow.Show(string.Empty, modeString, new UI.Widgets.Buttons.ButtonData("generic_accept", callback: onAccept), new UI.Widgets.Buttons.ButtonData("generic_cancel", callback: onCancel));
 		}
 
 		public void ChallengeFriend(IFriendData friend, string gameMode) {
@@ -181,7 +181,7 @@ namespace Pelsara.Mirage.Friends {
 					multiplayerService.Reference.CancelChallenge(challengeData.Token);
 				};
 				//show window
-				InfoPopupWindow.Show(string.Empty, string.Format(localization.Reference.GetString("friends_challenge_sent"), friend.Name), new UI.Widgets.Buttons.ButtonData("generic_cancel", onClick: onCancel));
+				InfoPopupWindow.Show(string.Empty, string.Format(localization.Reference.GetString("friends_challenge_sent"), friend.Name), new UI.Widgets.Buttons.ButtonData("generic_cancel", callback: onCancel));
 			});
 			multiplayerService.Reference.ChallengeFriend(friend.UserId, gameMode);
 		}

@@ -1,6 +1,5 @@
 using System;
 using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Scripts.Utilities;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Opencoding.CommandHandlerSystem;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.External;
 using Pelsara.Mirage.Analytics;

@@ -89,7 +89,7 @@ namespace UnityEngine
         {
             string text = message is Exception e ? $"{e.GetType().FullName}: {e.Message}" : message?.ToString() ?? "Null";
             string stack = message is Exception ex ? ex.ToString() : "";
-            Console.WriteLine($"[{type}] {(type == LogType.Exception ? stack : text)}");
+            Console.WriteLine($"[{type}] {(stack != "" ? stack : text)}");
             Application.Report(text, stack, type);
         }
     }

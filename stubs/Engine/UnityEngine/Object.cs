@@ -59,7 +59,7 @@ namespace UnityEngine
 
         internal virtual void DestroyNow() => isDestroyed = true;
 
-        private static bool IsAsset(GameObject go)
+        internal static bool IsAsset(GameObject go)
         {
             for (Transform t = go.transform; t is not null; t = t.parent)
                 if (t.gameObject.isAsset) return true;
@@ -144,13 +144,10 @@ namespace UnityEngine
                     ((Component)pair.Value).CopyEngineState(c);
                 }
             Transform t = root.transform;
-            if (position.HasValue) { t.localPosition = position.Value; t.localRotation = rotation.Value; }
             if (parent != null) t.SetParent(parent, worldSpace || position.HasValue);
-            else t.SetParent(null, false);
             if (position.HasValue) { t.position = position.Value; t.rotation = rotation.Value; }
             foreach (Object o in map.Values)
                 if (o is Component c && !c.placeholdersFilled) Placeholders.Fill(c);
-            root.building = false;
             foreach (Object o in map.Values)
                 if (o is GameObject g) g.building = false;
             Lifecycle.Refresh(root);
@@ -207,7 +204,7 @@ namespace UnityEngine
     }
 
     /// <summary>Blank placeholders (for fields the game's scripts declare): an unfilled serialized Component/GameObject field gets a child named after the field carrying that
-    /// component (a field named *prefab* gets a prefab-like object outside the scene); an unfilled engine asset field (Sprite, Material,
+    /// component (a field named *prefab* gets a prefab-like object outside the scene, filled in its copies); an unfilled engine asset field (Sprite, Material,
     /// AudioMixer, AnimationClip, ...) gets a blank asset. Serialized strings, lists and serializable classes get empty values, as the engine's deserializer gives.</summary>
     public static class Placeholders
     {
@@ -217,8 +214,10 @@ namespace UnityEngine
 
         internal static void Fill(Component owner)
         {
-            owner.placeholdersFilled = true;
             AssetJson.FillDefaults(owner);
+            // A prefab-like object is filled in its copies, when Instantiate makes them.
+            if (Object.IsAsset(owner.gameObject)) return;
+            owner.placeholdersFilled = true;
             foreach (FieldInfo f in SerializedFields.Of(owner.GetType()))
             {
                 Type ft = f.FieldType;
@@ -230,8 +229,8 @@ namespace UnityEngine
                     if (engineType) f.SetValue(owner, Blank(ft, f.Name));
                     continue;
                 }
-                if (depth >= MaxDepth || (isComponent && !engineType && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)) continue;
                 bool asset = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+                if ((depth >= MaxDepth && !asset) || (isComponent && !engineType && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)) continue;
                 depth++;
                 try
                 {

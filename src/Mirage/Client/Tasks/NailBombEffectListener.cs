@@ -89,7 +89,7 @@ namespace Pelsara.Mirage.Client.Tasks
             // Randomize speed
             duration *= Random.Range(0.67f, 1.5f);
 
-            this.FireBolt(boltStartPosition, endPosition, visuals, 0.5f, duration: duration, drag: 2f, collisionDelay: 0.5f);
+            this.FireBolt(boltStartPosition, endPosition, visuals, 0.5f, duration: duration);
 
             yield return new WaitForSeconds(duration);
 

@@ -11,7 +11,7 @@ namespace Pelsara.Mirage.UI.Visualizers
 {
 	/// <summary>
 	/// Button for one campaign stage: its name, whether it is completed, and the reward it gives.
-	/// Only available and completed stages can be clicked.
+	/// Locked stages cannot be clicked.
 	/// </summary>
 	public class CampaignButtonVisualizer : DataVisualizer<CampaignStage>
 	{
@@ -51,7 +51,7 @@ namespace Pelsara.Mirage.UI.Visualizers
 		{
 			stageName.text = localization.Reference.GetString("campaign-" + Item.Id);
 			completedIndicator.SetActive(Item.Progress == Progress.Completed);
-			button.interactable = Item.Progress == Progress.Available || Item.Progress == Progress.Completed;
+			button.interactable = Item.Progress != Progress.Locked;
 
 			rewardVisualizer.Reset();
 			rewardVisualizer.Initialize(Item.Reward);

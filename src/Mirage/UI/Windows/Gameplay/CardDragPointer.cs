@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Opencoding.CommandHandlerSystem;
 using Pelsara.Framework.Audio;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;

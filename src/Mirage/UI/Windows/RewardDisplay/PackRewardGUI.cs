@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using Opencoding.CommandHandlerSystem;
-using Opencoding.Commands;
 using Pelsara.Framework.Animations;
 using Pelsara.Framework.Audio;
 using Pelsara.Framework.Core.ServiceLocator;

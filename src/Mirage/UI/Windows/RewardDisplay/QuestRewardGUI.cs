@@ -10,8 +10,6 @@ using Pelsara.Mirage.UI.Visualizers;
 using Promises;
 using UnityEngine;
 using UnityEngine.UI;
-using Opencoding.CommandHandlerSystem;
-using Opencoding.Commands;
 using System.Collections.Generic;
 
 namespace Pelsara.Mirage.UI.Windows.RewardDisplay
