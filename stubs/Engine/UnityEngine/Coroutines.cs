@@ -94,13 +94,13 @@ namespace UnityEngine
 
         internal bool Runs(IEnumerator r) => ReferenceEquals(routine, r);
 
-        /// <summary>Ends the coroutine; the coroutines that yielded it resume at once.</summary>
-        internal void Stop()
+        /// <summary>Ends the coroutine; when it ran to its end, the coroutines that yielded it resume at once.</summary>
+        internal void Stop(bool finished = false)
         {
             if (done) return;
             done = true;
             owner.coroutines.Remove(this);
-            if (waiters == null) return;
+            if (!finished || waiters == null) return;
             foreach (Coroutine w in waiters)
                 if (!w.done && w.waitingOn == this) w.Step();
         }
@@ -113,7 +113,7 @@ namespace UnityEngine
                 bool more;
                 try { more = owner && routine.MoveNext(); }
                 catch (Exception e) { Debug.LogException(e); more = false; }
-                if (!more || done) { Stop(); return; }
+                if (!more || done) { Stop(finished: owner); return; }
                 object y = routine.Current;
                 if (y is IEnumerator nested && !(y is CustomYieldInstruction))
                 {

@@ -205,7 +205,7 @@ namespace UnityEngine
 
     /// <summary>Blank placeholders (for fields the game's scripts declare): an unfilled serialized Component/GameObject field gets a child named after the field carrying that
     /// component (a field named *prefab* gets a prefab-like object outside the scene, filled in its copies); an unfilled engine asset field (Sprite, Material,
-    /// AudioMixer, AnimationClip, ...) gets a blank asset. Serialized strings, lists and serializable classes get empty values, as the engine's deserializer gives.</summary>
+    /// AudioMixer, AnimationClip, ...) gets a blank asset, and a ScriptableObject field the data asset named after its type (else a blank one). Serialized strings, lists and serializable classes get empty values, as the engine's deserializer gives.</summary>
     public static class Placeholders
     {
         /// <summary>How many levels of placeholders below an object added by code (0 turns them off).</summary>
@@ -221,9 +221,14 @@ namespace UnityEngine
             foreach (FieldInfo f in SerializedFields.Of(owner.GetType()))
             {
                 Type ft = f.FieldType;
-                if (f.DeclaringType.Assembly == typeof(Object).Assembly || !typeof(Object).IsAssignableFrom(ft) || ft.IsAbstract || ft.ContainsGenericParameters || typeof(ScriptableObject).IsAssignableFrom(ft)) continue;
+                if (f.DeclaringType.Assembly == typeof(Object).Assembly || !typeof(Object).IsAssignableFrom(ft) || ft.IsAbstract || ft.ContainsGenericParameters) continue;
                 if (f.GetValue(owner) is Object existing && existing) continue;
                 bool isComponent = typeof(Component).IsAssignableFrom(ft), engineType = ft.Assembly == typeof(Object).Assembly;
+                if (typeof(ScriptableObject).IsAssignableFrom(ft))
+                {
+                    f.SetValue(owner, Resources.AssetOfType(ft));
+                    continue;
+                }
                 if (ft != typeof(GameObject) && !isComponent)
                 {
                     if (engineType) f.SetValue(owner, Blank(ft, f.Name));

@@ -53,12 +53,13 @@ namespace UnityEngine
     {
         private static string folder;
         private static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
+        private static readonly Dictionary<Type, Object> byType = new Dictionary<Type, Object>();
 
         /// <summary>The Resources folder; default: the nearest folder named Resources walking up from the current directory, then from the program's folder.</summary>
         public static string Folder
         {
             get => folder ??= FindFolder(Directory.GetCurrentDirectory()) ?? FindFolder(AppContext.BaseDirectory) ?? Path.Combine(Directory.GetCurrentDirectory(), "Resources");
-            set { folder = value; loaded.Clear(); }
+            set { folder = value; loaded.Clear(); byType.Clear(); }
         }
 
         private static string FindFolder(string start)
@@ -81,6 +82,18 @@ namespace UnityEngine
             return asset;
         }
 
+        /// <summary>For an unfilled field: the data asset named after the type anywhere under the folder, else one blank instance per type.</summary>
+        internal static Object AssetOfType(Type type)
+        {
+            if (byType.TryGetValue(type, out Object cached) && cached) return cached;
+            string file = Files("", true).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == type.Name && f.EndsWith(".json"));
+            Object asset = file != null ? Load(AssetPath(file), type) : ScriptableObject.CreateInstance(type);
+            if (file == null) asset.name = type.Name;
+            return byType[type] = asset;
+        }
+
+        private static string AssetPath(string file) => Path.ChangeExtension(Path.GetRelativePath(Folder, file), null).Replace('\\', '/');
+
         private static Object Read(string path, Type type)
         {
             string file = Files(Path.GetDirectoryName(path) ?? "", false).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(path));
@@ -89,7 +102,12 @@ namespace UnityEngine
             if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
                 if (file == null) { Debug.LogWarning($"Resources: no data file for {type.Name} '{path}' in {Folder}"); return null; }
-                return AssetJson.ReadAsset(type, File.ReadAllText(file));
+                try { return AssetJson.ReadAsset(type, File.ReadAllText(file), Path.GetFileName(path)); }
+                catch (Exception e) when (e is JsonException || e is FormatException || e is InvalidOperationException || e is ArgumentException)
+                {
+                    Debug.LogError($"Resources: cannot read {file}: {e.Message}");
+                    return null;
+                }
             }
             if (type == typeof(Object) || type == typeof(GameObject)) return new GameObject(Path.GetFileName(path), true, false) { isAsset = true };
             if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
@@ -107,7 +125,7 @@ namespace UnityEngine
 
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
         public static Object[] LoadAll(string path, Type type) =>
-            Files(path, true).Select(f => Path.ChangeExtension(Path.GetRelativePath(Folder, f), null).Replace('\\', '/'))
+            Files(path, true).Select(AssetPath)
                 .Distinct().Select(p => Load(p, type)).Where(o => o).ToArray();
 
         public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.Find(typeof(T), true, true).Concat(loaded.Values.Where(o => o && o is T)).Cast<T>().Distinct().ToArray();
@@ -118,9 +136,10 @@ namespace UnityEngine
     /// <summary>Reads JSON objects (keys = serialized field names) into serialized fields, and writes them back.</summary>
     internal static class AssetJson
     {
-        public static Object ReadAsset(Type type, string json)
+        public static Object ReadAsset(Type type, string json, string name = "")
         {
             var asset = (ScriptableObject)SerializedFields.NewInstance(type);
+            asset.name = name;
             using (JsonDocument doc = JsonDocument.Parse(json, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
                 Populate(asset, doc.RootElement, 0);
             FillDefaults(asset);
