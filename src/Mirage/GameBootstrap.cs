@@ -7,6 +7,7 @@ using Pelsara.Framework.TweakPanel;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Ads.RewardVideo;
 using Pelsara.Mirage.Audio;
+using Pelsara.Mirage.Camera;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.GameActivities;
 using Pelsara.Mirage.Graphics.AbilityGraphics;
@@ -20,6 +21,7 @@ using Pelsara.Mirage.UI.Windows;
 using Pelsara.Obbetro;
 using Pelsara.Pangaea.Client;
 using Pelsara.Pangaea.Client.Remote;
+using Pelsara.SafeAreaPlugin;
 using UnityEngine;
 
 namespace Pelsara.Mirage
@@ -33,7 +35,7 @@ namespace Pelsara.Mirage
     {
         private void Awake()
         {
-            var localization = new StormboundLocalizationService();
+            var localization = Create<StormboundLocalizationService>();
             Service<StormboundLocalizationService>.Register(localization);
             Service<ILocalizationService>.Register(localization);
             var remote = new RemoteService(PangaeaSettings.ResourceLoadSettings());
@@ -53,9 +55,13 @@ namespace Pelsara.Mirage
             Service<IGameActivitiesProvider>.Register(new EditorGameActivitiesProvider());
             Service<IRewardedVideoManager>.Register(new RewardedVideoManager());
             Service<IGameService>.Register(new RemoteGameService());
+            Service<IGrid>.Register(new SquareGrid { Scale = Vector3.one });
+            Service<BackgroundController>.Register(Create<BackgroundController>());
             Create<AbilityEffectsService>();
             Create<GameSceneActivationCheck>();
-            CreateWindows(Create<MirageWindowsManager>().transform);
+            MirageWindowsManager windows = Create<MirageWindowsManager>();
+            windows.gameObject.AddComponent<Canvas>();
+            CreateWindows(windows.transform);
         }
 
         private void Start()
@@ -67,7 +73,14 @@ namespace Pelsara.Mirage
         {
             var owner = new GameObject(typeof(T).Name);
             owner.transform.SetParent(transform);
-            return owner.AddComponent<T>();
+            T component = owner.AddComponent<T>();
+            // The scene's serialized values of the object, where the game ships them.
+            TextAsset values = UnityEngine.Resources.Load<TextAsset>("Scene/" + typeof(T).Name);
+            if (values != null)
+            {
+                JsonUtility.FromJsonOverwrite(values.text, component);
+            }
+            return component;
         }
 
         /// <summary>
@@ -82,6 +95,10 @@ namespace Pelsara.Mirage
                 Type type = windowTypes.FirstOrDefault(t => t.Name == id.name || t.Name == id.name + "Window") ?? typeof(Window);
                 var owner = new GameObject(id.name);
                 owner.transform.SetParent(manager);
+                if (type == typeof(CampaignStageWindow))
+                {
+                    owner.AddComponent<SetToSafeArea>();
+                }
                 ((Window)owner.AddComponent(type)).Setup(id, LayerOf(id.name));
             }
         }

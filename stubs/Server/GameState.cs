@@ -160,7 +160,7 @@ namespace MirageServer
             return ranks.Where(r => I(r, "minTrophy") <= trophies).Select(r => I(r, "rank")).DefaultIfEmpty(ranks.Max(r => I(r, "rank"))).Min();
         }
 
-        public int BaseHp(User u) => J.I(Seed["levels"][Math.Min(u.Level, Seed["levels"].AsArray().Count) - 1], "baseHp");
+        public int BaseHp(User u) => J.I(Seed["levels"][Math.Min(u.Level, Seed["levels"].AsArray().Count - 1)], "baseHp");
         public JsonArray LevelArray(User u) => new JsonArray(u.Level, u.Xp, BaseHp(u));
 
         public JsonObject Timers()
@@ -278,7 +278,8 @@ namespace MirageServer
         {
             var levels = g.Seed["levels"].AsArray();
             u.Xp += amount;
-            while (u.Level < levels.Count && u.Xp >= J.I(levels[u.Level - 1], "expRequired")) u.Xp -= J.I(levels[u.Level++ - 1], "expRequired");
+            // levels[0] is empty: the client counts levels from 1.
+            while (u.Level < levels.Count - 1 && u.Xp >= J.I(levels[u.Level], "expRequired")) u.Xp -= J.I(levels[u.Level++], "expRequired");
             return this;
         }
 

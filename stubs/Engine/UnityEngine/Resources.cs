@@ -138,10 +138,16 @@ namespace UnityEngine
     {
         public static Object ReadAsset(Type type, string json, string name = "")
         {
-            var asset = (ScriptableObject)SerializedFields.NewInstance(type);
-            asset.name = name;
+            ScriptableObject asset;
             using (JsonDocument doc = JsonDocument.Parse(json, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
+            {
+                // Like an asset's script reference: "script" names the concrete class of an abstract field type.
+                if (doc.RootElement.TryGetProperty("script", out JsonElement script))
+                    type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).First(t => t.Name == script.GetString() && type.IsAssignableFrom(t));
+                asset = (ScriptableObject)SerializedFields.NewInstance(type);
+                asset.name = name;
                 Populate(asset, doc.RootElement, 0);
+            }
             FillDefaults(asset);
             asset.Created();
             return asset;

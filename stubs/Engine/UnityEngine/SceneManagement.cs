@@ -101,7 +101,8 @@ namespace UnityEngine
 {
     public static class RenderSettings
     {
-        public static Material skybox { get; set; }
+        /// <summary>The scene's skybox: a blank material until the game sets one.</summary>
+        public static Material skybox { get; set; } = new Material(Shader.Find("Skybox/Procedural"));
         public static Color ambientLight { get; set; } = Color.gray;
         public static bool fog { get; set; }
         public static Color fogColor { get; set; } = Color.gray;

@@ -6,9 +6,5 @@ namespace Pelsara.Mirage.Ads.RewardVideo
     public enum RewardedVideoAdPlacement
     {
         Default,
-        GoldReward,
-        PackReward,
-        RankedWinReward,
-        QuestCancel,
     }
 }
