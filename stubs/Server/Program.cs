@@ -22,7 +22,8 @@ namespace MirageServer
             while (true)
             {
                 var context = await listener.GetContextAsync();
-                _ = Task.Run(() => context.Request.IsWebSocketRequest ? Socket.Run(context, state) : Http.Handle(context, state));
+                _ = Task.Run(() => context.Request.IsWebSocketRequest ? Socket.Run(context, state) : Http.Handle(context, state))
+                    .ContinueWith(t => Log($"{context.Request.Url.AbsolutePath} failed: {t.Exception?.InnerException?.Message}"), TaskContinuationOptions.OnlyOnFaulted);
             }
         }
 
