@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Pelsara.Framework.Audio;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
@@ -10,6 +12,7 @@ using Pelsara.Mirage.Audio;
 using Pelsara.Mirage.Camera;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.GameActivities;
+using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Graphics.AbilityGraphics;
 using Pelsara.Mirage.IAP;
 using Pelsara.Mirage.Multiplayer.Ranking;
@@ -58,10 +61,12 @@ namespace Pelsara.Mirage
             Service<IGrid>.Register(new SquareGrid { Scale = Vector3.one });
             Service<BackgroundController>.Register(Create<BackgroundController>());
             Create<AbilityEffectsService>();
+            Create<VisualsManager>();
             Create<GameSceneActivationCheck>();
             MirageWindowsManager windows = Create<MirageWindowsManager>();
             windows.gameObject.AddComponent<Canvas>();
             CreateWindows(windows.transform);
+            FillContent();
         }
 
         private void Start()
@@ -73,14 +78,7 @@ namespace Pelsara.Mirage
         {
             var owner = new GameObject(typeof(T).Name);
             owner.transform.SetParent(transform);
-            T component = owner.AddComponent<T>();
-            // The scene's serialized values of the object, where the game ships them.
-            TextAsset values = UnityEngine.Resources.Load<TextAsset>("Scene/" + typeof(T).Name);
-            if (values != null)
-            {
-                JsonUtility.FromJsonOverwrite(values.text, component);
-            }
-            return component;
+            return owner.AddComponent<T>();
         }
 
         /// <summary>
@@ -101,6 +99,150 @@ namespace Pelsara.Mirage
                 }
                 ((Window)owner.AddComponent(type)).Setup(id, LayerOf(id.name));
             }
+        }
+
+        /// <summary>
+        /// Scene content that placeholders cannot give, from Resources/Scene/Content.json: per
+        /// "Owner.field" (Owner: a class, or a window's name), its items: strings, asset paths (loaded as the class the file is named
+        /// after), or the classes of the objects it references ("Owner." alone: children only; a
+        /// Resources path: the classes the prefab there carries). A prefab field gets blank prefabs
+        /// carrying them; another field gets children of the owner (inactive unless "active"),
+        /// which take the owner's references of the same name. An array gets one element per item.
+        /// </summary>
+        private void FillContent()
+        {
+            ContentEntry[] entries = JsonUtility.FromJson<SceneContent>(UnityEngine.Resources.Load<TextAsset>("Scene/Content").text).entries;
+            foreach (ContentEntry prefab in entries.Where(e => e.field.Contains("/")))
+            {
+                Carry(UnityEngine.Resources.Load<GameObject>(prefab.field), prefab.items);
+            }
+            var done = new HashSet<Component>();
+            Component[] owners;
+            while ((owners = GetComponentsInChildren<Component>(true).Where(done.Add).ToArray()).Length > 0)
+            {
+                foreach (Component owner in owners)
+                {
+                    // The scene's serialized values of the object, where the game ships them: Scene/<its class or a base class>.
+                    for (Type type = owner.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
+                    {
+                        SetValues(owner, "Scene/" + type.Name);
+                    }
+                    // A window goes by its WindowID's name, as plain windows share one class.
+                    string key = owner is Window ? owner.name : owner.GetType().Name;
+                    FillContent(owner, key, entries.Where(e => e.field.StartsWith(key + ".")));
+                }
+            }
+        }
+
+        private static void FillContent(Component owner, string key, IEnumerable<ContentEntry> entries)
+        {
+            foreach (ContentEntry entry in entries)
+            {
+                FieldInfo field = FieldOf(owner.GetType(), entry.field.Substring(key.Length + 1));
+                Type type = field == null ? typeof(Component) : field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
+                Array made = Array.CreateInstance(type, entry.items.Length);
+                for (int i = 0; i < made.Length; i++)
+                {
+                    string item = entry.items[i];
+                    made.SetValue(type == typeof(string) ? item : typeof(ScriptableObject).IsAssignableFrom(type) ? UnityEngine.Resources.Load(item, TypeNamed(item.Split('/').Last())) : Make(owner, item, type, field != null && field.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0, entry.active), i);
+                }
+                if (field != null)
+                {
+                    Replace(owner, field, field.FieldType.IsArray ? made : made.GetValue(0));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The object of an item "Name=Class+Class" (the name defaults to the first class).
+        /// </summary>
+        private static object Make(Component owner, string item, Type fieldType, bool prefab, bool active)
+        {
+            string[] names = item.Split('=').Last().Split('+');
+            string name = item.Split('=')[0].Split('+')[0];
+            GameObject made = prefab ? UnityEngine.Resources.Load<GameObject>("Prefabs/" + name) : owner.transform.Find(name)?.gameObject;
+            if (made == null)
+            {
+                made = new GameObject(name);
+                made.SetActive(active);
+                made.transform.SetParent(owner.transform, false);
+            }
+            Component[] components = Carry(made, names);
+            if (prefab)
+            {
+                // A prefab's own values: Scene/Prefabs/<its name>.
+                components.ToList().ForEach(component => SetValues(component, "Scene/Prefabs/" + name));
+            }
+            for (Type t = components[0].GetType(); !prefab && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (FieldInfo shared in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                {
+                    FieldInfo own = FieldOf(owner.GetType(), shared.Name);
+                    if (own != null && own.FieldType == shared.FieldType && own.GetValue(owner) is UnityEngine.Object value && value)
+                    {
+                        Replace(components[0], shared, value);
+                    }
+                }
+            }
+            return fieldType == typeof(GameObject) ? made : (object)components[0];
+        }
+
+        private static Component[] Carry(GameObject owner, IEnumerable<string> classNames)
+        {
+            return classNames.Select(TypeNamed).Select(type => owner.GetComponent(type) ?? owner.AddComponent(type)).ToArray();
+        }
+
+        private static void SetValues(Component component, string path)
+        {
+            TextAsset values = UnityEngine.Resources.Load<TextAsset>(path);
+            if (values != null)
+            {
+                JsonUtility.FromJsonOverwrite(values.text, component);
+            }
+        }
+
+        private static Type TypeNamed(string name)
+        {
+            return new[] { typeof(GameBootstrap).Assembly, typeof(Component).Assembly }.SelectMany(a => a.GetTypes()).First(t => t.Name == name);
+        }
+
+        /// <summary>
+        /// Sets the field, destroying the blank placeholder child it held.
+        /// </summary>
+        private static void Replace(Component owner, FieldInfo field, object value)
+        {
+            if (field.GetValue(owner) is Component placeholder && placeholder && placeholder.transform.parent == owner.transform && !ReferenceEquals(placeholder, value))
+            {
+                Destroy(placeholder.gameObject);
+            }
+            field.SetValue(owner, value);
+        }
+
+        private static FieldInfo FieldOf(Type type, string name)
+        {
+            for (; type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (field != null)
+                {
+                    return field;
+                }
+            }
+            return null;
+        }
+
+        [Serializable]
+        private class SceneContent
+        {
+            public ContentEntry[] entries = null;
+        }
+
+        [Serializable]
+        private class ContentEntry
+        {
+            public string field = null;
+            public string[] items = null;
+            public bool active = false;
         }
 
         private static WindowLayer LayerOf(string window)

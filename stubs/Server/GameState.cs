@@ -86,7 +86,10 @@ namespace MirageServer
             var localization = new JsonObject();
             foreach (var lang in Seed["texts"].AsObject())
             {
-                var csv = new StringBuilder("key," + lang.Key + "\n");
+                // The client takes the downloaded file in place of its bundled one: start from the bundled texts.
+                var bundled = new[] { System.IO.Directory.GetCurrentDirectory(), AppContext.BaseDirectory }.SelectMany(d => Parents(d))
+                    .Select(d => System.IO.Path.Combine(d, "Resources", "Localization", lang.Key + ".csv")).FirstOrDefault(System.IO.File.Exists);
+                var csv = new StringBuilder(bundled != null ? System.IO.File.ReadAllText(bundled).TrimEnd() + "\n" : "KEY," + lang.Key + "\n");
                 foreach (var kv in texts.Concat(lang.Value.AsObject().Select(p => KeyValuePair.Create(p.Key, p.Value.ToString()))))
                     csv.Append(kv.Key.ToUpperInvariant()).Append(",\"").Append(kv.Value.Replace("\"", "\"\"")).Append("\"\n");
                 Csv[lang.Key] = csv.ToString();
@@ -94,6 +97,11 @@ namespace MirageServer
             }
             Config["localization"] = localization;
             ConfigHash = J.Md5(Config.ToJsonString());
+        }
+
+        static IEnumerable<string> Parents(string dir)
+        {
+            for (var d = new System.IO.DirectoryInfo(dir); d != null; d = d.Parent) yield return d.FullName;
         }
 
         static int I(JsonNode n, string k) => J.I(n, k);

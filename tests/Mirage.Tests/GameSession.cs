@@ -2,13 +2,23 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text;
+using System.Text.Json;
 using System.Threading;
 using Obbetro;
+using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage;
+using Pelsara.Mirage.Client;
+using Pelsara.Mirage.Client.Data;
+using Pelsara.Mirage.Multiplayer;
+using Pelsara.Mirage.StateMachine.Game;
+using Pelsara.Mirage.UI.Windows.RewardDisplay;
 using Pelsara.Pangaea.Client;
+using Promises;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -21,7 +31,41 @@ namespace Mirage.Tests
     /// </summary>
     public static class GameSession
     {
+        private const string Windows = "Bootstrap/MirageWindowsManager/";
         private static bool started;
+        private static int port;
+        private static Login login;
+        private static bool matchLoaded;
+
+        /// <summary>What each step of the first guest login reached.</summary>
+        public sealed class Login
+        {
+            public bool SignedIn, GuestChosen, Confirmed, InMatch, SplashClosed;
+            public bool Succeeded => SignedIn && GuestChosen && Confirmed && InMatch && SplashClosed;
+        }
+
+        /// <summary>Logs a new guest in once (it ends in the tutorial match); later calls return the same record.</summary>
+        public static Login LoggedIn()
+        {
+            if (login != null)
+            {
+                return login;
+            }
+            Start();
+            IGameService game = Service<IGameService>.Instance;
+            // A load that lands after its match was left (a forfeit right at the start) does not count.
+            game.OnGameInitializedEvent += () => matchLoaded = false;
+            game.OnGameTerminatedEvent += () => matchLoaded = false;
+            game.OnGameLoadedEvent += () => matchLoaded = Service<GameStateMachine>.Instance.CurrentState is GameplayState;
+            login = new Login();
+            // The sign-in panel waits for a choice once the backend has signed the device in.
+            login.SignedIn = RunUntil(() => Service<IPangaeaClient>.Instance.User != null);
+            login.GuestChosen = login.SignedIn && RunUntil(() => Click(Windows + "SplashWindow/kongServiceLogin/guestbutton"));
+            login.Confirmed = login.GuestChosen && ConfirmPopup();
+            login.InMatch = login.Confirmed && RunUntil(() => Find(Windows + "GameplayWindow") != null);
+            login.SplashClosed = Find(Windows + "SplashWindow") == null;
+            return login;
+        }
 
         public static void Start([CallerFilePath] string source = "")
         {
@@ -34,7 +78,7 @@ namespace Mirage.Tests
             EnginePlayer.ResourcesFolder = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "../../Resources"));
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             Assembly.Load("Server").GetType("MirageServer.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic)
                 .Invoke(null, new object[] { new[] { "--port", port.ToString() } });
@@ -66,6 +110,106 @@ namespace Mirage.Tests
                 Thread.Sleep(5);
             }
             return false;
+        }
+
+        /// <summary>The logged-in client; throws when the first login did not get through.</summary>
+        public static void Ready()
+        {
+            if (!LoggedIn().Succeeded)
+            {
+                throw new InvalidOperationException("The guest login did not get through.");
+            }
+        }
+
+        /// <summary>Runs frames until the promise settles and gives its state.</summary>
+        public static PromiseState Settle(IPromise promise) => Settle(() => promise.CurState);
+
+        public static PromiseState Settle<T>(IPromise<T> promise) => Settle(() => promise.CurState);
+
+        private static PromiseState Settle(Func<PromiseState> state)
+        {
+            RunUntil(() => state() != PromiseState.Pending);
+            return state();
+        }
+
+        /// <summary>Sends through the client and gives what the client's listener made of the server's reply (default on an error or time-out).</summary>
+        public static T Reply<TListener, T>(Action<MultiplayerService> send) where TListener : ServerMessageListener<T>
+        {
+            MultiplayerService service = Service<MultiplayerService>.Instance;
+            T reply = default;
+            IPromise<T> promise = service.ListenOnce<TListener, T>().Then(data => { reply = data; });
+            send(service);
+            Settle(promise);
+            return reply;
+        }
+
+        /// <summary>The match the client is playing (else a new one), once it is the local player's turn.</summary>
+        public static IGameService InMatch()
+        {
+            Ready();
+            return Service<GameStateMachine>.Instance.CurrentState is GameplayState ? LocalTurn() : NewMatch();
+        }
+
+        /// <summary>Leaves any match (forfeits it, taps through what its end shows) and waits for the menu.</summary>
+        public static void AtMenu()
+        {
+            Ready();
+            var machine = Service<GameStateMachine>.Instance;
+            if (machine.CurrentState is GameplayState)
+            {
+                Service<IGameService>.Instance.ForfeitGame();
+            }
+            // The reward display waits for a tap after each reward of the match's end.
+            if (!RunUntil(() => machine.CurrentState is MenuGameState || TapToContinue("RewardDisplayWindow")))
+            {
+                throw new InvalidOperationException("The client did not get back to the menu after a match: " + machine.CurrentState.GetType().Name);
+            }
+        }
+
+        /// <summary>Starts a ranked match from the menu through matchmaking, as the matchmaking window does.</summary>
+        public static IGameService NewMatch()
+        {
+            AtMenu();
+            Service<GameDataService>.Instance.GameType = GameType.Ranked;
+            MultiplayerService service = Service<MultiplayerService>.Instance;
+            service.ListenOnce<MatchStartListener, MatchStartData>(Service<IGameService>.Instance.StartGame);
+            service.SendStartMatchmaking();
+            return LocalTurn();
+        }
+
+        /// <summary>Waits until the match is loaded, its results have played and it is the local player's turn.</summary>
+        public static IGameService LocalTurn()
+        {
+            Ready();
+            IGameService game = Service<IGameService>.Instance;
+            if (!RunUntil(() => matchLoaded && !game.GameResultQueue.IsPlaying && game.Options != null && game.LocalPlayer != null && game.ActivePlayer == game.LocalPlayer))
+            {
+                throw new InvalidOperationException("No match came to the local player's turn.");
+            }
+            return game;
+        }
+
+        /// <summary>Taps the window's tap-to-continue areas; always false, so RunUntil keeps going.</summary>
+        private static bool TapToContinue(string window)
+        {
+            foreach (ContinueInput input in Find(Windows + window)?.GetComponentsInChildren<ContinueInput>() ?? new ContinueInput[0])
+            {
+                input.OnPointerDown(new PointerEventData(EventSystem.current));
+                input.OnPointerUp(new PointerEventData(EventSystem.current));
+            }
+            return false;
+        }
+
+        /// <summary>Clicks the first (confirm) button of the info popup once it shows.</summary>
+        public static bool ConfirmPopup() => RunUntil(() => Click(Windows + "InfoPopupWindow/infoPopup/prefab(Clone)/button1/prefab(Clone)/button"));
+
+        /// <summary>Signs a second new user in at the backend, as another device would; gives its uid.</summary>
+        public static string NewUser()
+        {
+            using var http = new HttpClient();
+            string body = "{\"userId\":\"\",\"password\":\"\",\"service\":{\"serviceId\":\"guest\",\"serviceUserId\":\"\",\"ServiceAccessToken\":\"\"}}";
+            HttpResponseMessage response = http.PostAsync($"http://127.0.0.1:{port}/auth/login", new StringContent(body, Encoding.UTF8, "application/json")).Result;
+            return JsonDocument.Parse(response.Content.ReadAsStringAsync().Result).RootElement.GetProperty("uid").GetString();
         }
 
         public static GameObject Find(string path) =>

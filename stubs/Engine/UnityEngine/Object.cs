@@ -221,6 +221,9 @@ namespace UnityEngine
             foreach (FieldInfo f in SerializedFields.Of(owner.GetType()))
             {
                 Type ft = f.FieldType;
+                // An abstract engine component (e.g. a layout group) gets a concrete engine kind of it.
+                if (ft.IsAbstract && ft.Assembly == typeof(Object).Assembly && typeof(Component).IsAssignableFrom(ft))
+                    ft = ft.Assembly.GetTypes().FirstOrDefault(t => !t.IsAbstract && ft.IsAssignableFrom(t)) ?? ft;
                 if (f.DeclaringType.Assembly == typeof(Object).Assembly || !typeof(Object).IsAssignableFrom(ft) || ft.IsAbstract || ft.ContainsGenericParameters) continue;
                 if (f.GetValue(owner) is Object existing && existing) continue;
                 bool isComponent = typeof(Component).IsAssignableFrom(ft), engineType = ft.Assembly == typeof(Object).Assembly;
@@ -234,7 +237,8 @@ namespace UnityEngine
                     if (engineType) f.SetValue(owner, Blank(ft, f.Name));
                     continue;
                 }
-                bool asset = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+                // A field named for a prefab holds an asset, but a sub-prefab component lives in the scene.
+                bool asset = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 && !ft.Name.EndsWith("SubPrefab", StringComparison.Ordinal);
                 if ((depth >= MaxDepth && !asset) || (isComponent && !engineType && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)) continue;
                 depth++;
                 try

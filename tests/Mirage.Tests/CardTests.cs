@@ -1,0 +1,49 @@
+using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Mirage.Client;
+using Pelsara.Mirage.Multiplayer;
+using Pelsara.Mirage.Multiplayer.Socket.Messages;
+using Pelsara.Mirage.Resources;
+using Promises;
+using Xunit;
+
+namespace Mirage.Tests
+{
+    /// <summary>Unlocking and fusing cards through the client's multiplayer service, as the collection screens do.</summary>
+    public class CardTests
+    {
+        private static ICardCollectionManager Collection => Service<ICardCollectionManager>.Instance;
+        private static IResourceService Resources => Service<IResourceService>.Instance;
+
+        [Fact]
+        public void UnlockedCardJoinsTheCollectionForItsWildcards()
+        {
+            GameSession.Ready();
+            // A legendary needs 50 wildcards; the cheat the client offers tops them up.
+            GameSession.Reply<ReceiveResourcesListener, UserDataUpdate>(service => service.SendCheatMessage(new MessageSendGetResources("wildcard", 50)));
+            int wildcards = Resources.GetAmount("wildcard");
+            Assert.False(Collection.Contains("h101"));
+
+            UserDataUpdate update = GameSession.Reply<CardUnlockedListener, UserDataUpdate>(service => service.SendUnlockCard("h101"));
+
+            Assert.NotNull(update);
+            Assert.True(Collection.Contains("h101"));
+            Assert.Equal(wildcards - 50, Resources.GetAmount("wildcard"));
+        }
+
+        [Fact]
+        public void FusedCardGoesUpALevelForItsGold()
+        {
+            GameSession.Ready();
+            // The Archer starts at level 1 with the 2 copies that level needs; the fusion costs 20 gold.
+            int gold = Resources.GetAmount("soft");
+            IPromise fused = Service<MultiplayerService>.Instance.ListenOnce<CardFusedListener>();
+
+            Service<MultiplayerService>.Instance.SendFuseCard("u002");
+
+            Assert.Equal(PromiseState.Resolved, GameSession.Settle(fused));
+            Assert.Equal(2, Collection.GetCard("u002").Level);
+            Assert.Equal(0, Collection.GetCard("u002").CurrentExperience);
+            Assert.Equal(gold - 20, Resources.GetAmount("soft"));
+        }
+    }
+}

@@ -1,0 +1,75 @@
+using System.Linq;
+using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Mirage.Client;
+using Pelsara.Mirage.Configs.Cards;
+using Pelsara.Mirage.Configs.Decks;
+using Pelsara.Mirage.Multiplayer;
+using Xunit;
+
+namespace Mirage.Tests
+{
+    /// <summary>The deck editor's saves and removals through the client's deck manager.</summary>
+    public class DeckTests
+    {
+        private static IDeckManager Decks => Service<IDeckManager>.Instance;
+
+        /// <summary>The decks the server keeps, as the client reads them from a fresh startup reply.</summary>
+        private static DeckTemplate ServerDeck(string deckId) =>
+            GameSession.Reply<StartupDataListener, ServerStartupData>(service => service.RequestStartupData()).UserDecks.FirstOrDefault(d => d.DeckId == deckId);
+
+        private static string Create(string name)
+        {
+            var deck = new DeckTemplate { Name = name, Kingdom = Kingdom.Swarm };
+            foreach (string card in new[] { "u001", "u002", "u003", "u004", "s001", "s002", "b001", "h001", "u201", "u202", "s201", "b201" })
+            {
+                deck.AddCard(card);
+            }
+            string created = null;
+            Decks.SaveDeck(deck, id => created = id);
+            GameSession.RunUntil(() => created != null);
+            return created;
+        }
+
+        [Fact]
+        public void NewDeckIsKeptUnderTheIdTheServerGives()
+        {
+            GameSession.Ready();
+            int before = Decks.DeckAmount;
+
+            string id = Create("Rats");
+
+            Assert.NotNull(id);
+            Assert.Equal("Rats", Decks.GetDeck(id).Name);
+            Assert.Equal(before + 1, Decks.DeckAmount);
+            Assert.Equal(12, ServerDeck(id).Count);
+        }
+
+        [Fact]
+        public void ChangedDeckIsSavedOnTheServer()
+        {
+            GameSession.Ready();
+            DeckTemplate deck = Decks.GetDeck(Create("Toads"));
+            deck.Name = "Marsh";
+            deck.RemoveCard("b201");
+
+            Decks.SaveDeck(deck);
+
+            DeckTemplate saved = ServerDeck(deck.DeckId);
+            Assert.Equal("Marsh", saved.Name);
+            Assert.Equal(11, saved.Count);
+            Assert.DoesNotContain("b201", saved.CardIds);
+        }
+
+        [Fact]
+        public void RemovedDeckIsGoneFromClientAndServer()
+        {
+            GameSession.Ready();
+            DeckTemplate deck = Decks.GetDeck(Create("Doomed"));
+
+            Decks.RemoveDeck(deck);
+
+            Assert.Null(Decks.GetDeck(deck.DeckId));
+            Assert.Null(ServerDeck(deck.DeckId));
+        }
+    }
+}

@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Mirage.Campaign;
+using Pelsara.Mirage.Client;
+using Pelsara.Mirage.Client.Cards;
+using Pelsara.Mirage.Client.Data;
+using Pelsara.Mirage.Client.Results;
+using Pelsara.Mirage.Multiplayer;
+using Pelsara.Mirage.Multiplayer.Socket.Messages;
+using Pelsara.Mirage.StateMachine.Game;
+using Promises;
+using Xunit;
+
+namespace Mirage.Tests
+{
+    /// <summary>Matchmaking and matches against the server's bot, through the client's game service.</summary>
+    public class MatchTests
+    {
+        private static MultiplayerService Multiplayer => Service<MultiplayerService>.Instance;
+
+        /// <summary>Sends through the client and gives the match's end as the client reads it, once the client has left the match.</summary>
+        private static MatchEndData End(Action send)
+        {
+            MatchEndData result = null;
+            IPromise<MatchEndData> end = Multiplayer.ListenOnce<MatchRewardListener, MatchEndData>().Then(data => { result = data; });
+            send();
+            Assert.Equal(PromiseState.Resolved, GameSession.Settle(end));
+            Assert.True(GameSession.RunUntil(() => Service<GameStateMachine>.Instance.CurrentState is GameOverGameState));
+            return result;
+        }
+
+        [Fact]
+        public void CancelledMatchmakingStartsNoMatch()
+        {
+            GameSession.Ready();
+            Service<GameDataService>.Instance.GameType = GameType.Ranked;
+            Action stopWaiting;
+            IPromise<MatchStartData> start = Multiplayer.ListenOnce<MatchStartListener, MatchStartData>(out stopWaiting);
+
+            Assert.True(GameSession.Reply<ReceiveMatchmakingStartedListener, bool>(service => service.SendStartMatchmaking()));
+            Assert.True(GameSession.Reply<ReceiveMatchmakingCancelledListener, bool>(service => service.SendCancelMatchmaking()));
+
+            // The server's search takes a second; nothing may start after the cancel.
+            GameSession.RunUntil(() => start.CurState != PromiseState.Pending, 2f);
+            stopWaiting();
+            Assert.Equal(PromiseState.Pending, start.CurState);
+        }
+
+        [Fact]
+        public void PlayedCardLeavesTheHandTheTurnComesBackAndForfeitLoses()
+        {
+            IGameService game = GameSession.InMatch();
+            Player player = game.LocalPlayer;
+            Card card = player.Hand.First(c => game.Options.CanPlayCard(c));
+            int mana = player.CurrentMana;
+
+            Assert.Equal(PromiseState.Resolved, GameSession.Settle(game.PlayCard(card, game.Options.GetPlayOptions(card).Targets.FirstOrDefault())));
+            // The results of the play go through the game's result queue, frame by frame.
+            Assert.True(GameSession.RunUntil(() => !player.Hand.Contains(card)));
+            Assert.Equal(mana - card.ManaCost, player.CurrentMana);
+
+            var turns = new List<Player>();
+            game.GameResultQueue.AddResultListener<TurnStarted>(result => turns.Add(result.Player));
+            Assert.Equal(PromiseState.Resolved, GameSession.Settle(game.EndTurn()));
+            Assert.True(GameSession.RunUntil(() => turns.Count == 2));
+            Assert.Equal(new[] { game.RemotePlayer, player }, turns);
+
+            Assert.False(End(() => game.ForfeitGame()).DidWin);
+        }
+
+        [Fact]
+        public void RankedWinByTheCheatBringsTrophies()
+        {
+            IGameService game = GameSession.NewMatch();
+            UserData user = Service<UserDataService>.Instance.UserData;
+            int trophies = user.TrophyCount;
+
+            Assert.True(End(() => Multiplayer.SendCheatMessage(new MessageSendWinGame(game.CurrentMatchId))).DidWin);
+            Assert.True(user.TrophyCount > trophies);
+        }
+
+        [Fact]
+        public void WonCampaignStageIsCompleted()
+        {
+            GameSession.AtMenu();
+            CampaignService campaign = Service<CampaignService>.Instance;
+            CampaignStage stage = campaign.GetStageByID("tutorial-1");
+
+            campaign.PlayStage(stage);
+            IGameService game = GameSession.LocalTurn();
+
+            Assert.True(game.IsSinglePlayer);
+            Assert.True(End(() => Multiplayer.SendCheatMessage(new MessageSendWinGame(game.CurrentMatchId))).DidWin);
+            Assert.Equal(Progress.Completed, stage.Progress);
+        }
+    }
+}

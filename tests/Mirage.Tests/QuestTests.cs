@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Mirage.Multiplayer;
+using Pelsara.Mirage.Quest;
+using Pelsara.Mirage.Resources;
+using Promises;
+using Xunit;
+
+namespace Mirage.Tests
+{
+    /// <summary>What the quest window offers, through the client's quest service.</summary>
+    public class QuestTests
+    {
+        private static QuestService Quests => Service<QuestService>.Instance;
+
+        /// <summary>Makes the request and waits until the service has rebuilt its quests from the reply.</summary>
+        private static void Updated(Action request)
+        {
+            bool updated = false;
+            Action onUpdate = () => updated = true;
+            Quests.QuestDataUpdated += onUpdate;
+            request();
+            Assert.True(GameSession.RunUntil(() => updated));
+            Quests.QuestDataUpdated -= onUpdate;
+        }
+
+        /// <summary>Brings an open quest to its target with the client's cheat (QUEST_GET carries the progress) and claims it; gives its slot.</summary>
+        private static int Complete()
+        {
+            QuestData quest = Quests.GetQuests().First(q => q != null && !q.Granted);
+            int index = Quests.GetQuests().IndexOf(quest);
+            Quests.CheatQuest(quest);
+            Assert.True(GameSession.RunUntil(() => quest.Progress >= quest.Target));
+            Updated(() => Quests.CompleteQuest(quest));
+            return index;
+        }
+
+        [Fact]
+        public void CompletedQuestIsGrantedWithItsReward()
+        {
+            GameSession.Ready();
+            Dictionary<string, int> before = new[] { "soft", "hard", "wildcard" }.ToDictionary(r => r, r => Service<IResourceService>.Instance.GetAmount(r));
+
+            int index = Complete();
+
+            Assert.True(Quests.GetQuests()[index].Granted);
+            Assert.Contains(before, r => Service<IResourceService>.Instance.GetAmount(r.Key) > r.Value);
+        }
+
+        [Fact]
+        public void CancelledQuestIsReplacedAndNoMoreCanBeCancelled()
+        {
+            GameSession.Ready();
+            QuestData quest = Quests.GetQuests().FirstOrDefault(q => q != null && q.CanCancel && !q.Granted);
+            Assert.NotNull(quest);
+            int index = Quests.GetQuests().IndexOf(quest);
+
+            Updated(() => Quests.CancelQuest(quest));
+
+            Assert.NotEqual(quest.Title, Quests.GetQuests()[index].Title);
+            Assert.DoesNotContain(Quests.GetQuests(), q => q != null && q.CanCancel);
+        }
+
+        [Fact]
+        public void RefreshReplacesGrantedQuests()
+        {
+            GameSession.Ready();
+            int index = Complete();
+            string granted = Quests.GetQuests()[index].Title;
+
+            IPromise<List<QuestDataUpdate>> refresh = Quests.RefreshQuests();
+
+            Assert.Equal(PromiseState.Resolved, GameSession.Settle(refresh));
+            Assert.Equal(3, Quests.GetQuests().Count(q => q != null));
+            Assert.False(Quests.GetQuests()[index].Granted);
+            Assert.NotEqual(granted, Quests.GetQuests()[index].Title);
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using System;
+using System.Linq;
+using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Mirage.Client;
+using Pelsara.Mirage.Exceptions;
+using Pelsara.Mirage.IAP;
+using Pelsara.Mirage.Multiplayer;
+using Pelsara.Mirage.Resources;
+using Pelsara.Mirage.Shop;
+using Promises;
+using Xunit;
+
+namespace Mirage.Tests
+{
+    /// <summary>Buying what the shop window offers, through the products the client's shop service holds.</summary>
+    public class ShopTests
+    {
+        private static IShopService Shop => Service<IShopService>.Instance;
+        private static IResourceService Resources => Service<IResourceService>.Instance;
+
+        [Fact]
+        public void ShopProductSpendsItsPriceAndGivesItsReward()
+        {
+            GameSession.Ready();
+            int gems = Resources.GetAmount("hard"), gold = Resources.GetAmount("soft");
+
+            // A bag of 500 gold for 20 gems, once the player confirms the price.
+            IPromise purchase = Shop.GetProduct("gold-small").Purchase();
+            Assert.True(GameSession.ConfirmPopup());
+
+            Assert.Equal(PromiseState.Resolved, GameSession.Settle(purchase));
+            Assert.Equal(gems - 20, Resources.GetAmount("hard"));
+            Assert.Equal(gold + 500, Resources.GetAmount("soft"));
+        }
+
+        [Fact]
+        public void DailyCardOfferSpendsItsPriceAndGivesTheCard()
+        {
+            GameSession.Ready();
+            // The shop window asks for the day's offers when it opens.
+            Service<MultiplayerService>.Instance.SendUserProductsRequest();
+            Assert.True(GameSession.RunUntil(() => Shop.GetAllProducts<CardOffer>().Any(o => !o.MaxReached)));
+            CardOffer offer = Shop.GetAllProducts<CardOffer>().First(o => !o.MaxReached);
+            int amount = Resources.GetAmount(offer.Resource);
+            int copies = Service<ICardCollectionManager>.Instance.GetCard(offer.ProductId)?.CurrentExperience ?? 0;
+
+            Assert.Equal(PromiseState.Resolved, GameSession.Settle(offer.Purchase()));
+
+            Assert.Equal(amount - offer.Cost, Resources.GetAmount(offer.Resource));
+            Assert.Equal(copies + 1, Service<ICardCollectionManager>.Instance.GetCard(offer.ProductId).CurrentExperience);
+        }
+
+        [Fact]
+        public void UnpaidStorePurchaseIsRefusedAndGivesNothing()
+        {
+            GameSession.Ready();
+            int gems = Resources.GetAmount("hard");
+
+            Exception refusal = null;
+            IPromise purchase = ((StoreProduct)Shop.GetProduct("gems-small")).Purchase();
+            purchase.Catch(e => refusal = e);
+
+            // The store's payment check turns it down; nothing may arrive afterwards either.
+            Assert.Equal(PromiseState.Rejected, GameSession.Settle(purchase));
+            Assert.IsType<PurchaseFailureException>(refusal);
+            GameSession.RunUntil(() => false, 1f);
+            Assert.Equal(gems, Resources.GetAmount("hard"));
+        }
+    }
+}
