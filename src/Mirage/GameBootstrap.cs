@@ -102,12 +102,15 @@ namespace Pelsara.Mirage
         }
 
         /// <summary>
-        /// Scene content that placeholders cannot give, from Resources/Scene/Content.json: per
-        /// "Owner.field" (Owner: a class, or a window's name), its items: strings, asset paths (loaded as the class the file is named
-        /// after), or the classes of the objects it references ("Owner." alone: children only; a
-        /// Resources path: the classes the prefab there carries). A prefab field gets blank prefabs
-        /// carrying them; another field gets children of the owner (inactive unless "active"),
-        /// which take the owner's references of the same name. An array gets one element per item.
+        /// Scene content that placeholders cannot give. Each object takes the values of
+        /// Resources/Scene/&lt;its class or a base class&gt;.json; then Resources/Scene/Content.json
+        /// gives per "Owner.field" (Owner: a class, or a window's name) its items: strings, asset
+        /// paths (loaded as the class the file is named after), or the classes of the objects it
+        /// references ("Owner." alone: children only; a Resources path: the classes the prefab
+        /// there carries). A prefab field gets blank prefabs carrying them (with the values of
+        /// Scene/Prefabs/&lt;name&gt;.json); another field gets children of the owner (inactive unless
+        /// "active"), which take the owner's references of the same name. An array gets one element
+        /// per item.
         /// </summary>
         private void FillContent()
         {
@@ -122,7 +125,6 @@ namespace Pelsara.Mirage
             {
                 foreach (Component owner in owners)
                 {
-                    // The scene's serialized values of the object, where the game ships them: Scene/<its class or a base class>.
                     for (Type type = owner.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
                     {
                         SetValues(owner, "Scene/" + type.Name);

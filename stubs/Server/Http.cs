@@ -59,8 +59,16 @@ namespace MirageServer
                         status = 401;
                         return Error("wrong password");
                     }
-                    // A uid this run has not seen (the stand-in keeps state in memory only) gets a fresh account under that uid.
-                    user ??= state.Create(string.IsNullOrEmpty(uid) ? null : uid, string.IsNullOrEmpty(password) ? null : password);
+                    if (user == null && !string.IsNullOrEmpty(uid))
+                    {
+                        // A uid this run has not seen played in an earlier run (the stand-in keeps state in memory only): its
+                        // account is rebuilt from the seed under that uid, past the tutorial group it had finished.
+                        user = state.Create(uid, string.IsNullOrEmpty(password) ? null : password);
+                        string tutorial = J.S(state.Seed["campaign"]["groups"][0], "id");
+                        foreach (var stage in state.Seed["campaign"]["stages"].AsArray())
+                            user.Campaign[J.S(stage, "id")] = J.S(stage, "group") == tutorial ? 2 : user.Campaign.ContainsValue(1) ? user.Campaign[J.S(stage, "id")] : 1;
+                    }
+                    user ??= state.Create();
                     return SignIn(state, user);
                 }
                 case "auth/service":

@@ -153,7 +153,7 @@ namespace Mirage.Tests
         /// <summary>Leaves any match (forfeits it, taps through what its end shows) and waits for the menu.</summary>
         public static void AtMenu()
         {
-            Ready();
+            RewardsSeen();
             var machine = Service<GameStateMachine>.Instance;
             if (machine.CurrentState is GameplayState)
             {
@@ -187,6 +187,16 @@ namespace Mirage.Tests
                 throw new InvalidOperationException("No match came to the local player's turn.");
             }
             return game;
+        }
+
+        /// <summary>Taps through the reward display, as the player does, until it closes.</summary>
+        public static void RewardsSeen()
+        {
+            Ready();
+            if (!RunUntil(() => Find(Windows + "RewardDisplayWindow") == null || TapToContinue("RewardDisplayWindow")))
+            {
+                throw new InvalidOperationException("The reward display did not close.");
+            }
         }
 
         /// <summary>Taps the window's tap-to-continue areas; always false, so RunUntil keeps going.</summary>

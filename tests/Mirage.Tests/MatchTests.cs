@@ -20,7 +20,7 @@ namespace Mirage.Tests
     {
         private static MultiplayerService Multiplayer => Service<MultiplayerService>.Instance;
 
-        /// <summary>Sends through the client and gives the match's end as the client reads it, once the client has left the match.</summary>
+        /// <summary>Sends through the client and gives the match's end as the client reads it, once the client is back at the menu.</summary>
         private static MatchEndData End(Action send)
         {
             MatchEndData result = null;
@@ -28,6 +28,7 @@ namespace Mirage.Tests
             send();
             Assert.Equal(PromiseState.Resolved, GameSession.Settle(end));
             Assert.True(GameSession.RunUntil(() => Service<GameStateMachine>.Instance.CurrentState is GameOverGameState));
+            GameSession.AtMenu();
             return result;
         }
 
@@ -35,6 +36,8 @@ namespace Mirage.Tests
         public void CancelledMatchmakingStartsNoMatch()
         {
             GameSession.Ready();
+            // The menu's debug deep link sends a friend request whose refusal cancels pending waits: let it pass first.
+            GameSession.RunUntil(() => false, 1.5f);
             Service<GameDataService>.Instance.GameType = GameType.Ranked;
             Action stopWaiting;
             IPromise<MatchStartData> start = Multiplayer.ListenOnce<MatchStartListener, MatchStartData>(out stopWaiting);

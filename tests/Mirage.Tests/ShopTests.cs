@@ -29,6 +29,7 @@ namespace Mirage.Tests
             Assert.True(GameSession.ConfirmPopup());
 
             Assert.Equal(PromiseState.Resolved, GameSession.Settle(purchase));
+            GameSession.RewardsSeen();
             Assert.Equal(gems - 20, Resources.GetAmount("hard"));
             Assert.Equal(gold + 500, Resources.GetAmount("soft"));
         }
@@ -45,6 +46,7 @@ namespace Mirage.Tests
             int copies = Service<ICardCollectionManager>.Instance.GetCard(offer.ProductId)?.CurrentExperience ?? 0;
 
             Assert.Equal(PromiseState.Resolved, GameSession.Settle(offer.Purchase()));
+            GameSession.RewardsSeen();
 
             Assert.Equal(amount - offer.Cost, Resources.GetAmount(offer.Resource));
             Assert.Equal(copies + 1, Service<ICardCollectionManager>.Instance.GetCard(offer.ProductId).CurrentExperience);
