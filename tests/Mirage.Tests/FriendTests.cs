@@ -1,5 +1,7 @@
 using System.Linq;
+using System.Net.WebSockets;
 using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Friends;
 using Pelsara.Mirage.Multiplayer;
 using Promises;
@@ -7,9 +9,25 @@ using Xunit;
 
 namespace Mirage.Tests
 {
-    /// <summary>The friend search and request, as the friends window makes them.</summary>
+    /// <summary>Friend search, requests, unfriending and challenges, as the friends window makes them.</summary>
     public class FriendTests
     {
+        private static FriendsService Friends => Service<FriendsService>.Instance;
+        private static string Me => Service<UserDataService>.Instance.UserData.UserID;
+
+        private static bool Listed(string uid, FriendListStatus status) => GameSession.RunUntil(() => Friends.Friends.Any(f => f.UserId == uid && f.ListStatus == status));
+
+        /// <summary>A player online on another device who has become a friend through an accepted request.</summary>
+        private static (string Uid, ClientWebSocket Socket) NewFriend()
+        {
+            var other = GameSession.NewOnlineUser();
+            GameSession.Send(other.Socket, 133, $"{{\"uid\":\"{Me}\"}}");
+            Assert.True(Listed(other.Uid, FriendListStatus.Request));
+            Friends.RespondToRequest(other.Uid, true);
+            Assert.True(Listed(other.Uid, FriendListStatus.Accepted));
+            return other;
+        }
+
         [Fact]
         public void SearchFindsAnotherPlayerByUid()
         {
@@ -46,6 +64,39 @@ namespace Mirage.Tests
             friends.AddFriend(found);
 
             Assert.True(GameSession.RunUntil(() => friends.Friends.Any(f => f.UserId == uid && f.ListStatus == FriendListStatus.Pending)));
+        }
+
+        [Fact]
+        public void AcceptedRequestMakesAFriendUntilUnfriended()
+        {
+            GameSession.Ready();
+            var (uid, socket) = NewFriend();
+
+            GameSession.Send(socket, 137, $"{{\"uid\":\"{Me}\"}}");
+
+            Assert.True(GameSession.RunUntil(() => Friends.Friends.All(f => f.UserId != uid)));
+        }
+
+        [Fact]
+        public void DeclinedChallengeComesBackCancelled()
+        {
+            GameSession.AtMenu();
+            var (uid, socket) = NewFriend();
+            MultiplayerService service = Service<MultiplayerService>.Instance;
+            IFriendChallengeData challenge = null;
+            service.ListenOnce<FriendChallengeListener, IFriendChallengeData>().Then(data => { challenge = data; });
+
+            // The friend's challenge button; the friend's device declines with the challenge's token.
+            IChallengeResponseData response = GameSession.Reply<ChallengeResponseListener, IChallengeResponseData>(s =>
+            {
+                s.ChallengeFriend(uid, "default");
+                Assert.True(GameSession.RunUntil(() => challenge != null));
+                GameSession.Send(socket, 141, $"{{\"token\":\"{challenge.Token}\",\"accept\":false}}");
+            });
+
+            Assert.Equal(Me, challenge.FriendUid);
+            Assert.True(response?.Cancelled);
+            Assert.Equal(uid, response.FriendUid);
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Net.WebSockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -214,12 +215,27 @@ namespace Mirage.Tests
         public static bool ConfirmPopup() => RunUntil(() => Click(Windows + "InfoPopupWindow/infoPopup/prefab(Clone)/button1/prefab(Clone)/button"));
 
         /// <summary>Signs a second new user in at the backend, as another device would; gives its uid.</summary>
-        public static string NewUser()
+        public static string NewUser() => SignIn().GetProperty("uid").GetString();
+
+        /// <summary>A second new user signed in with its socket open, as another device runs it.</summary>
+        public static (string Uid, ClientWebSocket Socket) NewOnlineUser()
+        {
+            JsonElement user = SignIn();
+            var socket = new ClientWebSocket();
+            socket.ConnectAsync(new Uri($"ws://127.0.0.1:{port}/obbetro/?token={user.GetProperty("token").GetString()}"), CancellationToken.None).Wait();
+            return (user.GetProperty("uid").GetString(), socket);
+        }
+
+        /// <summary>Sends a message from another user's socket, as its client would.</summary>
+        public static void Send(ClientWebSocket socket, int type, string data) =>
+            socket.SendAsync(Encoding.UTF8.GetBytes($"{{\"type\":{type},\"data\":{data}}}"), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+
+        private static JsonElement SignIn()
         {
             using var http = new HttpClient();
             string body = "{\"userId\":\"\",\"password\":\"\",\"service\":{\"serviceId\":\"guest\",\"serviceUserId\":\"\",\"ServiceAccessToken\":\"\"}}";
             HttpResponseMessage response = http.PostAsync($"http://127.0.0.1:{port}/auth/login", new StringContent(body, Encoding.UTF8, "application/json")).Result;
-            return JsonDocument.Parse(response.Content.ReadAsStringAsync().Result).RootElement.GetProperty("uid").GetString();
+            return JsonDocument.Parse(response.Content.ReadAsStringAsync().Result).RootElement;
         }
 
         public static GameObject Find(string path) =>

@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Framework.Enums;
 using Pelsara.Mirage.Campaign;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Client.Results;
+using Pelsara.Mirage.Graphics.EmoteVisualization;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
 using Pelsara.Mirage.StateMachine.Game;
@@ -97,6 +99,46 @@ namespace Mirage.Tests
             Assert.True(game.IsSinglePlayer);
             Assert.True(End(() => Multiplayer.SendCheatMessage(new MessageSendWinGame(game.CurrentMatchId))).DidWin);
             Assert.Equal(Progress.Completed, stage.Progress);
+        }
+
+        [Fact]
+        public void RecycledCardIsReplacedByADrawnOne()
+        {
+            IGameService game = GameSession.InMatch();
+            // One recycle a turn: a turn that has had it offers none.
+            game = game.Options.HasRecycleOptions ? game : GameSession.NewMatch();
+            Card card = game.LocalPlayer.Hand.First(c => game.Options.CanRecycleCard(c));
+            var results = new List<GameResult>();
+            game.GameResultQueue.AddResultListener<CardRecycled>(results.Add);
+            game.GameResultQueue.AddResultListener<CardDrawn>(results.Add);
+
+            // The bin shows the recycle through the result queue, as the hand shows the draw.
+            Assert.Equal(PromiseState.Resolved, GameSession.Settle(game.RecycleCard(card)));
+            Assert.True(GameSession.RunUntil(() => results.Count == 2));
+            Assert.Same(card, Assert.IsType<CardRecycled>(results[0]).Card);
+            Assert.Same(game.LocalPlayer, Assert.IsType<CardDrawn>(results[1]).Card.Owner);
+        }
+
+        [Fact]
+        public void ResumeAnswersWithTheMatchState()
+        {
+            IGameService game = GameSession.InMatch();
+
+            MatchStartData resumed = GameSession.Reply<MatchResumeListener, MatchStartData>(service => service.SendResume(game.CurrentMatchId));
+
+            Assert.Equal(game.CurrentMatchId, resumed?.MatchState.MatchID);
+            Assert.Equal(game.LocalPlayer.Id, resumed.MatchState.LocalPlayer.Id);
+            Assert.Equal(game.RemotePlayer.Id, resumed.MatchState.RemotePlayer.Id);
+        }
+
+        [Fact]
+        public void EmoteIsAnsweredWithTheSameEmote()
+        {
+            IGameService game = GameSession.InMatch();
+            // The emote bar sends the item's name; the server's bot answers with the same emote.
+            EmoteVisualsDataItem emote = Enum<EmoteVisualsDataItem>.Values.First();
+
+            Assert.Same(emote, GameSession.Reply<ReceiveEmoteListener, EmoteVisualsDataItem>(service => service.SendEmote(game.CurrentMatchId, emote.name)));
         }
     }
 }
