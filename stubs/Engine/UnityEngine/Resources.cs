@@ -21,7 +21,10 @@ namespace UnityEngine
             so.Created();
             return so;
         }
-        public static ScriptableObject CreateInstance(string className) => CreateInstance(AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).First(t => t.Name == className && typeof(ScriptableObject).IsAssignableFrom(t)));
+        public static ScriptableObject CreateInstance(string className) => CreateInstance(ScriptType(className, typeof(ScriptableObject)));
+
+        /// <summary>The loaded class of that name that is a baseType.</summary>
+        internal static Type ScriptType(string className, Type baseType) => AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).First(t => t.Name == className && baseType.IsAssignableFrom(t));
         public void SetDirty() { }
 
         internal void Created()
@@ -143,7 +146,7 @@ namespace UnityEngine
             {
                 // Like an asset's script reference: "script" names the concrete class of an abstract field type.
                 if (doc.RootElement.TryGetProperty("script", out JsonElement script))
-                    type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).First(t => t.Name == script.GetString() && type.IsAssignableFrom(t));
+                    type = ScriptableObject.ScriptType(script.GetString(), type);
                 asset = (ScriptableObject)SerializedFields.NewInstance(type);
                 asset.name = name;
                 Populate(asset, doc.RootElement, 0);
