@@ -242,11 +242,11 @@ namespace MirageServer
             return this;
         }
 
-        /// <summary>The first copy of a card unlocks it at level 1; further copies are experience.</summary>
+        /// <summary>The first copy of a card unlocks it at level 1; further copies are experience, and negative copies are spent.</summary>
         public Grant Card(string id, int copies)
         {
             var r = (cards[id] ??= new JsonObject { ["spent"] = 0, ["received"] = 0, ["current"] = 0 }).AsObject();
-            r["received"] = J.I(r, "received") + copies;
+            r[copies < 0 ? "spent" : "received"] = J.I(r, copies < 0 ? "spent" : "received") + Math.Abs(copies);
             if (!u.Cards.TryGetValue(id, out var c)) { u.Cards[id] = c = new[] { 1, 0 }; copies--; }
             c[1] += copies;
             r["current"] = c[1];

@@ -205,12 +205,11 @@ namespace MirageServer
                     g.Send(u, 70, new JsonObject { ["level"] = items["level"]?.DeepClone(), ["card"] = new JsonObject { ["cardId"] = id, ["exp"] = c[1], ["level"] = c[0] }, ["resources"] = items["resources"]?.DeepClone() });
                     return;
                 }
-                case 72:   // experience of cards at the top level becomes gold at the rarity's conversion rate
+                case 72:   // copies held by cards at the top level become wildcards (fusion stones) at the rarity's conversion rate
                     foreach (var c in u.Cards.Where(c => c.Value[0] >= 5 && c.Value[1] > 0).ToList())
                     {
                         int rate = (g.General("card-conversion") ?? "1,2,5,10").Split(',').Select(int.Parse).ElementAtOrDefault(Array.IndexOf(new[] { "common", "rare", "epic", "legendary" }, J.S(g.Template(c.Key), "cardRarity")));
-                        grant.Res("soft", c.Value[1] * rate);
-                        c.Value[1] = 0;
+                        grant.Res("wildcard", c.Value[1] * rate).Card(c.Key, -c.Value[1]);
                     }
                     g.Send(u, 72, new JsonObject { ["rewards"] = grant.Json() });
                     return;

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Mirage.Tests
 {
-    /// <summary>Unlocking and fusing cards through the client's multiplayer service, as the collection screens do.</summary>
+    /// <summary>Unlocking, fusing and converting cards through the client's multiplayer service, as the collection screens do.</summary>
     public class CardTests
     {
         private static ICardCollectionManager Collection => Service<ICardCollectionManager>.Instance;
@@ -44,6 +44,22 @@ namespace Mirage.Tests
             Assert.Equal(2, Collection.GetCard("u002").Level);
             Assert.Equal(0, Collection.GetCard("u002").CurrentExperience);
             Assert.Equal(gold - 20, Resources.GetAmount("soft"));
+        }
+
+        [Fact]
+        public void CopiesOfTopLevelCardsConvertIntoWildcards()
+        {
+            GameSession.Ready();
+            // The Pikeman, a rare, starts at the top level; each spare copy gives 2 wildcards.
+            int wildcards = Resources.GetAmount("wildcard");
+            int copies = Collection.GetCard("u003").CurrentExperience;
+            Assert.True(copies > 0);
+
+            UserDataUpdate update = GameSession.Reply<CardsConvertedListener, UserDataUpdate>(service => service.SendConvertCards());
+
+            Assert.NotNull(update);
+            Assert.Equal(wildcards + 2 * copies, Resources.GetAmount("wildcard"));
+            Assert.Equal(0, Collection.GetCard("u003").CurrentExperience);
         }
     }
 }

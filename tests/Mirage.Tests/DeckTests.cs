@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client;
+using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Configs.Cards;
 using Pelsara.Mirage.Configs.Decks;
 using Pelsara.Mirage.Multiplayer;
@@ -8,14 +10,16 @@ using Xunit;
 
 namespace Mirage.Tests
 {
-    /// <summary>The deck editor's saves and removals through the client's deck manager.</summary>
+    /// <summary>The deck editor's saves and removals through the client's deck manager, and the starter-deck grant.</summary>
     public class DeckTests
     {
         private static IDeckManager Decks => Service<IDeckManager>.Instance;
 
         /// <summary>The decks the server keeps, as the client reads them from a fresh startup reply.</summary>
-        private static DeckTemplate ServerDeck(string deckId) =>
-            GameSession.Reply<StartupDataListener, ServerStartupData>(service => service.RequestStartupData()).UserDecks.FirstOrDefault(d => d.DeckId == deckId);
+        private static List<DeckTemplate> ServerDecks() =>
+            GameSession.Reply<StartupDataListener, ServerStartupData>(service => service.RequestStartupData()).UserDecks;
+
+        private static DeckTemplate ServerDeck(string deckId) => ServerDecks().FirstOrDefault(d => d.DeckId == deckId);
 
         private static string Create(string name)
         {
@@ -70,6 +74,19 @@ namespace Mirage.Tests
 
             Assert.Null(Decks.GetDeck(deck.DeckId));
             Assert.Null(ServerDeck(deck.DeckId));
+        }
+
+        [Fact]
+        public void GrantedDecksBringBackARemovedStarterDeck()
+        {
+            GameSession.Ready();
+            DeckTemplate starter = Decks.GetAllDecks().First(d => d.Name.EndsWith("Starter") && d.DeckId != Service<GameDataService>.Instance.SelectedDeckID);
+            Decks.RemoveDeck(starter);
+
+            UserDataUpdate update = GameSession.Reply<ReceiveCardsListener, UserDataUpdate>(service => service.SendGrantDecks());
+
+            Assert.NotNull(update);
+            Assert.Single(ServerDecks(), d => d.Name == starter.Name);
         }
     }
 }

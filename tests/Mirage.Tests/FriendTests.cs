@@ -52,18 +52,22 @@ namespace Mirage.Tests
         }
 
         [Fact]
-        public void RequestedFriendIsListedAsPending()
+        public void RequestedFriendIsListedAsPendingUntilCancelled()
         {
             GameSession.Ready();
-            string uid = GameSession.NewUser();
+            var (uid, socket) = GameSession.NewOnlineUser();
             IFriendData found = GameSession.Reply<FriendFoundListener, IFriendData>(service => service.SendFriendFind(uid));
-            FriendsService friends = Service<FriendsService>.Instance;
 
             // The add button sends the request and lists the player at once; the reply sets the status.
             Service<MultiplayerService>.Instance.SendFriendRequest(found.UserId);
-            friends.AddFriend(found);
+            Friends.AddFriend(found);
+            Assert.True(Listed(uid, FriendListStatus.Pending));
 
-            Assert.True(GameSession.RunUntil(() => friends.Friends.Any(f => f.UserId == uid && f.ListStatus == FriendListStatus.Pending)));
+            // Once the server has dropped the request (the next search is answered after it), the other player may ask in turn.
+            Friends.CancelFriendRequest(uid);
+            GameSession.Reply<FriendFoundListener, IFriendData>(service => service.SendFriendFind(uid));
+            GameSession.Send(socket, 133, $"{{\"uid\":\"{Me}\"}}");
+            Assert.True(Listed(uid, FriendListStatus.Request));
         }
 
         [Fact]

@@ -40,6 +40,7 @@ namespace Pelsara.Mirage.Client
             multiplayerService.GetListener<CardFusedListener>().AddCallback(OnCardFused);
             multiplayerService.GetListener<ReceiveRewardListener>().AddCallback(OnRewardsGained);
             multiplayerService.GetListener<ReceiveCardsListener>().AddCallback(OnRewardsGained);
+            multiplayerService.GetListener<CardsConvertedListener>().AddCallback(OnRewardsGained);
         }
 
         public void Initialize(ServerStartupData startupData)

@@ -41,7 +41,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection
         }
 
         /// <summary>
-        /// Each copy gives as many wild cards as its rarity's fuse ratio.
+        /// Each copy gives as many wild cards as its rarity's conversion rate.
         /// </summary>
         private void Display()
         {
@@ -49,7 +49,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection
             var data = new ExcessCardsData
             {
                 cardAmount = excess.Sum(card => card.CurrentExperience),
-                stoneAmount = excess.Sum(card => card.CurrentExperience * GeneralConfig.GetFuseRatio(card.Rarity)),
+                stoneAmount = excess.Sum(card => card.CurrentExperience * GeneralConfig.GetRarityConversionRate(card.Rarity)),
             };
             excessCards.Reset();
             excessCards.Initialize(data);
