@@ -12,6 +12,7 @@ using System.Text.Json;
 using System.Threading;
 using Obbetro;
 using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Data;
@@ -167,6 +168,17 @@ namespace Mirage.Tests
             }
         }
 
+        /// <summary>Back at the main menu once its gifts are accepted and their rewards tapped through, as the player does, so that its match buttons work.</summary>
+        public static void MenuUsable()
+        {
+            AtMenu();
+            Service<IWindowService>.Instance.Open(WindowID.MainMenuWindow);
+            if (!RunUntil(() => { Click(PopupConfirm); TapToContinue("RewardDisplayWindow"); return Find(Windows + "MainMenuWindow/rankedButton")?.GetComponent<Button>().interactable == true; }))
+            {
+                throw new InvalidOperationException("The main menu's buttons stayed disabled.");
+            }
+        }
+
         /// <summary>Starts a ranked match from the menu through matchmaking, as the matchmaking window does.</summary>
         public static IGameService NewMatch()
         {
@@ -212,7 +224,9 @@ namespace Mirage.Tests
         }
 
         /// <summary>Clicks the first (confirm) button of the info popup once it shows.</summary>
-        public static bool ConfirmPopup() => RunUntil(() => Click(Windows + "InfoPopupWindow/infoPopup/prefab(Clone)/button1/prefab(Clone)/button"));
+        public static bool ConfirmPopup() => RunUntil(() => Click(PopupConfirm));
+
+        private const string PopupConfirm = Windows + "InfoPopupWindow/infoPopup/prefab(Clone)/button1/prefab(Clone)/button";
 
         /// <summary>Signs a second new user in at the backend, as another device would; gives its uid.</summary>
         public static string NewUser() => SignIn().GetProperty("uid").GetString();

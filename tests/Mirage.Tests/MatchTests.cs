@@ -87,6 +87,21 @@ namespace Mirage.Tests
         }
 
         [Fact]
+        public void RankedMatchFromTheMenuEndsBackAtTheMenu()
+        {
+            GameSession.MenuUsable();
+            // The menu's ranked button searches through the matchmaking window.
+            Assert.True(GameSession.Click("Bootstrap/MirageWindowsManager/MainMenuWindow/rankedButton"));
+            IGameService game = GameSession.LocalTurn();
+
+            End(() => Multiplayer.SendCheatMessage(new MessageSendWinGame(game.CurrentMatchId)));
+
+            // Back at the menu, no search starts again by itself.
+            GameSession.RunUntil(() => false, 3f);
+            Assert.IsType<MenuGameState>(Service<GameStateMachine>.Instance.CurrentState);
+        }
+
+        [Fact]
         public void WonCampaignStageIsCompleted()
         {
             GameSession.AtMenu();
@@ -108,6 +123,7 @@ namespace Mirage.Tests
             // One recycle a turn: a turn that has had it offers none.
             game = game.Options.HasRecycleOptions ? game : GameSession.NewMatch();
             Card card = game.LocalPlayer.Hand.First(c => game.Options.CanRecycleCard(c));
+            int handSize = game.LocalPlayer.Hand.Count;
             var results = new List<GameResult>();
             game.GameResultQueue.AddResultListener<CardRecycled>(results.Add);
             game.GameResultQueue.AddResultListener<CardDrawn>(results.Add);
@@ -117,6 +133,8 @@ namespace Mirage.Tests
             Assert.True(GameSession.RunUntil(() => results.Count == 2));
             Assert.Same(card, Assert.IsType<CardRecycled>(results[0]).Card);
             Assert.Same(game.LocalPlayer, Assert.IsType<CardDrawn>(results[1]).Card.Owner);
+            Assert.DoesNotContain(card, game.LocalPlayer.Hand);
+            Assert.Equal(handSize, game.LocalPlayer.Hand.Count);
         }
 
         [Fact]

@@ -40,6 +40,7 @@ namespace Pelsara.Mirage.Client
             queue.AddResultListener<CardDrawn>(OnCardDrawn, IsOwnedByMe);
             queue.AddResultListener<CardDiscarded>(OnCardDiscarded, IsOwnedByMe);
             queue.AddResultListener<CardPlayed>(OnCardPlayed, IsOwnedByMe);
+            queue.AddResultListener<CardRecycled>(OnCardRecycled, IsOwnedByMe);
             // Mana results are matched by the player they name, not by card ownership.
             queue.AddResultListener<ManaChanged>(OnManaChanged, IsPlayerMe);
             queue.AddResultListener<MaxManaChanged>(OnMaxManaChanged, IsPlayerMe);
@@ -75,6 +76,11 @@ namespace Pelsara.Mirage.Client
             if (hand.Contains(gameResult.Card)) {
                 hand.Remove(gameResult.Card);       
             }
+        }
+
+        private void OnCardRecycled(CardRecycled gameResult)
+        {
+            hand.Remove(gameResult.Card);
         }
 
         private void OnManaChanged(ManaChanged gameResult)

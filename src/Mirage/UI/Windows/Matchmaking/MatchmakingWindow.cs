@@ -95,6 +95,8 @@ namespace Pelsara.Mirage.UI.Windows.Matchmaking
         private void StartGame(MatchStartData matchStartData)
         {
             startMatchmakingCalled = false;
+            // Leaves the history, so the end of the match does not come back here and search again.
+            Close();
             gameService.Reference.StartGame(matchStartData);
         }
 
