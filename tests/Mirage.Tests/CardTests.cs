@@ -1,9 +1,15 @@
+using System.Collections.Generic;
+using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
 using Pelsara.Mirage.Resources;
+using Pelsara.Mirage.UI.Visualizers;
+using Pelsara.Mirage.UI.Windows.Collection;
 using Promises;
+using UnityEngine;
 using Xunit;
 
 namespace Mirage.Tests
@@ -44,6 +50,22 @@ namespace Mirage.Tests
             Assert.Equal(2, Collection.GetCard("u002").Level);
             Assert.Equal(0, Collection.GetCard("u002").CurrentExperience);
             Assert.Equal(gold - 20, Resources.GetAmount("soft"));
+        }
+
+        [Fact]
+        public void CollectionWindowOpensOnEveryKingdomsCards()
+        {
+            GameSession.Ready();
+            IWindow window = Service<IWindowService>.Instance.GetWindow(WindowID.CollectionWindow);
+            var shown = new List<CollectionCardVisualizer>();
+            CollectionPanel panel = ((Component)window).GetComponentInChildren<CollectionPanel>(true);
+            panel.OnCardDisplayCreatedEvent += shown.Add;
+
+            // The first filter, "None", shows the cards of all kingdoms.
+            Service<IWindowService>.Instance.Open(window);
+
+            Assert.True(GameSession.RunUntil(() => shown.Count > 0));
+            Assert.True(shown.Select(card => card.Item.Kingdom).Distinct().Count() > 1);
         }
 
         [Fact]

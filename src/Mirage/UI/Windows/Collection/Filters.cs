@@ -70,7 +70,8 @@ namespace Pelsara.Mirage.UI.Windows.Collection
 
         public override bool Remove(CardTemplate cardTemplate)
         {
-            return selectedKingdom != cardTemplate.Kingdom;
+            // Kingdom.None is the unfiltered option: it keeps every card.
+            return selectedKingdom != Kingdom.None && selectedKingdom != cardTemplate.Kingdom;
         }
     }
 }
