@@ -21,6 +21,8 @@ using Pelsara.Mirage.SceneManagement;
 using Pelsara.Mirage.Shop;
 using Pelsara.Mirage.UI;
 using Pelsara.Mirage.UI.Windows;
+using Pelsara.Mirage.UI.Windows.Gameplay;
+using Pelsara.Mirage.UI.Windows.Options;
 using Pelsara.Obbetro;
 using Pelsara.Pangaea.Client;
 using Pelsara.Pangaea.Client.Remote;
@@ -61,8 +63,12 @@ namespace Pelsara.Mirage
             Service<IGrid>.Register(new SquareGrid { Scale = Vector3.one });
             Service<BackgroundController>.Register(Create<BackgroundController>());
             Create<AbilityEffectsService>();
+            Create<AnimateCardOnGrid>();
             Create<VisualsManager>();
             Create<GameSceneActivationCheck>();
+            Create<BackButtonController>();
+            // The arena's camera, above the board's middle looking down, for what points at tiles.
+            Create<CameraObject>().transform.SetPositionAndRotation(new Vector3(1.5f, 10f, 2f), Quaternion.Euler(90f, 0f, 0f));
             MirageWindowsManager windows = Create<MirageWindowsManager>();
             windows.gameObject.AddComponent<Canvas>();
             CreateWindows(windows.transform);
@@ -90,7 +96,7 @@ namespace Pelsara.Mirage
             Type[] windowTypes = typeof(GameBootstrap).Assembly.GetTypes().Where(t => typeof(Window).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
             foreach (WindowID id in WindowIDs.Values)
             {
-                Type type = windowTypes.FirstOrDefault(t => t.Name == id.name || t.Name == id.name + "Window") ?? typeof(Window);
+                Type type = windowTypes.FirstOrDefault(t => t.Name == id.name || t.Name == id.name + "Window") ?? (id.name == "GameplayOptionsWindow" ? typeof(OptionsWindow) : typeof(Window));
                 var owner = new GameObject(id.name);
                 owner.transform.SetParent(manager);
                 if (type == typeof(CampaignStageWindow))
@@ -107,21 +113,22 @@ namespace Pelsara.Mirage
         /// gives per "Owner.field" (Owner: a class, or a window's name) its items: strings, asset
         /// paths (loaded as the class the file is named after), or the classes of the objects it
         /// references ("Owner." alone: children only; a Resources path: the classes the prefab
-        /// there carries). A prefab field gets blank prefabs carrying them (with the values of
-        /// Scene/Prefabs/&lt;name&gt;.json); another field gets children of the owner (inactive unless
-        /// "active"), which take the owner's references of the same name. An array gets one element
-        /// per item.
+        /// there carries). A prefab field gets blank prefabs carrying them, whose objects take content
+        /// too; another field gets children of the owner (inactive unless "active"), which take the
+        /// owner's references of the same name (a game class's: else the owner itself, or its one
+        /// reference of that class); either takes the values of Scene/Prefabs/&lt;name&gt;.json. An
+        /// array gets one element per item.
         /// </summary>
         private void FillContent()
         {
             ContentEntry[] entries = JsonUtility.FromJson<SceneContent>(UnityEngine.Resources.Load<TextAsset>("Scene/Content").text).entries;
             foreach (ContentEntry prefab in entries.Where(e => e.field.Contains("/")))
             {
-                Carry(UnityEngine.Resources.Load<GameObject>(prefab.field), prefab.items);
+                Carry(UnityEngine.Resources.Load<GameObject>(prefab.field), prefab.items).ToList().ForEach(component => SetValues(component, "Scene/" + prefab.field));
             }
             var done = new HashSet<Component>();
             Component[] owners;
-            while ((owners = GetComponentsInChildren<Component>(true).Where(done.Add).ToArray()).Length > 0)
+            while ((owners = GetComponentsInChildren<Component>(true).Concat(prefabs.SelectMany(p => p.GetComponentsInChildren<Component>(true))).Where(done.Add).ToArray()).Length > 0)
             {
                 foreach (Component owner in owners)
                 {
@@ -135,6 +142,8 @@ namespace Pelsara.Mirage
                 }
             }
         }
+
+        private static readonly List<GameObject> prefabs = new List<GameObject>();
 
         private static void FillContent(Component owner, string key, IEnumerable<ContentEntry> entries)
         {
@@ -156,7 +165,8 @@ namespace Pelsara.Mirage
         }
 
         /// <summary>
-        /// The object of an item "Name=Class+Class" (the name defaults to the first class).
+        /// The object of an item "Name=Class+Class" (the name defaults to the first class; "Child/Name"
+        /// puts it under the owner's child).
         /// </summary>
         private static object Make(Component owner, string item, Type fieldType, bool prefab, bool active)
         {
@@ -165,22 +175,25 @@ namespace Pelsara.Mirage
             GameObject made = prefab ? UnityEngine.Resources.Load<GameObject>("Prefabs/" + name) : owner.transform.Find(name)?.gameObject;
             if (made == null)
             {
-                made = new GameObject(name);
+                made = new GameObject(name.Split('/').Last());
                 made.SetActive(active);
-                made.transform.SetParent(owner.transform, false);
+                made.transform.SetParent(name.Contains("/") ? owner.transform.Find(name.Substring(0, name.LastIndexOf('/'))) : owner.transform, false);
             }
             Component[] components = Carry(made, names);
+            // An object's own values: Scene/Prefabs/<its name>.
+            components.ToList().ForEach(component => SetValues(component, "Scene/Prefabs/" + name));
             if (prefab)
             {
-                // A prefab's own values: Scene/Prefabs/<its name>.
-                components.ToList().ForEach(component => SetValues(component, "Scene/Prefabs/" + name));
+                prefabs.Add(made);
             }
             for (Type t = components[0].GetType(); !prefab && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 foreach (FieldInfo shared in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
                 {
                     FieldInfo own = FieldOf(owner.GetType(), shared.Name);
-                    if (own != null && own.FieldType == shared.FieldType && own.GetValue(owner) is UnityEngine.Object value && value)
+                    bool game = shared.FieldType.Assembly == typeof(GameBootstrap).Assembly;
+                    object found = own != null && own.FieldType == shared.FieldType ? own.GetValue(owner) : !game ? null : shared.FieldType.IsInstanceOfType(owner) ? owner : OnlyFieldOf(owner.GetType(), shared.FieldType)?.GetValue(owner);
+                    if (found is UnityEngine.Object value && value)
                     {
                         Replace(components[0], shared, value);
                     }
@@ -209,15 +222,22 @@ namespace Pelsara.Mirage
         }
 
         /// <summary>
-        /// Sets the field, destroying the blank placeholder child it held.
+        /// Sets the field, destroying at once the blank placeholder child it held (so that no window
+        /// takes it up).
         /// </summary>
         private static void Replace(Component owner, FieldInfo field, object value)
         {
             if (field.GetValue(owner) is Component placeholder && placeholder && placeholder.transform.parent == owner.transform && !ReferenceEquals(placeholder, value))
             {
-                Destroy(placeholder.gameObject);
+                DestroyImmediate(placeholder.gameObject);
             }
             field.SetValue(owner, value);
+        }
+
+        private static FieldInfo OnlyFieldOf(Type type, Type fieldType)
+        {
+            FieldInfo[] typed = type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Where(f => f.FieldType == fieldType).ToArray();
+            return typed.Length == 1 ? typed[0] : null;
         }
 
         private static FieldInfo FieldOf(Type type, string name)

@@ -228,7 +228,8 @@ namespace MirageServer
         readonly JsonObject resources = new(), cards = new();
         readonly JsonArray contents = new(), visualIds = new();
         JsonObject trophies;
-        int rankReward;
+        /// <summary>The soft a ranked win pays (the win and a first win of the day), which the client shows as the ranked-win reward.</summary>
+        public int RankReward;
         public bool FirstWin;
 
         public Grant(GameState g, User u) { this.g = g; this.u = u; }
@@ -299,7 +300,7 @@ namespace MirageServer
             u.Rank = g.RankFor(u.Trophies);
             if (u.Rank < u.HighestRank)
             {
-                u.HighestRank = rankReward = u.Rank;
+                u.HighestRank = u.Rank;
                 Apply(g.Seed["ranks"].AsArray().First(r => J.I(r, "rank") == u.Rank)["rewards"]);
             }
             trophies = new JsonObject { ["previous"] = previous, ["dif"] = u.Trophies - previous, ["current"] = u.Trophies };
@@ -308,7 +309,7 @@ namespace MirageServer
 
         public JsonObject Json() => new JsonObject
         {
-            ["resources"] = J.Copy(resources), ["cards"] = J.Copy(cards), ["rankReward"] = rankReward, ["hasBonusStar"] = false, ["hasFirstWin"] = FirstWin,
+            ["resources"] = J.Copy(resources), ["cards"] = J.Copy(cards), ["rankReward"] = RankReward, ["hasBonusStar"] = false, ["hasFirstWin"] = FirstWin,
             ["level"] = g.LevelArray(u), ["trophies"] = J.Copy(trophies),
             ["chests"] = visualIds.Count == 0 ? null : new JsonObject { ["contents"] = J.Copy(contents), ["visualIds"] = J.Copy(visualIds) },
         };

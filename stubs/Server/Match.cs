@@ -310,11 +310,12 @@ namespace MirageServer
                 var rule = g.Seed["match"][won ? "win" : "loss"];
                 grant.Xp(J.I(rule, "xp"));
                 if (Mode == "ranked") grant.Trophies(J.I(rule, "trophies"));
-                if (won && Mode == "ranked") grant.Res("soft", g.GeneralInt("ranked-play-coin-reward-amount"));
+                if (won && Mode == "ranked") grant.Res("soft", grant.RankReward = g.GeneralInt("ranked-play-coin-reward-amount"));
                 if (won && Mode == "ranked" && u.FirstWinDay != DateTime.UtcNow.Date)   // first ranked win of the day
                 {
                     u.FirstWinDay = DateTime.UtcNow.Date;
                     grant.Res("soft", g.GeneralInt("first-win-currency")).FirstWin = true;
+                    grant.RankReward += g.GeneralInt("first-win-currency");
                 }
                 var stages = g.Seed["campaign"]["stages"].AsArray();
                 int stage = stages.ToList().FindIndex(st => J.S(st, "id") == StageId);

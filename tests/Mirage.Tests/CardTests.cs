@@ -40,15 +40,15 @@ namespace Mirage.Tests
         public void FusedCardGoesUpALevelForItsGold()
         {
             GameSession.Ready();
-            // The Archer starts at level 1 with the 2 copies that level needs; the fusion costs 20 gold.
-            int gold = Resources.GetAmount("soft");
+            // The Archer starts at level 1 with the 2 copies that level needs (a daily offer may have added one); the fusion costs 20 gold.
+            int gold = Resources.GetAmount("soft"), copies = Collection.GetCard("u002").CurrentExperience;
             IPromise fused = Service<MultiplayerService>.Instance.ListenOnce<CardFusedListener>();
 
             Service<MultiplayerService>.Instance.SendFuseCard("u002");
 
             Assert.Equal(PromiseState.Resolved, GameSession.Settle(fused));
             Assert.Equal(2, Collection.GetCard("u002").Level);
-            Assert.Equal(0, Collection.GetCard("u002").CurrentExperience);
+            Assert.Equal(copies - 2, Collection.GetCard("u002").CurrentExperience);
             Assert.Equal(gold - 20, Resources.GetAmount("soft"));
         }
 

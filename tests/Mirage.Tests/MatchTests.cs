@@ -11,8 +11,11 @@ using Pelsara.Mirage.Client.Results;
 using Pelsara.Mirage.Graphics.EmoteVisualization;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
+using Pelsara.Mirage.Resources;
+using Pelsara.Mirage.Rewards;
 using Pelsara.Mirage.StateMachine.Game;
 using Promises;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Mirage.Tests
@@ -21,6 +24,7 @@ namespace Mirage.Tests
     public class MatchTests
     {
         private static MultiplayerService Multiplayer => Service<MultiplayerService>.Instance;
+        private const string Hud = "Bootstrap/MirageWindowsManager/GameplayWindow/";
 
         /// <summary>Sends through the client and gives the match's end as the client reads it, once the client is back at the menu.</summary>
         private static MatchEndData End(Action send)
@@ -68,7 +72,9 @@ namespace Mirage.Tests
 
             var turns = new List<Player>();
             game.GameResultQueue.AddResultListener<TurnStarted>(result => turns.Add(result.Player));
-            Assert.Equal(PromiseState.Resolved, GameSession.Settle(game.EndTurn()));
+            // The gameplay window's done button ends the turn once the play's results have shown.
+            Assert.True(GameSession.RunUntil(() => GameSession.Find(Hud + "doneButton/button")?.GetComponent<Button>().interactable == true));
+            Assert.True(GameSession.Click(Hud + "doneButton/button"));
             Assert.True(GameSession.RunUntil(() => turns.Count == 2));
             Assert.Equal(new[] { game.RemotePlayer, player }, turns);
 
@@ -80,10 +86,16 @@ namespace Mirage.Tests
         {
             IGameService game = GameSession.NewMatch();
             UserData user = Service<UserDataService>.Instance.UserData;
-            int trophies = user.TrophyCount;
+            // From no trophies (the client's cheat), so that the win reaches no new rank and its rank rewards.
+            GameSession.Reply<ReceiveResourcesListener, UserDataUpdate>(service => service.SendCheatMessage(new MessageSendResetTrophies()));
+            int trophies = user.TrophyCount, gold = Service<IResourceService>.Instance.GetAmount("soft");
 
-            Assert.True(End(() => Multiplayer.SendCheatMessage(new MessageSendWinGame(game.CurrentMatchId))).DidWin);
+            MatchEndData end = End(() => Multiplayer.SendCheatMessage(new MessageSendWinGame(game.CurrentMatchId)));
+            Assert.True(end.DidWin);
             Assert.True(user.TrophyCount > trophies);
+            // The ranked win's gold shows as the ranked-win reward, not as a gold reward of its own.
+            Assert.Equal(Service<IResourceService>.Instance.GetAmount("soft") - gold, end.UserDataUpdate.Rewards.OfType<RankedWinReward>().Single().Amount);
+            Assert.DoesNotContain(end.UserDataUpdate.Rewards, r => r.GetType() == typeof(ResourceReward));
         }
 
         [Fact]

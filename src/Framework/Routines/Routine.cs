@@ -176,10 +176,11 @@ namespace Pelsara.Framework.Routines
 
         private static IEnumerator Every(Action update)
         {
+            // The first call is on the next frame, so the action may stop the routine Update returned.
             while (true)
             {
-                update();
                 yield return null;
+                update();
             }
         }
 

@@ -116,6 +116,7 @@ namespace UnityEngine
             if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
             if (type == typeof(Texture) || type == typeof(Texture2D)) return new Texture2D(4, 4);
             if (type == typeof(Material)) return new Material(Shader.Find("Standard"));
+            if (typeof(Component).IsAssignableFrom(type)) return Load<GameObject>(path).GetComponent(type);
             if (!type.IsAbstract && !typeof(Component).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null) return (Object)Activator.CreateInstance(type);
             return null;
         }

@@ -131,6 +131,7 @@ namespace Pelsara.Mirage.UI.Windows
       window.selectedDeck = deckTemplate;
       // Copied, so later edits to the deck do not change the snapshot.
       window.cardIdsForChangeCheck = new List<string>(deckTemplate.CardIds);
+      window.oldDeckName = String.Empty;
       window.Open();
     }
 
