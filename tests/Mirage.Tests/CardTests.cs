@@ -6,6 +6,7 @@ using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
 using Pelsara.Mirage.Resources;
+using Pelsara.Mirage.UI.Windows;
 using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Windows.Collection;
 using Promises;
@@ -19,6 +20,7 @@ namespace Mirage.Tests
     {
         private static ICardCollectionManager Collection => Service<ICardCollectionManager>.Instance;
         private static IResourceService Resources => Service<IResourceService>.Instance;
+        private const string Windows = "Bootstrap/MirageWindowsManager/";
 
         [Fact]
         public void UnlockedCardJoinsTheCollectionForItsWildcards()
@@ -44,7 +46,12 @@ namespace Mirage.Tests
             int gold = Resources.GetAmount("soft"), copies = Collection.GetCard("u002").CurrentExperience;
             IPromise fused = Service<MultiplayerService>.Instance.ListenOnce<CardFusedListener>();
 
-            Service<MultiplayerService>.Instance.SendFuseCard("u002");
+            // The card's info window offers the upgrade; its cost popup confirms it.
+            GameSession.MenuUsable();
+            CardInfoWindow.Show(Collection.GetCard("u002"));
+            Assert.True(GameSession.RunUntil(() => Service<IWindowService>.Instance.GetWindow<CardInfoWindow>().State == WindowState.Shown));
+            Assert.True(GameSession.RunUntil(() => GameSession.Click(Windows + "CardInfoWindow/UpgradeCardActionGUI/actionButton")));
+            Assert.True(GameSession.RunUntil(() => GameSession.Click(Windows + "CardInfoWindow/UpgradeCardActionGUI/popupCardActionCostGUI/actionButton")));
 
             Assert.Equal(PromiseState.Resolved, GameSession.Settle(fused));
             Assert.Equal(2, Collection.GetCard("u002").Level);
@@ -57,14 +64,13 @@ namespace Mirage.Tests
         {
             GameSession.Ready();
             IWindow window = Service<IWindowService>.Instance.GetWindow(WindowID.CollectionWindow);
-            var shown = new List<CollectionCardVisualizer>();
             CollectionPanel panel = ((Component)window).GetComponentInChildren<CollectionPanel>(true);
-            panel.OnCardDisplayCreatedEvent += shown.Add;
 
             // The first filter, "None", shows the cards of all kingdoms.
             Service<IWindowService>.Instance.Open(window);
 
-            Assert.True(GameSession.RunUntil(() => shown.Count > 0));
+            CollectionCardVisualizer[] shown = null;
+            Assert.True(GameSession.RunUntil(() => (shown = panel.GetComponentsInChildren<CollectionCardVisualizer>()).Length > 0));
             Assert.True(shown.Select(card => card.Item.Kingdom).Distinct().Count() > 1);
         }
 
@@ -77,7 +83,13 @@ namespace Mirage.Tests
             int copies = Collection.GetCard("u003").CurrentExperience;
             Assert.True(copies > 0);
 
-            UserDataUpdate update = GameSession.Reply<CardsConvertedListener, UserDataUpdate>(service => service.SendConvertCards());
+            // The collection's convert button shows while such copies are held; its popup asks the server.
+            GameSession.MenuUsable();
+            Service<IWindowService>.Instance.Open(WindowID.CollectionWindow);
+            Assert.True(GameSession.RunUntil(() => GameSession.Click(Windows + "CollectionWindow/ConvertCardsButton/button")));
+            UserDataUpdate update = GameSession.Reply<CardsConvertedListener, UserDataUpdate>(service =>
+                Assert.True(GameSession.RunUntil(() => GameSession.Click(Windows + "ConvertCardsPopup/confirmButton/prefab(Clone)/button"))));
+            GameSession.RewardsSeen();
 
             Assert.NotNull(update);
             Assert.Equal(wildcards + 2 * copies, Resources.GetAmount("wildcard"));

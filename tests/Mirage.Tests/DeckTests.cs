@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Configs.Cards;
 using Pelsara.Mirage.Configs.Decks;
 using Pelsara.Mirage.Multiplayer;
+using Pelsara.Mirage.UI.Windows;
 using Xunit;
 
 namespace Mirage.Tests
@@ -74,6 +76,30 @@ namespace Mirage.Tests
 
             Assert.Null(Decks.GetDeck(deck.DeckId));
             Assert.Null(ServerDeck(deck.DeckId));
+        }
+
+        [Fact]
+        public void DiscardedEditKeepsTheDeckName()
+        {
+            GameSession.MenuUsable();
+            DeckTemplate renamed = Decks.GetDeck(Create("Owls")), other = Decks.GetDeck(Create("Bats"));
+            const string editor = "Bootstrap/MirageWindowsManager/DeckEditWindow/";
+            bool Editing() => Service<IWindowService>.Instance.FocussedWindow?.ID == WindowID.DeckEditWindow;
+
+            // One deck renamed and saved in the deck editor, then another left with a card short, which the player discards.
+            DeckEditWindow.Show(renamed);
+            Assert.True(GameSession.RunUntil(() => Editing() && GameSession.Type(editor + "nameField", "Night Owls")));
+            Assert.True(GameSession.Click(editor + "selectDeckButton"));
+            Assert.True(GameSession.RunUntil(() => Service<IWindowService>.Instance.FocussedWindow?.ID == WindowID.DeckManagementWindow));
+            DeckEditWindow.Show(other);
+            Assert.True(GameSession.RunUntil(Editing));
+            other.RemoveCard("b201");
+            Assert.True(GameSession.Click(editor + "selectDeckButton"));
+            Assert.True(GameSession.ConfirmPopup());
+
+            Assert.Equal("Night Owls", ServerDeck(renamed.DeckId).Name);
+            Assert.Equal("Bats", other.Name);
+            Assert.Equal(12, other.Count);
         }
 
         [Fact]

@@ -14,6 +14,7 @@ namespace Mirage.Tests
     {
         private static FriendsService Friends => Service<FriendsService>.Instance;
         private static string Me => Service<UserDataService>.Instance.UserData.UserID;
+        private const string Windows = "Bootstrap/MirageWindowsManager/";
 
         private static bool Listed(string uid, FriendListStatus status) => GameSession.RunUntil(() => Friends.Friends.Any(f => f.UserId == uid && f.ListStatus == status));
 
@@ -54,13 +55,15 @@ namespace Mirage.Tests
         [Fact]
         public void RequestedFriendIsListedAsPendingUntilCancelled()
         {
-            GameSession.Ready();
+            GameSession.MenuUsable();
             var (uid, socket) = GameSession.NewOnlineUser();
-            IFriendData found = GameSession.Reply<FriendFoundListener, IFriendData>(service => service.SendFriendFind(uid));
 
-            // The add button sends the request and lists the player at once; the reply sets the status.
-            Service<MultiplayerService>.Instance.SendFriendRequest(found.UserId);
-            Friends.AddFriend(found);
+            // The friends window's add pane: its search field finds the player, its add button sends the request.
+            Assert.True(GameSession.RunUntil(() => GameSession.Click(Windows + "MainMenuWindow/challengeButton")));
+            Assert.True(GameSession.RunUntil(() => GameSession.Click(Windows + "FriendsWindow/addFriendButton")));
+            Assert.True(GameSession.RunUntil(() => GameSession.Type(Windows + "FriendsWindow/addContent/inputField/prefab(Clone)/inputField", uid) && GameSession.Click(Windows + "FriendsWindow/addContent/searchButton")));
+            Assert.True(GameSession.RunUntil(() => GameSession.Find(Windows + "FriendsWindow/addContent/friendVisualizer") != null));
+            Assert.True(GameSession.Click(Windows + "FriendsWindow/addContent/addButton"));
             Assert.True(Listed(uid, FriendListStatus.Pending));
 
             // Once the server has dropped the request (the next search is answered after it), the other player may ask in turn.

@@ -21,6 +21,7 @@ using Pelsara.Mirage.StateMachine.Game;
 using Pelsara.Mirage.UI.Windows.RewardDisplay;
 using Pelsara.Pangaea.Client;
 using Promises;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -173,7 +174,7 @@ namespace Mirage.Tests
         {
             AtMenu();
             Service<IWindowService>.Instance.Open(WindowID.MainMenuWindow);
-            if (!RunUntil(() => { Click(PopupConfirm); TapToContinue("RewardDisplayWindow"); return Find(Windows + "MainMenuWindow/rankedButton")?.GetComponent<Button>().interactable == true; }))
+            if (!RunUntil(() => { Click(PopupConfirm); TapToContinue("RewardDisplayWindow"); return Find(Windows + "MainMenuWindow/rankedButton")?.GetComponent<Button>().IsInteractable() == true; }))
             {
                 throw new InvalidOperationException("The main menu's buttons stayed disabled.");
             }
@@ -256,11 +257,25 @@ namespace Mirage.Tests
             EnginePlayer.RootGameObjects.SelectMany(root => root.GetComponentsInChildren<Transform>())
                 .FirstOrDefault(t => t.gameObject.activeInHierarchy && PathOf(t) == path)?.gameObject;
 
+        /// <summary>Clicks the button or toggle if it shows and can be clicked; true when it could.</summary>
         public static bool Click(string path)
         {
-            Button button = Find(path)?.GetComponent<Button>();
-            button?.OnPointerClick(new PointerEventData(EventSystem.current));
-            return button != null;
+            Selectable control = Find(path)?.GetComponent<Selectable>();
+            bool clickable = control != null && control.IsInteractable();
+            (control as IPointerClickHandler)?.OnPointerClick(new PointerEventData(EventSystem.current));
+            return clickable;
+        }
+
+        /// <summary>Types the text into the input field and ends the edit, as the player does; true when the field shows.</summary>
+        public static bool Type(string path, string text)
+        {
+            TMP_InputField field = Find(path)?.GetComponent<TMP_InputField>();
+            if (field != null)
+            {
+                field.text = text;
+                field.onEndEdit.Invoke(text);
+            }
+            return field != null;
         }
 
         private static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;

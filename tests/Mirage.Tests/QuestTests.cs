@@ -2,15 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Quest;
 using Pelsara.Mirage.Resources;
+using Pelsara.Mirage.UI.Visualizers;
 using Promises;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Mirage.Tests
 {
-    /// <summary>What the quest window offers, through the client's quest service.</summary>
+    /// <summary>What the quest window offers, through the window and the client's quest service.</summary>
     public class QuestTests
     {
         private static QuestService Quests => Service<QuestService>.Instance;
@@ -26,14 +30,20 @@ namespace Mirage.Tests
             Quests.QuestDataUpdated -= onUpdate;
         }
 
-        /// <summary>Brings an open quest to its target with the client's cheat (QUEST_GET carries the progress) and claims it; gives its slot.</summary>
+        /// <summary>Brings an open quest to its target with the client's cheat (QUEST_GET carries the progress) and claims it in the quest window; gives its slot.</summary>
         private static int Complete()
         {
+            GameSession.MenuUsable();
             QuestData quest = Quests.GetQuests().First(q => q != null && !q.Granted);
             int index = Quests.GetQuests().IndexOf(quest);
             Quests.CheatQuest(quest);
             Assert.True(GameSession.RunUntil(() => quest.Progress >= quest.Target));
-            Updated(() => Quests.CompleteQuest(quest));
+            // The quest window shows a claim button on a finished quest.
+            Service<IWindowService>.Instance.Open(WindowID.QuestWindow);
+            Button claim = null;
+            Assert.True(GameSession.RunUntil(() => (claim = GameSession.Find("Bootstrap/MirageWindowsManager/QuestWindow/questLayout")?.GetComponentsInChildren<QuestVisualizer>()
+                .FirstOrDefault(shown => shown.Item?.Title == quest.Title)?.GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "claimButton" && b.IsInteractable())) != null));
+            Updated(() => claim.OnPointerClick(new PointerEventData(EventSystem.current)));
             return index;
         }
 

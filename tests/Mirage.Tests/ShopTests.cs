@@ -8,6 +8,7 @@ using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Resources;
 using Pelsara.Mirage.Rewards;
 using Pelsara.Mirage.Shop;
+using Pelsara.Mirage.UI.Windows.Shop;
 using Promises;
 using Xunit;
 
@@ -38,15 +39,20 @@ namespace Mirage.Tests
         [Fact]
         public void DailyCardOfferSpendsItsPriceAndGivesTheCard()
         {
-            GameSession.Ready();
-            // The shop window asks for the day's offers when it opens.
-            Service<MultiplayerService>.Instance.SendUserProductsRequest();
-            Assert.True(GameSession.RunUntil(() => Shop.GetAllProducts<CardOffer>().Any(o => !o.MaxReached)));
-            CardOffer offer = Shop.GetAllProducts<CardOffer>().First(o => !o.MaxReached);
+            GameSession.MenuUsable();
+            // The shop window asks for the day's offers when it opens; each card offer has a buy button.
+            Assert.True(GameSession.Click("Bootstrap/MirageWindowsManager/MainMenuWindow/shopButton"));
+            const string offers = "PageView(Clone)/dragTransform/ShopCategoryCards(Clone)/";
+            CardOfferVisualizer shown = null;
+            Assert.True(GameSession.RunUntil(() => (shown = Enumerable.Range(1, 3).Select(i => GameSession.Find(offers + "cardOffer" + i)?.GetComponent<CardOfferVisualizer>())
+                .FirstOrDefault(v => v?.Item != null && !v.Item.MaxReached)) != null));
+            CardOffer offer = shown.Item;
             int amount = Resources.GetAmount(offer.Resource);
             int copies = Service<ICardCollectionManager>.Instance.GetCard(offer.ProductId)?.CurrentExperience ?? 0;
 
-            Assert.Equal(PromiseState.Resolved, GameSession.Settle(offer.Purchase()));
+            Assert.True(GameSession.Click(offers + shown.name + "/button/prefab(Clone)/button"));
+            Assert.True(GameSession.ConfirmPopup());
+            Assert.True(GameSession.RunUntil(() => Resources.GetAmount(offer.Resource) != amount));
             GameSession.RewardsSeen();
 
             Assert.Equal(amount - offer.Cost, Resources.GetAmount(offer.Resource));
