@@ -18,9 +18,10 @@ namespace Mirage.Tests
 
         private static bool Listed(string uid, FriendListStatus status) => GameSession.RunUntil(() => Friends.Friends.Any(f => f.UserId == uid && f.ListStatus == status));
 
-        /// <summary>A player online on another device who has become a friend through an accepted request.</summary>
+        /// <summary>A player online on another device who has become a friend through an accepted request (at the menu, where the friends service runs).</summary>
         private static (string Uid, ClientWebSocket Socket) NewFriend()
         {
+            GameSession.MenuUsable();
             var other = GameSession.NewOnlineUser();
             GameSession.Send(other.Socket, 133, $"{{\"uid\":\"{Me}\"}}");
             Assert.True(Listed(other.Uid, FriendListStatus.Request));
