@@ -20,7 +20,6 @@ namespace Mirage.Tests
     {
         private static ICardCollectionManager Collection => Service<ICardCollectionManager>.Instance;
         private static IResourceService Resources => Service<IResourceService>.Instance;
-        private const string Windows = "Bootstrap/MirageWindowsManager/";
 
         [Fact]
         public void UnlockedCardJoinsTheCollectionForItsWildcards()
@@ -41,17 +40,16 @@ namespace Mirage.Tests
         [Fact]
         public void FusedCardGoesUpALevelForItsGold()
         {
-            GameSession.Ready();
+            GameSession.MenuUsable();
             // The Archer starts at level 1 with the 2 copies that level needs (a daily offer may have added one); the fusion costs 20 gold.
             int gold = Resources.GetAmount("soft"), copies = Collection.GetCard("u002").CurrentExperience;
             IPromise fused = Service<MultiplayerService>.Instance.ListenOnce<CardFusedListener>();
 
             // The card's info window offers the upgrade; its cost popup confirms it.
-            GameSession.MenuUsable();
             CardInfoWindow.Show(Collection.GetCard("u002"));
             Assert.True(GameSession.RunUntil(() => Service<IWindowService>.Instance.GetWindow<CardInfoWindow>().State == WindowState.Shown));
-            Assert.True(GameSession.RunUntil(() => GameSession.Click(Windows + "CardInfoWindow/UpgradeCardActionGUI/actionButton")));
-            Assert.True(GameSession.RunUntil(() => GameSession.Click(Windows + "CardInfoWindow/UpgradeCardActionGUI/popupCardActionCostGUI/actionButton")));
+            Assert.True(GameSession.RunUntil(() => GameSession.Click(GameSession.Windows + "CardInfoWindow/UpgradeCardActionGUI/actionButton")));
+            Assert.True(GameSession.RunUntil(() => GameSession.Click(GameSession.Windows + "CardInfoWindow/UpgradeCardActionGUI/popupCardActionCostGUI/actionButton")));
 
             Assert.Equal(PromiseState.Resolved, GameSession.Settle(fused));
             Assert.Equal(2, Collection.GetCard("u002").Level);
@@ -77,18 +75,17 @@ namespace Mirage.Tests
         [Fact]
         public void CopiesOfTopLevelCardsConvertIntoWildcards()
         {
-            GameSession.Ready();
+            GameSession.MenuUsable();
             // The Pikeman, a rare, starts at the top level; each spare copy gives 2 wildcards.
             int wildcards = Resources.GetAmount("wildcard");
             int copies = Collection.GetCard("u003").CurrentExperience;
             Assert.True(copies > 0);
 
             // The collection's convert button shows while such copies are held; its popup asks the server.
-            GameSession.MenuUsable();
             Service<IWindowService>.Instance.Open(WindowID.CollectionWindow);
-            Assert.True(GameSession.RunUntil(() => GameSession.Click(Windows + "CollectionWindow/ConvertCardsButton/button")));
+            Assert.True(GameSession.RunUntil(() => GameSession.Click(GameSession.Windows + "CollectionWindow/ConvertCardsButton/button")));
             UserDataUpdate update = GameSession.Reply<CardsConvertedListener, UserDataUpdate>(service =>
-                Assert.True(GameSession.RunUntil(() => GameSession.Click(Windows + "ConvertCardsPopup/confirmButton/prefab(Clone)/button"))));
+                Assert.True(GameSession.RunUntil(() => GameSession.Click(GameSession.Windows + "ConvertCardsPopup/confirmButton/prefab(Clone)/button"))));
             GameSession.RewardsSeen();
 
             Assert.NotNull(update);

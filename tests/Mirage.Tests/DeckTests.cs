@@ -83,7 +83,7 @@ namespace Mirage.Tests
         {
             GameSession.MenuUsable();
             DeckTemplate renamed = Decks.GetDeck(Create("Owls")), other = Decks.GetDeck(Create("Bats"));
-            const string editor = "Bootstrap/MirageWindowsManager/DeckEditWindow/";
+            const string editor = GameSession.Windows + "DeckEditWindow/";
             bool Editing() => Service<IWindowService>.Instance.FocussedWindow?.ID == WindowID.DeckEditWindow;
 
             // One deck renamed and saved in the deck editor, then another left with a card short, which the player discards.

@@ -14,7 +14,6 @@ namespace Mirage.Tests
     {
         private static FriendsService Friends => Service<FriendsService>.Instance;
         private static string Me => Service<UserDataService>.Instance.UserData.UserID;
-        private const string Windows = "Bootstrap/MirageWindowsManager/";
 
         private static bool Listed(string uid, FriendListStatus status) => GameSession.RunUntil(() => Friends.Friends.Any(f => f.UserId == uid && f.ListStatus == status));
 
@@ -60,11 +59,11 @@ namespace Mirage.Tests
             var (uid, socket) = GameSession.NewOnlineUser();
 
             // The friends window's add pane: its search field finds the player, its add button sends the request.
-            Assert.True(GameSession.RunUntil(() => GameSession.Click(Windows + "MainMenuWindow/challengeButton")));
-            Assert.True(GameSession.RunUntil(() => GameSession.Click(Windows + "FriendsWindow/addFriendButton")));
-            Assert.True(GameSession.RunUntil(() => GameSession.Type(Windows + "FriendsWindow/addContent/inputField/prefab(Clone)/inputField", uid) && GameSession.Click(Windows + "FriendsWindow/addContent/searchButton")));
-            Assert.True(GameSession.RunUntil(() => GameSession.Find(Windows + "FriendsWindow/addContent/friendVisualizer") != null));
-            Assert.True(GameSession.Click(Windows + "FriendsWindow/addContent/addButton"));
+            Assert.True(GameSession.RunUntil(() => GameSession.Click(GameSession.Windows + "MainMenuWindow/challengeButton")));
+            Assert.True(GameSession.RunUntil(() => GameSession.Click(GameSession.Windows + "FriendsWindow/addFriendButton")));
+            Assert.True(GameSession.RunUntil(() => GameSession.Type(GameSession.Windows + "FriendsWindow/addContent/inputField/prefab(Clone)/inputField", uid) && GameSession.Click(GameSession.Windows + "FriendsWindow/addContent/searchButton")));
+            Assert.True(GameSession.RunUntil(() => GameSession.Find(GameSession.Windows + "FriendsWindow/addContent/friendVisualizer") != null));
+            Assert.True(GameSession.Click(GameSession.Windows + "FriendsWindow/addContent/addButton"));
             Assert.True(Listed(uid, FriendListStatus.Pending));
 
             // Once the server has dropped the request (the next search is answered after it), the other player may ask in turn.
@@ -77,7 +76,6 @@ namespace Mirage.Tests
         [Fact]
         public void AcceptedRequestMakesAFriendUntilUnfriended()
         {
-            GameSession.Ready();
             var (uid, socket) = NewFriend();
 
             GameSession.Send(socket, 137, $"{{\"uid\":\"{Me}\"}}");
@@ -88,7 +86,6 @@ namespace Mirage.Tests
         [Fact]
         public void DeclinedChallengeComesBackCancelled()
         {
-            GameSession.AtMenu();
             var (uid, socket) = NewFriend();
             MultiplayerService service = Service<MultiplayerService>.Instance;
             IFriendChallengeData challenge = null;

@@ -34,7 +34,8 @@ namespace Mirage.Tests
     /// </summary>
     public static class GameSession
     {
-        private const string Windows = "Bootstrap/MirageWindowsManager/";
+        /// <summary>The path of the window manager, under which each window has its own.</summary>
+        public const string Windows = "Bootstrap/MirageWindowsManager/";
         private static bool started;
         private static int port;
         private static Login login;

@@ -24,7 +24,7 @@ namespace Mirage.Tests
     public class MatchTests
     {
         private static MultiplayerService Multiplayer => Service<MultiplayerService>.Instance;
-        private const string Hud = "Bootstrap/MirageWindowsManager/GameplayWindow/";
+        private const string Hud = GameSession.Windows + "GameplayWindow/";
 
         /// <summary>Sends through the client and gives the match's end as the client reads it, once the client is back at the menu.</summary>
         private static MatchEndData End(Action send)
@@ -103,7 +103,7 @@ namespace Mirage.Tests
         {
             GameSession.MenuUsable();
             // The menu's ranked button searches through the matchmaking window.
-            Assert.True(GameSession.Click("Bootstrap/MirageWindowsManager/MainMenuWindow/rankedButton"));
+            Assert.True(GameSession.Click(GameSession.Windows + "MainMenuWindow/rankedButton"));
             IGameService game = GameSession.LocalTurn();
 
             End(() => Multiplayer.SendCheatMessage(new MessageSendWinGame(game.CurrentMatchId)));

@@ -41,7 +41,7 @@ namespace Mirage.Tests
             // The quest window shows a claim button on a finished quest.
             Service<IWindowService>.Instance.Open(WindowID.QuestWindow);
             Button claim = null;
-            Assert.True(GameSession.RunUntil(() => (claim = GameSession.Find("Bootstrap/MirageWindowsManager/QuestWindow/questLayout")?.GetComponentsInChildren<QuestVisualizer>()
+            Assert.True(GameSession.RunUntil(() => (claim = GameSession.Find(GameSession.Windows + "QuestWindow/questLayout")?.GetComponentsInChildren<QuestVisualizer>()
                 .FirstOrDefault(shown => shown.Item?.Title == quest.Title)?.GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "claimButton" && b.IsInteractable())) != null));
             Updated(() => claim.OnPointerClick(new PointerEventData(EventSystem.current)));
             return index;

@@ -41,7 +41,7 @@ namespace Mirage.Tests
         {
             GameSession.MenuUsable();
             // The shop window asks for the day's offers when it opens; each card offer has a buy button.
-            Assert.True(GameSession.Click("Bootstrap/MirageWindowsManager/MainMenuWindow/shopButton"));
+            Assert.True(GameSession.Click(GameSession.Windows + "MainMenuWindow/shopButton"));
             const string offers = "PageView(Clone)/dragTransform/ShopCategoryCards(Clone)/";
             CardOfferVisualizer shown = null;
             Assert.True(GameSession.RunUntil(() => (shown = Enumerable.Range(1, 3).Select(i => GameSession.Find(offers + "cardOffer" + i)?.GetComponent<CardOfferVisualizer>())
