@@ -37,6 +37,7 @@ namespace MirageServer
         public List<string> Consumed = new();
         public Dictionary<string, int> Friends = new();           // uid -> FriendListStatus (0 accepted, 1 pending, 2 request)
         public List<JsonObject> Pending = new();                  // PendingRewardData
+        public Dictionary<string, JsonNode> AdUpgrades = new();   // ad id -> the reward (RewardConfigData) its watched ad grants
         public Session Session;
         public Match Match;
         public bool Updates;
@@ -240,6 +241,14 @@ namespace MirageServer
             var r = (resources[id] ??= new JsonObject { ["spent"] = 0, ["received"] = 0, ["current"] = 0 }).AsObject();
             r[amount < 0 ? "spent" : "received"] = J.I(r, amount < 0 ? "spent" : "received") + Math.Abs(amount);
             r["current"] = u.Res[id];
+            return this;
+        }
+
+        /// <summary>Marks the resource received as upgradable by the ad (hasAdUpgrade); the watched ad grants the amount again.</summary>
+        public Grant AdUpgrade(string ad, string id, int amount)
+        {
+            resources[id]["hasAdUpgrade"] = true;
+            u.AdUpgrades[ad] = new JsonObject { ["resources"] = new JsonObject { [id] = amount } };
             return this;
         }
 

@@ -307,6 +307,7 @@ namespace MirageServer
                 bool won = side == winner;
                 var u = side.User;
                 var grant = new Grant(g, u);
+                u.AdUpgrades.Clear();   // an ad upgrades only the last match's rewards
                 var rule = g.Seed["match"][won ? "win" : "loss"];
                 grant.Xp(J.I(rule, "xp"));
                 if (Mode == "ranked") grant.Trophies(J.I(rule, "trophies"));
@@ -317,6 +318,7 @@ namespace MirageServer
                     grant.Res("soft", g.GeneralInt("first-win-currency")).FirstWin = true;
                     grant.RankReward += g.GeneralInt("first-win-currency");
                 }
+                if (grant.RankReward > 0) grant.AdUpgrade("coin-bonus-reward", "soft", grant.RankReward);   // the coin boost doubles the ranked win's gold
                 var stages = g.Seed["campaign"]["stages"].AsArray();
                 int stage = stages.ToList().FindIndex(st => J.S(st, "id") == StageId);
                 if (won && stage >= 0)   // a won stage is completed and opens the next one

@@ -330,9 +330,15 @@ namespace MirageServer
                     return;
                 }
                 case 220:
+                {
+                    // The watched ad grants the upgrade of the reward the player was last given, once.
+                    if (!u.AdUpgrades.Remove(S("ad") ?? "", out var upgrade)) { g.Fail(u, type, 0, "no reward to upgrade"); return; }
+                    g.Send(u, 220, grant.Apply(upgrade).Json());
+                    return;
+                }
                 case 1070:
                 {
-                    var reward = g.Seed["rewards"][S(type == 220 ? "ad" : "rewardId") ?? ""];
+                    var reward = g.Seed["rewards"][S("rewardId") ?? ""];
                     if (reward == null) { g.Fail(u, type, 0, "unknown reward"); return; }
                     g.Send(u, type, grant.Apply(reward).Json());
                     return;

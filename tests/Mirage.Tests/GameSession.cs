@@ -215,7 +215,7 @@ namespace Mirage.Tests
         }
 
         /// <summary>Taps the window's tap-to-continue areas; always false, so RunUntil keeps going.</summary>
-        private static bool TapToContinue(string window)
+        public static bool TapToContinue(string window)
         {
             foreach (ContinueInput input in Find(Windows + window)?.GetComponentsInChildren<ContinueInput>() ?? new ContinueInput[0])
             {

@@ -99,6 +99,29 @@ namespace Mirage.Tests
         }
 
         [Fact]
+        public void WatchedAdDoublesTheRankedWinsGold()
+        {
+            IGameService game = GameSession.NewMatch();
+            MatchEndData end = null;
+            Multiplayer.ListenOnce<MatchRewardListener, MatchEndData>().Then(data => { end = data; });
+            Multiplayer.SendCheatMessage(new MessageSendWinGame(game.CurrentMatchId));
+            const string Rewards = GameSession.Windows + "RewardDisplayWindow/";
+            Assert.True(GameSession.RunUntil(() => GameSession.Find(Rewards + "RankedWinRewardGUI") != null || GameSession.TapToContinue("RewardDisplayWindow")));
+
+            // Once the ranked win's coins have dropped, its ad button offers the coin boost; the popup's button plays the video.
+            Assert.True(GameSession.RunUntil(() => GameSession.Click(Rewards + "upgradeButton/prefab(Clone)/button")));
+            int gold = Service<IResourceService>.Instance.GetAmount("soft");
+            Assert.True(GameSession.ConfirmPopup());
+
+            // The server grants the boost once the watch is reported.
+            Assert.True(GameSession.RunUntil(() => Service<IResourceService>.Instance.GetAmount("soft") > gold));
+            Assert.Equal(gold + end.UserDataUpdate.Rewards.OfType<RankedWinReward>().Single().Amount, Service<IResourceService>.Instance.GetAmount("soft"));
+            // Once: a second watch has nothing left to upgrade.
+            Assert.Null(GameSession.Reply<ReceiveAdRewardListener, UserDataUpdate>(service => service.SendAdWatched("coin-bonus-reward")));
+            GameSession.AtMenu();
+        }
+
+        [Fact]
         public void RankedMatchFromTheMenuEndsBackAtTheMenu()
         {
             GameSession.MenuUsable();

@@ -75,20 +75,5 @@ namespace Mirage.Tests
             GameSession.RunUntil(() => false, 1f);
             Assert.Equal(gems, Resources.GetAmount("hard"));
         }
-
-        [Fact]
-        public void WatchedAdGivesTheBonusGold()
-        {
-            GameSession.Ready();
-            int gold = Resources.GetAmount("soft");
-
-            // The gold reward's ad button asks for the coin bonus once the ad has played.
-            UserDataUpdate update = GameSession.Reply<ReceiveAdRewardListener, UserDataUpdate>(service => service.SendAdWatched("coin-bonus-reward"));
-
-            ResourceReward bonus = update?.Rewards.OfType<ResourceReward>().FirstOrDefault();
-            Assert.Equal("soft", bonus?.Resource.Id);
-            Assert.Equal(20, bonus.Amount);
-            Assert.Equal(gold + 20, Resources.GetAmount("soft"));
-        }
     }
 }

@@ -7,5 +7,7 @@ namespace Pelsara.Mirage.Ads.RewardVideo
     {
         None,
         NoAdNetwork,
+        NoVideoAvailable,
+        NotWatchedToEnd,
     }
 }
