@@ -39,19 +39,12 @@ namespace Mirage.Tests
             Quests.CheatQuest(quest);
             Assert.True(GameSession.RunUntil(() => quest.Progress >= quest.Target));
             // The quest window shows a claim button on a finished quest.
-            Button claim = Shown(quest, "claimButton");
+            Service<IWindowService>.Instance.Open(WindowID.QuestWindow);
+            Button claim = null;
+            Assert.True(GameSession.RunUntil(() => (claim = GameSession.Find(GameSession.Windows + "QuestWindow/questLayout")?.GetComponentsInChildren<QuestVisualizer>()
+                .FirstOrDefault(shown => shown.Item?.Title == quest.Title)?.GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "claimButton" && b.IsInteractable())) != null));
             Updated(() => claim.OnPointerClick(new PointerEventData(EventSystem.current)));
             return index;
-        }
-
-        /// <summary>Opens the quest window and waits until the quest's card shows the button.</summary>
-        private static Button Shown(QuestData quest, string button)
-        {
-            Service<IWindowService>.Instance.Open(WindowID.QuestWindow);
-            Button shownButton = null;
-            Assert.True(GameSession.RunUntil(() => (shownButton = GameSession.Find(GameSession.Windows + "QuestWindow/questLayout")?.GetComponentsInChildren<QuestVisualizer>()
-                .FirstOrDefault(shown => shown.Item?.Title == quest.Title)?.GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == button && b.IsInteractable())) != null));
-            return shownButton;
         }
 
         [Fact]
@@ -75,7 +68,10 @@ namespace Mirage.Tests
             int index = Quests.GetQuests().IndexOf(quest);
 
             // The quest's cancel button shows while an ad can be watched; the popup's button plays it, and the quest is cancelled once it was watched.
-            Button cancel = Shown(quest, "cancelButton");
+            Service<IWindowService>.Instance.Open(WindowID.QuestWindow);
+            Button cancel = null;
+            Assert.True(GameSession.RunUntil(() => (cancel = GameSession.Find(GameSession.Windows + "QuestWindow/questLayout")?.GetComponentsInChildren<QuestVisualizer>()
+                .FirstOrDefault(shown => shown.Item?.Title == quest.Title)?.GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "cancelButton")) != null));
             Updated(() => { cancel.OnPointerClick(new PointerEventData(EventSystem.current)); Assert.True(GameSession.ConfirmPopup()); });
 
             Assert.NotEqual(quest.Title, Quests.GetQuests()[index].Title);
