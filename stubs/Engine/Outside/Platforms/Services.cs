@@ -1,4 +1,4 @@
-// Stand-in for small outside services (Fabric Crashlytics, Opencoding console, UnityDeeplinks, Unity Analytics): they log or do nothing.
+// Stand-in for small outside services (Fabric Crashlytics, Opencoding console, UnityDeeplinks, Unity Analytics): they print what they are given or do nothing.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -36,11 +36,12 @@ namespace UnityEngine.Analytics
 {
     public enum AnalyticsResult { Ok }
 
-    /// <summary>Unity Analytics: events are accepted and dropped.</summary>
+    /// <summary>Unity Analytics: each event is printed with its data.</summary>
     public static class Analytics
     {
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
+            Debug.Log("Unity Analytics event " + customEventName + ": " + string.Join(", ", System.Linq.Enumerable.Select(eventData ?? new Dictionary<string, object>(), d => d.Key + "=" + d.Value)));
             return AnalyticsResult.Ok;
         }
     }
