@@ -246,6 +246,23 @@ namespace Mirage.Tests
         public static void Send(ClientWebSocket socket, int type, string data) =>
             socket.SendAsync(Encoding.UTF8.GetBytes($"{{\"type\":{type},\"data\":{data}}}"), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
 
+        /// <summary>A new user, as another device signs in with the sign-in service's user and links that user to itself; gives its uid.</summary>
+        public static string NewLinkedUser(string serviceId, string serviceUserId)
+        {
+            JsonElement user = SignIn();
+            string token = user.GetProperty("token").GetString();
+            JsonElement service = Post("auth/service", $"{{\"token\":\"{token}\",\"service\":{{\"serviceId\":\"{serviceId}\",\"serviceUserId\":\"{serviceUserId}\",\"ServiceAccessToken\":\"\"}}}}");
+            Post("auth/link", $"{{\"token\":\"{token}\",\"serviceToken\":\"{service.GetProperty("serviceToken").GetString()}\",\"index\":0}}");
+            return user.GetProperty("uid").GetString();
+        }
+
+        private static JsonElement Post(string path, string body)
+        {
+            using var http = new HttpClient();
+            HttpResponseMessage response = http.PostAsync($"http://127.0.0.1:{port}/{path}", new StringContent(body, Encoding.UTF8, "application/json")).Result;
+            return JsonDocument.Parse(response.Content.ReadAsStringAsync().Result).RootElement;
+        }
+
         private static JsonElement SignIn()
         {
             using var http = new HttpClient();
