@@ -45,9 +45,9 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
 			{
 				string languageName = localization.Reference.GetString("lang-" + languages[i]);
                 dropdown.options.Add(new TMP_Dropdown.OptionData(languageName));
-				// Codes are compared against the lower-cased current language, so the list is
-				// expected to hold lower-case codes.
-				if (languages[i] == localization.Reference.GetLanguage().ToLower())
+				// Codes and the current language are both lower-cased for the comparison, as the
+				// list holds names such as "English".
+				if (languages[i].ToLower() == localization.Reference.GetLanguage().ToLower())
 				{
 					this.dropdown.value = i;
 					// Set with value so the callback raised by that assignment is ignored as a
