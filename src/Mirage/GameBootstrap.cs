@@ -8,6 +8,7 @@ using Pelsara.Framework.Localization;
 using Pelsara.Framework.TweakPanel;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Ads.RewardVideo;
+using Pelsara.Mirage.Analytics;
 using Pelsara.Mirage.Audio;
 using Pelsara.Mirage.Camera;
 using Pelsara.Mirage.Client;
@@ -66,6 +67,8 @@ namespace Pelsara.Mirage
             Create<AnimateCardOnGrid>();
             Create<VisualsManager>();
             Create<GameSceneActivationCheck>();
+            // Reports the scene start, matches and economy to the analytics services.
+            Create<AnalyticsReporter>();
             Create<BackButtonController>();
             // The arena's camera, above the board's middle looking down, for what points at tiles.
             Create<CameraObject>().transform.SetPositionAndRotation(new Vector3(1.5f, 10f, 2f), Quaternion.Euler(90f, 0f, 0f));
