@@ -123,15 +123,15 @@ namespace Kongregate
     /// </summary>
     internal class PanelMobile : IMobile
     {
-        public void OpenKongregateWindow() { Open(true); }
-        public void OpenKongregateWindow(string target) { Open(target == "registration"); }
+        public void OpenKongregateWindow() { Open(true, true); }
+        public void OpenKongregateWindow(string target) { Open(target == "registration", false); }
 
-        private static void Open(bool account)
+        private static void Open(bool signIn, bool signOut)
         {
             var services = (PanelServices)KongregateAPI.GetAPI().Services;
             string previous = services.SignedIn, named = Environment.GetEnvironmentVariable("MIRAGE_KONG_USER");
-            if (account && previous == null && !string.IsNullOrEmpty(named)) services.SignedIn = named;
-            else if (account && previous != null) services.SignedIn = null;
+            if (signIn && previous == null && !string.IsNullOrEmpty(named)) services.SignedIn = named;
+            else if (signOut && previous != null) services.SignedIn = null;
             Debug.Log("Kongregate panel: " + (services.SignedIn == previous ? "closed" : services.SignedIn == null ? "signed out " + previous : "signed in as " + named));
             KongregateManager.PanelOpened(services.SignedIn != previous);
         }
