@@ -8,9 +8,12 @@ using Pelsara.Framework.Localization;
 using Pelsara.Framework.TweakPanel;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage.Ads.RewardVideo;
+using Pelsara.Mirage.Analytics;
 using Pelsara.Mirage.Audio;
 using Pelsara.Mirage.Camera;
 using Pelsara.Mirage.Client;
+using Pelsara.Mirage.Deeplink;
+using Pelsara.Mirage.Fabric;
 using Pelsara.Mirage.GameActivities;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Graphics.AbilityGraphics;
@@ -67,6 +70,14 @@ namespace Pelsara.Mirage
             Create<VisualsManager>();
             Create<GameSceneActivationCheck>();
             Create<BackButtonController>();
+            Service<DeeplinkService>.Register(Create<DeeplinkService>());
+            Create<AnalyticsReporter>();
+            Create<CrossPromotionManager>();
+            Create<CrashlyticsManager>();
+            if (Debug.isDebugBuild)
+            {
+                Create<TweakPanelView>();
+            }
             // The arena's camera, above the board's middle looking down, for what points at tiles.
             Create<CameraObject>().transform.SetPositionAndRotation(new Vector3(1.5f, 10f, 2f), Quaternion.Euler(90f, 0f, 0f));
             MirageWindowsManager windows = Create<MirageWindowsManager>();

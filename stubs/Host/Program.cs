@@ -20,6 +20,7 @@ namespace MirageHost
 
         public static int Main(string[] args)
         {
+            EnginePlayer.DebugBuild = Environment.GetEnvironmentVariable("MIRAGE_DEVELOPMENT_BUILD") == "1";
             var game = typeof(Pelsara.Mirage.StateMachine.State).Assembly;
             EnginePlayer.RunInitializeOnLoadMethods(game);
             new GameObject("EventSystem").AddComponent<EventSystem>();

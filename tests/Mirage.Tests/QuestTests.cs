@@ -38,8 +38,8 @@ namespace Mirage.Tests
             int index = Quests.GetQuests().IndexOf(quest);
             Quests.CheatQuest(quest);
             Assert.True(GameSession.RunUntil(() => quest.Progress >= quest.Target));
-            // The quest window shows a claim button on a finished quest.
-            Service<IWindowService>.Instance.Open(WindowID.QuestWindow);
+            // The main menu's quest button opens the quest window, which shows a claim button on a finished quest.
+            Assert.True(GameSession.Click(GameSession.Windows + "MainMenuWindow/questButton"));
             Button claim = null;
             Assert.True(GameSession.RunUntil(() => (claim = GameSession.Find(GameSession.Windows + "QuestWindow/questLayout")?.GetComponentsInChildren<QuestVisualizer>()
                 .FirstOrDefault(shown => shown.Item?.Title == quest.Title)?.GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "claimButton" && b.IsInteractable())) != null));

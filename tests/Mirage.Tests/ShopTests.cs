@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Framework.Localization;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Exceptions;
 using Pelsara.Mirage.IAP;
@@ -10,6 +11,7 @@ using Pelsara.Mirage.Rewards;
 using Pelsara.Mirage.Shop;
 using Pelsara.Mirage.UI.Windows.Shop;
 using Promises;
+using TMPro;
 using Xunit;
 
 namespace Mirage.Tests
@@ -42,7 +44,7 @@ namespace Mirage.Tests
             GameSession.MenuUsable();
             // The shop window asks for the day's offers when it opens; each card offer has a buy button.
             Assert.True(GameSession.Click(GameSession.Windows + "MainMenuWindow/shopButton"));
-            const string offers = "PageView(Clone)/dragTransform/ShopCategoryCards(Clone)/";
+            const string offers = "PageView(Clone)/dragTransform/ShopCategoryCards(Clone)/cardOffers/";
             CardOfferVisualizer shown = null;
             Assert.True(GameSession.RunUntil(() => (shown = Enumerable.Range(1, 3).Select(i => GameSession.Find(offers + "cardOffer" + i)?.GetComponent<CardOfferVisualizer>())
                 .FirstOrDefault(v => v?.Item != null && !v.Item.MaxReached)) != null));
@@ -57,6 +59,9 @@ namespace Mirage.Tests
 
             Assert.Equal(amount - offer.Cost, Resources.GetAmount(offer.Resource));
             Assert.Equal(copies + 1, Service<ICardCollectionManager>.Instance.GetCard(offer.ProductId).CurrentExperience);
+            // The shop's balance of that resource shows what is left.
+            string balance = GameSession.Windows + "ShopWindow/" + (offer.Resource == "soft" ? "gold" : "gem") + "Amount/amountText";
+            Assert.Equal(Service<ILocalizationService>.Instance.LocalizeNumber(Resources.GetAmount(offer.Resource)), GameSession.Find(balance).GetComponent<TextMeshProUGUI>().text);
         }
 
         [Fact]
