@@ -11,6 +11,7 @@ using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Windows.Collection;
 using Promises;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Mirage.Tests
@@ -71,6 +72,28 @@ namespace Mirage.Tests
             Assert.True(GameSession.RunUntil(() => (shown = panel.GetComponentsInChildren<CollectionCardVisualizer>()).Length > 0));
             Assert.True(shown.Select(card => card.Item.Kingdom).Distinct().Count() > 1);
         }
+
+        [Fact]
+        public void CollectionIsPagedByItsArrowsAndLeftByItsBackButton()
+        {
+            GameSession.MenuUsable();
+            const string collection = GameSession.Windows + "CollectionWindow/";
+            Assert.True(GameSession.Click(GameSession.Windows + "MainMenuWindow/deckButton/prefab(Clone)/button"));
+            Assert.True(GameSession.RunUntil(() => GameSession.Click(GameSession.Windows + "DeckEditWindow/collectionButton/prefab(Clone)/button")));
+            CardCollectionPanel panel = null;
+            Assert.True(GameSession.RunUntil(() => (panel = GameSession.Find(collection + "collectionPanel")?.GetComponent<CardCollectionPanel>())?.PagesCount > 1));
+
+            // A page turns once its swipe has played.
+            Arrow(collection + "collectionPanel/nextPage");
+            Assert.True(GameSession.RunUntil(() => panel.CurrentPage == 1));
+            Arrow(collection + "collectionPanel/previousPage");
+            Assert.True(GameSession.RunUntil(() => panel.CurrentPage == 0));
+
+            Assert.True(GameSession.Click(collection + "collectionBackButton"));
+            Assert.True(GameSession.RunUntil(() => GameSession.Find(collection) == null && GameSession.Find(GameSession.Windows + "DeckEditWindow") != null));
+        }
+
+        private static void Arrow(string path) => GameSession.Find(path).GetComponent<IPointerClickHandler>().OnPointerClick(new PointerEventData(EventSystem.current));
 
         [Fact]
         public void CopiesOfTopLevelCardsConvertIntoWildcards()
