@@ -12,6 +12,8 @@ using Pelsara.Mirage.Analytics;
 using Pelsara.Mirage.Audio;
 using Pelsara.Mirage.Camera;
 using Pelsara.Mirage.Client;
+using Pelsara.Mirage.Deeplink;
+using Pelsara.Mirage.Fabric;
 using Pelsara.Mirage.GameActivities;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Graphics.AbilityGraphics;
@@ -70,6 +72,14 @@ namespace Pelsara.Mirage
             // Reports the scene start, matches and economy to the analytics services.
             Create<AnalyticsReporter>();
             Create<BackButtonController>();
+            Service<DeeplinkService>.Register(Create<DeeplinkService>());
+            Create<AnalyticsReporter>();
+            Create<CrossPromotionManager>();
+            Create<CrashlyticsManager>();
+            if (Debug.isDebugBuild)
+            {
+                Create<TweakPanelView>();
+            }
             // The arena's camera, above the board's middle looking down, for what points at tiles.
             Create<CameraObject>().transform.SetPositionAndRotation(new Vector3(1.5f, 10f, 2f), Quaternion.Euler(90f, 0f, 0f));
             MirageWindowsManager windows = Create<MirageWindowsManager>();
