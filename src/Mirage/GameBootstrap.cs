@@ -69,8 +69,6 @@ namespace Pelsara.Mirage
             Create<AnimateCardOnGrid>();
             Create<VisualsManager>();
             Create<GameSceneActivationCheck>();
-            // Reports the scene start, matches and economy to the analytics services.
-            Create<AnalyticsReporter>();
             Create<BackButtonController>();
             Service<DeeplinkService>.Register(Create<DeeplinkService>());
             Create<AnalyticsReporter>();
