@@ -47,6 +47,7 @@ namespace MirageServer
     {
         public readonly JsonObject Seed, Config = new();
         public readonly string ConfigHash, BaseUrl;
+        public readonly ulong[] Maintenance;   // start and end as Unix times in ms; null without a window
         public readonly Dictionary<string, string> Csv = new();
         public readonly Dictionary<string, User> Users = new(), Tokens = new();
         public readonly Dictionary<string, string> Links = new(), ServiceTokens = new();  // "serviceId:serviceUserId" -> uid; service token -> that key
@@ -78,8 +79,19 @@ namespace MirageServer
                 cards[names[I(c, "cardType")]].AsArray().Add(t);
                 Templates.Add(t);
             }
-            // A limited product's ttl is its end as a Unix time in ms: the seed's duration from now.
-            foreach (var p in Seed["shop"].AsObject().Where(p => S(p.Value, "at") == "Limited")) p.Value["ttl"] = J.Now + (ulong)p.Value["ttl"].GetValue<long>();
+            // A limited product's ttl is its end as a Unix time in ms: the end of the current period of the seed's duration (counted
+            // from the Unix epoch), so that every start within one period gives the same config and the same hash.
+            foreach (var p in Seed["shop"].AsObject().Where(p => S(p.Value, "at") == "Limited"))
+            {
+                ulong period = (ulong)p.Value["ttl"].GetValue<long>();
+                p.Value["ttl"] = (J.Now / period + 1) * period;
+            }
+            // The seed's maintenance window, placed in minutes from the server's start: planned while ahead, refusing sign-in while it runs.
+            if (Seed["maintenance"] is JsonObject m)
+            {
+                long start = (long)J.Now + I(m, "startMinutes") * 60000L;
+                Maintenance = new[] { (ulong)start, (ulong)(start + I(m, "minutes") * 60000L) };
+            }
             Config["cards"] = cards;
             foreach (var key in new[] { "ranks", "levels", "chests", "general", "shop", "campaign", "quests" }) Config[key] = J.Copy(Seed[key]);
             Config["discounts"] = new JsonObject();
@@ -207,7 +219,7 @@ namespace MirageServer
                 ["campaign"] = new JsonObject(u.Campaign.Select(c => KeyValuePair.Create(c.Key, (JsonNode)c.Value))),
                 ["resources"] = new JsonObject(u.Res.Select(r => KeyValuePair.Create(r.Key, (JsonNode)r.Value))),
             };
-            return new JsonObject { ["hash"] = ConfigHash, ["maintenance"] = null, ["version"] = S(Seed, "version"), ["config"] = clientHash == ConfigHash ? null : J.Copy(Config),
+            return new JsonObject { ["hash"] = ConfigHash, ["maintenance"] = Maintenance == null ? null : J.Strs(Maintenance.Select(t => t.ToString())), ["version"] = S(Seed, "version"), ["config"] = clientHash == ConfigHash ? null : J.Copy(Config),
                 ["user"] = user, ["timers"] = Timers(), ["activeMatchId"] = u.Match?.Id };
         }
 

@@ -53,6 +53,11 @@ namespace MirageServer
             {
                 case "auth/login":
                 {
+                    if (state.Maintenance != null && state.Maintenance[0] <= J.Now && J.Now < state.Maintenance[1])
+                    {
+                        status = 503;
+                        return Error("maintenance");
+                    }
                     string uid = J.S(request, "userId"), password = J.S(request, "password");
                     if (!string.IsNullOrEmpty(uid) && state.Users.TryGetValue(uid, out user) && user.Password != password)
                     {

@@ -1,4 +1,5 @@
-// Stand-in for the game's backend and game server: a plain match — plays applied as sent, a bot that only ends its turns, forfeit or win cheat ends it with rewards.
+// Stand-in for the game's backend and game server: a plain match — plays applied as sent, units that advance and fight at the start of their side's turn,
+// a bot that plays one card a turn, a destroyed base, forfeit or win cheat ends it with rewards.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -160,6 +161,8 @@ namespace MirageServer
             Add("TurnStartedResult", new JsonObject { ["playerId"] = side.Uid });
             Add("MaxManaChangedResult", new JsonObject { ["playerId"] = side.Uid, ["newValue"] = side.Max });
             Add("ManaChangedResult", new JsonObject { ["playerId"] = side.Uid, ["newValue"] = side.Mana });
+            Advance(side);
+            if (ended != null) return;
             Draw(side, true);
             int seconds = J.I(g.Seed, "turnSeconds", 60), turn = ++turns;
             turnEndsAt = J.Now + (ulong)seconds * 1000;
@@ -236,9 +239,62 @@ namespace MirageServer
         {
             Add("TurnEndedResult", new JsonObject { ["playerId"] = sides[active].Uid });
             StartTurn(1 - active);
-            if (sides[active].User != null) return;
-            Add("TurnEndedResult", new JsonObject { ["playerId"] = sides[active].Uid });   // the bot just ends its turn
+            if (sides[active].User != null || ended != null) return;
+            var bot = sides[active];   // the bot plays one card it can afford on a legal tile and ends its turn
+            Options(bot);
+            if (bot.Plays.Count > 0)
+            {
+                var (card, tiles) = bot.Plays[g.Rng.Next(bot.Plays.Count)];
+                Play(bot, card, tiles[g.Rng.Next(tiles.Count)]);
+            }
+            if (ended != null) return;
+            Add("TurnEndedResult", new JsonObject { ["playerId"] = bot.Uid });
             StartTurn(1 - active);
+        }
+
+        /// <summary>
+        /// Each unit and hero of the side moves forward by its movement, the front one first; one blocked by an enemy piece attacks it
+        /// and stops, and one that steps past the enemy's end hits the enemy base and is spent.
+        /// </summary>
+        void Advance(Side side)
+        {
+            int forward = side == sides[0] ? W : -W;
+            foreach (var piece in pieces.Where(p => p.Owner == side.Uid && p.Type >= 0).OrderByDescending(p => p.Tile * forward).ToList())
+            {
+                for (int step = 0; step < J.I(g.Template(piece.TId), "movement") && pieces.Contains(piece) && ended == null; step++)
+                {
+                    int next = piece.Tile + forward;
+                    bool past = next < 0 || next >= W * H;
+                    var blocker = past ? pieces.First(p => p.Type < 0 && p.Owner != side.Uid) : PieceAt(next);
+                    if (blocker == null)
+                    {
+                        piece.Tile = next;
+                        Add("TileObjectAdvancedResult", new JsonObject { ["tileObjectId"] = piece.Id, ["targetId"] = "t" + next });
+                        continue;
+                    }
+                    if (blocker.Owner != side.Uid) Fight(side, piece, blocker, past ? piece.Str : blocker.Str);
+                    break;
+                }
+            }
+        }
+
+        /// <summary>The attacker deals its strength to the defender and takes the given damage; each one at 0 is destroyed, and a destroyed base ends the match.</summary>
+        void Fight(Side side, Piece attacker, Piece defender, int taken)
+        {
+            int dealt = attacker.Str;
+            Add("TileObjectAttackedResult", new JsonObject { ["attackerId"] = attacker.Id, ["defenderId"] = defender.Id });
+            Add("TileObjectDamagedResult", new JsonObject { ["tileObjectId"] = attacker.Id, ["amount"] = taken });
+            Add("TileObjectDamagedResult", new JsonObject { ["tileObjectId"] = defender.Id, ["amount"] = dealt });
+            attacker.Str = Math.Max(0, attacker.Str - taken);
+            defender.Str = Math.Max(0, defender.Str - dealt);
+            Add("StrengthChangedResult", new JsonObject { ["tileObjectId"] = attacker.Id, ["strength"] = attacker.Str });
+            Add("StrengthChangedResult", new JsonObject { ["tileObjectId"] = defender.Id, ["strength"] = defender.Str });
+            foreach (var piece in new[] { attacker, defender }.Where(p => p.Str == 0))
+            {
+                pieces.Remove(piece);
+                Add("TileObjectDestroyedResult", new JsonObject { ["tileObjectId"] = piece.Id });
+            }
+            if (defender.Str == 0 && defender.Type < 0) End(side, 0);
         }
 
         /// <summary>Leaves the match (a new one is starting for the user): it counts as a concession, reported to the other side only.</summary>

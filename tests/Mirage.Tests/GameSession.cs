@@ -44,8 +44,8 @@ namespace Mirage.Tests
         /// <summary>What each step of the first guest login reached.</summary>
         public sealed class Login
         {
-            public bool SignedIn, GuestChosen, Confirmed, InMatch, SplashClosed;
-            public bool Succeeded => SignedIn && GuestChosen && Confirmed && InMatch && SplashClosed;
+            public bool SignedIn, GuestChosen, Confirmed, MaintenanceAnnounced, InMatch, SplashClosed;
+            public bool Succeeded => SignedIn && GuestChosen && Confirmed && MaintenanceAnnounced && InMatch && SplashClosed;
         }
 
         /// <summary>Logs a new guest in once (it ends in the tutorial match); later calls return the same record.</summary>
@@ -66,7 +66,9 @@ namespace Mirage.Tests
             login.SignedIn = RunUntil(() => Service<IPangaeaClient>.Instance.User != null);
             login.GuestChosen = login.SignedIn && RunUntil(() => Click(Windows + "SplashWindow/kongServiceLogin/guestbutton"));
             login.Confirmed = login.GuestChosen && ConfirmPopup();
-            login.InMatch = login.Confirmed && RunUntil(() => Find(Windows + "GameplayWindow") != null);
+            // The seed's planned maintenance window is announced before the game starts; the player continues.
+            login.MaintenanceAnnounced = login.Confirmed && RunUntil(() => Find(PopupTitle)?.GetComponent<Text>().text == "MAINTENENCE WINDOW") && ConfirmPopup();
+            login.InMatch = login.MaintenanceAnnounced && RunUntil(() => Find(Windows + "GameplayWindow") != null);
             login.SplashClosed = Find(Windows + "SplashWindow") == null;
             return login;
         }
@@ -229,6 +231,7 @@ namespace Mirage.Tests
         public static bool ConfirmPopup() => RunUntil(() => Click(PopupConfirm));
 
         private const string PopupConfirm = Windows + "InfoPopupWindow/infoPopup/prefab(Clone)/button1/prefab(Clone)/button";
+        private const string PopupTitle = Windows + "InfoPopupWindow/infoPopup/prefab(Clone)/popupWindow/prefab(Clone)/textField";
 
         /// <summary>Signs a second new user in at the backend, as another device would; gives its uid.</summary>
         public static string NewUser() => SignIn().GetProperty("uid").GetString();

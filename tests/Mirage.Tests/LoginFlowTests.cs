@@ -12,6 +12,7 @@ namespace Mirage.Tests
             Assert.True(login.SignedIn);
             Assert.True(login.GuestChosen);
             Assert.True(login.Confirmed);
+            Assert.True(login.MaintenanceAnnounced);
             Assert.True(login.InMatch);
             Assert.True(login.SplashClosed);
         }

@@ -5,6 +5,7 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Enums;
 using Pelsara.Mirage.Campaign;
 using Pelsara.Mirage.Client;
+using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Client.Results;
@@ -81,8 +82,25 @@ namespace Mirage.Tests
             Assert.False(End(() => game.ForfeitGame()).DidWin);
         }
 
+        /// <summary>Plays the local turns as the player does until the match ends: each card it can play (a spell at the bot's base, else on the front row), then the done button.</summary>
+        private static void PlayToTheEnd(IGameService game)
+        {
+            Func<bool> ended = () => !(Service<GameStateMachine>.Instance.CurrentState is GameplayState);
+            while (GameSession.RunUntil(() => ended() || GameSession.Find(Hud + "doneButton/button")?.GetComponent<Button>().interactable == true, 60f) && !ended())
+            {
+                Card card = game.LocalPlayer.Hand.FirstOrDefault(c => game.Options.CanPlayCard(c));
+                if (card == null)
+                {
+                    GameSession.Click(Hud + "doneButton/button");
+                    continue;
+                }
+                List<Tile> targets = game.Options.GetPlayOptions(card).Targets;
+                GameSession.Settle(game.PlayCard(card, targets.FirstOrDefault(t => t.Base != null) ?? targets.OrderBy(t => t.Coordinates.y).Last()));
+            }
+        }
+
         [Fact]
-        public void RankedWinByTheCheatBringsTrophies()
+        public void RankedWinByPlayBringsTrophies()
         {
             IGameService game = GameSession.NewMatch();
             UserData user = Service<UserDataService>.Instance.UserData;
@@ -90,7 +108,7 @@ namespace Mirage.Tests
             GameSession.Reply<ReceiveResourcesListener, UserDataUpdate>(service => service.SendCheatMessage(new MessageSendResetTrophies()));
             int trophies = user.TrophyCount, gold = Service<IResourceService>.Instance.GetAmount("soft");
 
-            MatchEndData end = End(() => Multiplayer.SendCheatMessage(new MessageSendWinGame(game.CurrentMatchId)));
+            MatchEndData end = End(() => PlayToTheEnd(game));
             Assert.True(end.DidWin);
             Assert.True(user.TrophyCount > trophies);
             // The ranked win's gold shows as the ranked-win reward, not as a gold reward of its own.

@@ -48,8 +48,8 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
         public bool availableToPurchase { get { return true; } }
-        /// <summary>The receipt of the last paid purchase, null before one.</summary>
-        public string receipt { get; internal set; }
+        /// <summary>The receipt of a paid purchase: null, as nothing is paid here.</summary>
+        public string receipt { get; }
     }
 
     public class ProductCollection
@@ -121,15 +121,11 @@ namespace UnityEngine.Purchasing
     }
 
     /// <summary>
-    /// The store module. It has no payment method: every purchase is declined unless a test sets
-    /// PayPurchasesForTests, which makes purchases succeed with a stand-in receipt.
+    /// The store module. It has no payment method: every purchase is declined.
     /// </summary>
     public class StandardPurchasingModule : IPurchasingModule
     {
         private static readonly StandardPurchasingModule instance = new StandardPurchasingModule();
-
-        /// <summary>For tests only: when true, purchases are paid. Off by default.</summary>
-        public static bool PayPurchasesForTests { get; set; }
 
         public static StandardPurchasingModule Instance()
         {
@@ -200,24 +196,10 @@ namespace UnityEngine.Purchasing
 
             public ProductCollection products { get; }
 
-            /// <summary>Declines the payment, or with PayPurchasesForTests hands over a receipt.</summary>
+            /// <summary>Declines the payment.</summary>
             public void InitiatePurchase(Product product)
             {
-                if (!StandardPurchasingModule.PayPurchasesForTests)
-                {
-                    listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-                    return;
-                }
-                string transaction = Guid.NewGuid().ToString("N");
-                var payload = new JSONObject();
-                payload.AddField("json", new JSONObject(new Dictionary<string, JSONObject> { { "productId", JSONObject.CreateStringObject(product.definition.id) }, { "orderId", JSONObject.CreateStringObject(transaction) } }).ToString());
-                payload.AddField("signature", string.Empty);
-                var receipt = new JSONObject();
-                receipt.AddField("Store", "StandIn");
-                receipt.AddField("TransactionID", transaction);
-                receipt.AddField("Payload", payload.ToString());
-                product.receipt = receipt.ToString();
-                listener.ProcessPurchase(new PurchaseEventArgs(product));
+                listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
             }
 
             public void ConfirmPendingPurchase(Product product)
