@@ -240,11 +240,13 @@ namespace MirageServer
             Add("TurnEndedResult", new JsonObject { ["playerId"] = sides[active].Uid });
             StartTurn(1 - active);
             if (sides[active].User != null || ended != null) return;
-            var bot = sides[active];   // the bot plays one card it can afford on a legal tile and ends its turn
+            var bot = sides[active];   // the bot plays one card it can afford on a legal tile (a spell only without another) and ends its turn
             Options(bot);
-            if (bot.Plays.Count > 0)
+            var plays = bot.Plays.Where(p => J.I(g.Template(J.S(p.card, "tId")), "cardType") != 2).ToList();
+            if (plays.Count == 0) plays = bot.Plays;
+            if (plays.Count > 0)
             {
-                var (card, tiles) = bot.Plays[g.Rng.Next(bot.Plays.Count)];
+                var (card, tiles) = plays[g.Rng.Next(plays.Count)];
                 Play(bot, card, tiles[g.Rng.Next(tiles.Count)]);
             }
             if (ended != null) return;

@@ -131,6 +131,37 @@ namespace Mirage.Tests
             Assert.IsType<MenuGameState>(Service<GameStateMachine>.Instance.CurrentState);
         }
 
+        /// <summary>Ends the turn with the done button and waits until the player's next turn can be ended too.</summary>
+        private static void NextTurn()
+        {
+            Func<bool> doneUsable = () => GameSession.Find(Hud + "doneButton/button")?.GetComponent<Button>().interactable == true;
+            Assert.True(GameSession.RunUntil(doneUsable));
+            GameSession.Click(Hud + "doneButton/button");
+            Assert.True(GameSession.RunUntil(doneUsable));
+        }
+
+        [Fact]
+        public void PlayedUnitAdvancesAtTheStartOfItsSidesNextTurn()
+        {
+            IGameService game = GameSession.NewMatch();
+            Card card;
+            while ((card = game.LocalPlayer.Hand.FirstOrDefault(c => c is UnitCard && game.Options.CanPlayCard(c))) == null)
+            {
+                NextTurn();
+            }
+            // On the back row nothing of the bot's can stand in its way.
+            Tile back = game.Options.GetPlayOptions(card).Targets.OrderBy(t => t.Coordinates.y).First();
+            Assert.Equal(PromiseState.Resolved, GameSession.Settle(game.PlayCard(card, back)));
+            Assert.True(GameSession.RunUntil(() => back.Unit != null));
+            Unit unit = back.Unit;
+
+            NextTurn();
+
+            Assert.Null(back.TileObject);
+            Assert.Equal(back.Coordinates.y + 1, unit.LastTile.Coordinates.y);
+            Assert.Same(unit, unit.LastTile.Unit);
+        }
+
         [Fact]
         public void WonCampaignStageIsCompleted()
         {
