@@ -28,6 +28,7 @@ using Pelsara.Pangaea.Client;
 using Pelsara.Pangaea.Client.Remote;
 using Pelsara.SafeAreaPlugin;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace Pelsara.Mirage
 {
@@ -67,12 +68,17 @@ namespace Pelsara.Mirage
             Create<VisualsManager>();
             Create<GameSceneActivationCheck>();
             Create<BackButtonController>();
+            // The tiles and the grid's side are set as a match starts, before its arena loads.
+            Create<TileVisualsController>();
+            Create<GridTransformController>();
             // The arena's camera, above the board's middle looking down, for what points at tiles.
             Create<CameraObject>().transform.SetPositionAndRotation(new Vector3(1.5f, 10f, 2f), Quaternion.Euler(90f, 0f, 0f));
             MirageWindowsManager windows = Create<MirageWindowsManager>();
             windows.gameObject.AddComponent<Canvas>();
             CreateWindows(windows.transform);
             FillContent();
+            SceneManager.sceneLoaded += OnSceneLoaded;
+            SceneManager.sceneUnloaded += OnSceneUnloaded;
         }
 
         private void Start()
@@ -110,7 +116,7 @@ namespace Pelsara.Mirage
         /// <summary>
         /// Scene content that placeholders cannot give. Each object takes the values of
         /// Resources/Scene/&lt;its class or a base class&gt;.json; then Resources/Scene/Content.json
-        /// gives per "Owner.field" (Owner: a class, or a window's name) its items: strings, asset
+        /// gives per "Owner.field" (Owner: a class, a window's name, or "Board", an arena's root) its items: strings, asset
         /// paths (loaded as the class the file is named after), or the classes of the objects it
         /// references ("Owner." alone: children only; a Resources path: the classes the prefab
         /// there carries). A prefab field gets blank prefabs carrying them, whose objects take content
@@ -121,14 +127,28 @@ namespace Pelsara.Mirage
         /// </summary>
         private void FillContent()
         {
-            ContentEntry[] entries = JsonUtility.FromJson<SceneContent>(UnityEngine.Resources.Load<TextAsset>("Scene/Content").text).entries;
+            ContentEntry[] entries = Entries();
             foreach (ContentEntry prefab in entries.Where(e => e.field.Contains("/")))
             {
                 Carry(UnityEngine.Resources.Load<GameObject>(prefab.field), prefab.items).ToList().ForEach(component => SetValues(component, "Scene/" + prefab.field));
             }
+            FillContent(gameObject, entries);
+        }
+
+        private static ContentEntry[] Entries()
+        {
+            return JsonUtility.FromJson<SceneContent>(UnityEngine.Resources.Load<TextAsset>("Scene/Content").text).entries;
+        }
+
+        /// <summary>
+        /// Fills the root's objects and the prefabs they make; the root itself goes by its name.
+        /// </summary>
+        private static void FillContent(GameObject root, ContentEntry[] entries)
+        {
+            int before = prefabs.Count;
             var done = new HashSet<Component>();
             Component[] owners;
-            while ((owners = GetComponentsInChildren<Component>(true).Concat(prefabs.SelectMany(p => p.GetComponentsInChildren<Component>(true))).Where(done.Add).ToArray()).Length > 0)
+            while ((owners = root.GetComponentsInChildren<Component>(true).Concat(prefabs.Skip(before).SelectMany(p => p.GetComponentsInChildren<Component>(true))).Where(done.Add).ToArray()).Length > 0)
             {
                 foreach (Component owner in owners)
                 {
@@ -137,13 +157,44 @@ namespace Pelsara.Mirage
                         SetValues(owner, "Scene/" + type.Name);
                     }
                     // A window goes by its WindowID's name, as plain windows share one class.
-                    string key = owner is Window ? owner.name : owner.GetType().Name;
+                    string key = owner is Window || owner == root.transform ? owner.name : owner.GetType().Name;
                     FillContent(owner, key, entries.Where(e => e.field.StartsWith(key + ".")));
                 }
             }
         }
 
         private static readonly List<GameObject> prefabs = new List<GameObject>();
+
+        private readonly Dictionary<int, GameObject> boards = new Dictionary<int, GameObject>();
+
+        /// <summary>
+        /// The content of an arena (a scene by build index loaded on top, see EnvironmentLoader): a
+        /// root "Board" filled like the first scene's, before the scene's loaded callbacks.
+        /// </summary>
+        private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+        {
+            if (mode == LoadSceneMode.Additive && scene.buildIndex > 0)
+            {
+                var board = new GameObject("Board");
+                // Awake once all of it is there, as a scene's objects wake.
+                board.SetActive(false);
+                boards[scene.buildIndex] = board;
+                FillContent(board, Entries());
+                board.SetActive(true);
+            }
+        }
+
+        /// <summary>
+        /// The arena's content goes with its scene, which EnvironmentLoader unloads by build index.
+        /// </summary>
+        private void OnSceneUnloaded(Scene scene)
+        {
+            if (boards.TryGetValue(scene.buildIndex, out GameObject board))
+            {
+                boards.Remove(scene.buildIndex);
+                Destroy(board);
+            }
+        }
 
         private static void FillContent(Component owner, string key, IEnumerable<ContentEntry> entries)
         {
@@ -166,13 +217,13 @@ namespace Pelsara.Mirage
 
         /// <summary>
         /// The object of an item "Name=Class+Class" (the name defaults to the first class; "Child/Name"
-        /// puts it under the owner's child).
+        /// puts it under the owner's child; the owner's own name is the owner's object).
         /// </summary>
         private static object Make(Component owner, string item, Type fieldType, bool prefab, bool active)
         {
             string[] names = item.Split('=').Last().Split('+');
             string name = item.Split('=')[0].Split('+')[0];
-            GameObject made = prefab ? UnityEngine.Resources.Load<GameObject>("Prefabs/" + name) : owner.transform.Find(name)?.gameObject;
+            GameObject made = prefab ? UnityEngine.Resources.Load<GameObject>("Prefabs/" + name) : name == owner.name ? owner.gameObject : owner.transform.Find(name)?.gameObject;
             if (made == null)
             {
                 made = new GameObject(name.Split('/').Last());
@@ -186,7 +237,7 @@ namespace Pelsara.Mirage
             {
                 prefabs.Add(made);
             }
-            for (Type t = components[0].GetType(); !prefab && t != typeof(MonoBehaviour); t = t.BaseType)
+            for (Type t = components[0].GetType(); !prefab && t.IsSubclassOf(typeof(MonoBehaviour)); t = t.BaseType)
             {
                 foreach (FieldInfo shared in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
                 {

@@ -73,8 +73,8 @@ namespace Mirage.Tests
             var turns = new List<Player>();
             game.GameResultQueue.AddResultListener<TurnStarted>(result => turns.Add(result.Player));
             // The gameplay window's done button ends the turn once the play's results have shown.
-            Assert.True(GameSession.RunUntil(() => GameSession.Find(Hud + "doneButton/button")?.GetComponent<Button>().interactable == true));
-            Assert.True(GameSession.Click(Hud + "doneButton/button"));
+            Assert.True(GameSession.RunUntil(() => GameSession.Find(Hud + "doneButton")?.GetComponent<Button>().interactable == true));
+            Assert.True(GameSession.Click(Hud + "doneButton"));
             Assert.True(GameSession.RunUntil(() => turns.Count == 2));
             Assert.Equal(new[] { game.RemotePlayer, player }, turns);
 
