@@ -119,7 +119,7 @@ namespace Pelsara.Mirage
         /// gives per "Owner.field" (Owner: a class, a window's name, or "Board", an arena's root) its items: strings, asset
         /// paths (loaded as the class the file is named after), or the classes of the objects it
         /// references ("Owner." alone: children only; a Resources path: the classes the prefab
-        /// there carries). A prefab field gets blank prefabs carrying them, whose objects take content
+        /// there carries). A prefab field (not a sub-prefab) gets blank prefabs carrying them, whose objects take content
         /// too; another field gets children of the owner (inactive unless "active"), which take the
         /// owner's references of the same name (a game class's: else the owner itself, or its one
         /// reference of that class); either takes the values of Scene/Prefabs/&lt;name&gt;.json. An
@@ -206,7 +206,7 @@ namespace Pelsara.Mirage
                 for (int i = 0; i < made.Length; i++)
                 {
                     string item = entry.items[i];
-                    made.SetValue(type == typeof(string) ? item : typeof(ScriptableObject).IsAssignableFrom(type) ? UnityEngine.Resources.Load(item, TypeNamed(item.Split('/').Last())) : Make(owner, item, type, field != null && field.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0, entry.active), i);
+                    made.SetValue(type == typeof(string) ? item : typeof(ScriptableObject).IsAssignableFrom(type) ? UnityEngine.Resources.Load(item, TypeNamed(item.Split('/').Last())) : Make(owner, item, type, field != null && field.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 && !type.Name.EndsWith("SubPrefab", StringComparison.Ordinal), entry.active), i);
                 }
                 if (field != null)
                 {
