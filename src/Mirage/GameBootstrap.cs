@@ -116,14 +116,15 @@ namespace Pelsara.Mirage
         /// <summary>
         /// Scene content that placeholders cannot give. Each object takes the values of
         /// Resources/Scene/&lt;its class or a base class&gt;.json; then Resources/Scene/Content.json
-        /// gives per "Owner.field" (Owner: a class, a window's name, or "Board", an arena's root) its items: strings, asset
+        /// gives per "Owner.field" (Owner: a class, or a window's name) its items: strings, asset
         /// paths (loaded as the class the file is named after), or the classes of the objects it
         /// references ("Owner." alone: children only; a Resources path: the classes the prefab
-        /// there carries). A prefab field (not a sub-prefab) gets blank prefabs carrying them, whose objects take content
+        /// there carries). A prefab field gets blank prefabs carrying them, whose objects take content
         /// too; another field gets children of the owner (inactive unless "active"), which take the
         /// owner's references of the same name (a game class's: else the owner itself, or its one
         /// reference of that class); either takes the values of Scene/Prefabs/&lt;name&gt;.json. An
-        /// array gets one element per item.
+        /// array gets one element per item. A sub-prefab field is not a prefab field; an arena's
+        /// root (see OnSceneLoaded) is the Owner "Board".
         /// </summary>
         private void FillContent()
         {
