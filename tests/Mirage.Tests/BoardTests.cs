@@ -33,5 +33,16 @@ namespace Mirage.Tests
             Vector3 square = Service<IGrid>.Instance.CoordinatesToWorldPosition(tile.Coordinates);
             Assert.True(GameSession.RunUntil(() => Object.FindObjectsOfType<UnitVisuals>().Any(unit => unit.WorldPosition == square)));
         }
+
+        [Fact]
+        public void BoardGoesWhenItsMatchEnds()
+        {
+            GameSession.InMatch();
+            Assert.NotNull(GameSession.Find("Board"));
+
+            // The splash loaded a scene of the arena's build index too: the arena's own content still goes.
+            GameSession.AtMenu();
+            Assert.True(GameSession.RunUntil(() => GameSession.Find("Board") == null));
+        }
     }
 }
