@@ -86,12 +86,12 @@ namespace Mirage.Tests
         private static void PlayToTheEnd(IGameService game)
         {
             Func<bool> ended = () => !(Service<GameStateMachine>.Instance.CurrentState is GameplayState);
-            while (GameSession.RunUntil(() => ended() || GameSession.Find(Hud + "doneButton/button")?.GetComponent<Button>().interactable == true, 60f) && !ended())
+            while (GameSession.RunUntil(() => ended() || GameSession.Find(Hud + "doneButton")?.GetComponent<Button>().interactable == true, 60f) && !ended())
             {
                 Card card = game.LocalPlayer.Hand.FirstOrDefault(c => game.Options.CanPlayCard(c));
                 if (card == null)
                 {
-                    GameSession.Click(Hud + "doneButton/button");
+                    GameSession.Click(Hud + "doneButton");
                     continue;
                 }
                 List<Tile> targets = game.Options.GetPlayOptions(card).Targets;
@@ -157,9 +157,9 @@ namespace Mirage.Tests
         /// <summary>Ends the turn with the done button and waits until the player's next turn can be ended too.</summary>
         private static void NextTurn()
         {
-            Func<bool> doneUsable = () => GameSession.Find(Hud + "doneButton/button")?.GetComponent<Button>().interactable == true;
+            Func<bool> doneUsable = () => GameSession.Find(Hud + "doneButton")?.GetComponent<Button>().interactable == true;
             Assert.True(GameSession.RunUntil(doneUsable));
-            GameSession.Click(Hud + "doneButton/button");
+            GameSession.Click(Hud + "doneButton");
             Assert.True(GameSession.RunUntil(doneUsable));
         }
 
