@@ -1,6 +1,7 @@
 // Stand-in for the Unity player: calls the [RuntimeInitializeOnLoadMethod] methods, creates the
 // game's bootstrap, runs frames and takes typed commands on standard input so a person can play:
-// look, click PATH, type PATH TEXT, drag PATH PATH, wait SECONDS, quit.
+// look, click PATH [BUTTON], type PATH TEXT, drag PATH PATH, choose PATH OPTION, key KEY, link URL,
+// wait SECONDS, quit. The pointer and keys go through the engine stand-in's PlayerInput, as a player's hand.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -77,37 +78,40 @@ namespace MirageHost
                     Look();
                     break;
                 case "click":
-                    Click(Find(words[1]));
+                    PlayerInput.Click(Find(words[1]), words.Length > 2 ? Enum.Parse<PointerEventData.InputButton>(words[2], true) : PointerEventData.InputButton.Left, Frame);
                     break;
                 case "type":
                     TypeText(Find(words[1]), words.Length > 2 ? words[2] : "");
                     break;
                 case "drag":
-                    Drag(Find(words[1]), Find(words[2]));
+                    PlayerInput.Drag(Find(words[1]), () => PlayerInput.Find(words[2]), Frame);
+                    break;
+                case "choose":
+                    PlayerInput.Choose(Find(words[1]), words.Length > 2 ? words[2] : "");
+                    break;
+                case "key":
+                    PlayerInput.Press(Enum.Parse<KeyCode>(words[1], true), Frame);
+                    break;
+                case "link":
+                    foreach (UnityDeeplinks deeplinks in UnityEngine.Object.FindObjectsOfType<UnityDeeplinks>())
+                        deeplinks.Launch(line.Substring(line.IndexOf(' ') + 1).Trim());
                     break;
                 case "wait":
                     return Time.time + float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture);
                 case "":
                     break;
                 default:
-                    Console.WriteLine("! commands: look, click PATH, type PATH TEXT, drag PATH PATH, wait SECONDS, quit");
+                    Console.WriteLine("! commands: look, click PATH [left|right|middle], type PATH TEXT, drag PATH PATH, choose PATH OPTION, key KEY, link URL, wait SECONDS, quit");
                     break;
             }
             return Time.time + 0.2f;
         }
 
-        private static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        private static string PathOf(Transform t) => PlayerInput.PathOf(t);
 
-        private static GameObject Find(string path)
-        {
-            foreach (GameObject root in EnginePlayer.RootGameObjects)
-                foreach (Transform t in root.GetComponentsInChildren<Transform>())
-                    if (t.gameObject.activeInHierarchy && PathOf(t) == path)
-                        return t.gameObject;
-            throw new ArgumentException("no active object " + path);
-        }
+        private static GameObject Find(string path) => PlayerInput.Find(path) ?? throw new ArgumentException("no active object " + path);
 
-        /// <summary>Prints each active object that shows a text or takes input, with its path.</summary>
+        /// <summary>Prints each active object that shows a text or takes input, with its path, what takes the pointer there and a dropdown's options.</summary>
         private static void Look()
         {
             foreach (GameObject root in EnginePlayer.RootGameObjects)
@@ -116,25 +120,12 @@ namespace MirageHost
                     string text = t.GetComponent<TMP_Text>()?.text ?? t.GetComponent<Text>()?.text;
                     Selectable input = t.GetComponent<Selectable>();
                     TMP_InputField field = t.GetComponent<TMP_InputField>();
-                    if (!string.IsNullOrEmpty(text) || (input != null && input.interactable) || field != null)
-                        Console.WriteLine("  " + PathOf(t) + (input != null || field != null ? " [" + (input != null ? input.GetType().Name : "TMP_InputField") + "]" : "") + (string.IsNullOrEmpty(text) ? "" : " \"" + text + "\""));
+                    string[] handlers = t.GetComponents<Component>().Where(c => c is IEventSystemHandler && !(c is Selectable)).Select(c => c.GetType().Name).ToArray();
+                    List<string> options = t.GetComponent<TMP_Dropdown>()?.options.Select(o => o.text).ToList() ?? t.GetComponent<Dropdown>()?.options.Select(o => o.text).ToList();
+                    if (!string.IsNullOrEmpty(text) || (input != null && input.interactable) || field != null || handlers.Length > 0)
+                        Console.WriteLine("  " + PathOf(t) + (input != null || field != null ? " [" + (input != null ? input.GetType().Name : "TMP_InputField") + "]" : "") + (handlers.Length > 0 ? " {" + string.Join(",", handlers) + "}" : "") + (string.IsNullOrEmpty(text) ? "" : " \"" + text + "\"")
+                            + (options == null ? "" : " options: " + string.Join(", ", options.Select((o, i) => i + " \"" + o + "\"")) + " (chosen " + (t.GetComponent<TMP_Dropdown>()?.value ?? t.GetComponent<Dropdown>().value) + ")"));
                 }
-        }
-
-        private static PointerEventData Pointer(GameObject target) => new PointerEventData(EventSystem.current) { pointerPress = target, pointerEnter = target };
-
-        private static void Send<T>(GameObject target, PointerEventData data, Action<T, PointerEventData> call) where T : class
-        {
-            foreach (T handler in target.GetComponents<Component>().OfType<T>().ToList())
-                call(handler, data);
-        }
-
-        private static void Click(GameObject target)
-        {
-            PointerEventData data = Pointer(target);
-            Send<IPointerDownHandler>(target, data, (h, d) => h.OnPointerDown(d));
-            Send<IPointerUpHandler>(target, data, (h, d) => h.OnPointerUp(d));
-            Send<IPointerClickHandler>(target, data, (h, d) => h.OnPointerClick(d));
         }
 
         private static void TypeText(GameObject target, string text)
@@ -142,17 +133,6 @@ namespace MirageHost
             TMP_InputField field = target.GetComponent<TMP_InputField>() ?? throw new ArgumentException("no input field at " + PathOf(target.transform));
             field.text = text;
             field.onEndEdit?.Invoke(text);
-        }
-
-        private static void Drag(GameObject from, GameObject to)
-        {
-            PointerEventData data = Pointer(from);
-            data.pointerDrag = from;
-            Send<IBeginDragHandler>(from, data, (h, d) => h.OnBeginDrag(d));
-            data.pointerEnter = to;
-            Send<IDragHandler>(from, data, (h, d) => h.OnDrag(d));
-            Send<IDropHandler>(to, data, (h, d) => h.OnDrop(d));
-            Send<IEndDragHandler>(from, data, (h, d) => h.OnEndDrag(d));
         }
     }
 }

@@ -175,7 +175,7 @@ namespace Mirage.Tests
         {
             AtMenu();
             Service<IWindowService>.Instance.Open(WindowID.MainMenuWindow);
-            if (!RunUntil(() => { Click(PopupConfirm); TapToContinue("RewardDisplayWindow"); return Find(Windows + "MainMenuWindow/rankedButton")?.GetComponent<Button>().IsInteractable() == true; }))
+            if (!RunUntil(() => { Click(PopupConfirm); TapToContinue("RewardDisplayWindow"); return Find(Windows + "MainMenuWindow/rankedButton")?.GetComponent<Button>().IsInteractable() == true && Find(Windows + "InfoPopupWindow") == null; }))
             {
                 throw new InvalidOperationException("The main menu's buttons stayed disabled.");
             }
@@ -219,8 +219,7 @@ namespace Mirage.Tests
         {
             foreach (ContinueInput input in Find(Windows + window)?.GetComponentsInChildren<ContinueInput>() ?? new ContinueInput[0])
             {
-                input.OnPointerDown(new PointerEventData(EventSystem.current));
-                input.OnPointerUp(new PointerEventData(EventSystem.current));
+                PlayerInput.Click(input.gameObject, PointerEventData.InputButton.Left, Frame);
             }
             return false;
         }
@@ -254,18 +253,37 @@ namespace Mirage.Tests
             return JsonDocument.Parse(response.Content.ReadAsStringAsync().Result).RootElement;
         }
 
-        public static GameObject Find(string path) =>
-            EnginePlayer.RootGameObjects.SelectMany(root => root.GetComponentsInChildren<Transform>())
-                .FirstOrDefault(t => t.gameObject.activeInHierarchy && PathOf(t) == path)?.gameObject;
+        /// <summary>The active object at the path (siblings of one name as name#index, as the host's look prints them).</summary>
+        public static GameObject Find(string path) => PlayerInput.Find(path);
 
-        /// <summary>Clicks the button or toggle if it shows and can be clicked; true when it could.</summary>
-        public static bool Click(string path)
+        /// <summary>Points at the button or toggle and clicks it, as the player does, if it shows; true when it could be clicked.</summary>
+        public static bool Click(string path, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
-            Selectable control = Find(path)?.GetComponent<Selectable>();
+            GameObject target = Find(path);
+            Selectable control = target?.GetComponent<Selectable>();
             bool clickable = control != null && control.IsInteractable();
-            (control as IPointerClickHandler)?.OnPointerClick(new PointerEventData(EventSystem.current));
+            if (target != null)
+            {
+                PlayerInput.Click(target, button, Frame);
+            }
             return clickable;
         }
+
+        /// <summary>Drags the object onto the other with the pointer, as the player does (the target is looked up once the drag shows it); false when the first does not show.</summary>
+        public static bool Drag(GameObject from, string to)
+        {
+            if (from == null || !from.activeInHierarchy)
+            {
+                return false;
+            }
+            PlayerInput.Drag(from, () => Find(to), Frame);
+            return true;
+        }
+
+        /// <summary>Presses the key and lets it go, as the player does.</summary>
+        public static void Press(KeyCode key) => PlayerInput.Press(key, Frame);
+
+        private static void Frame() => EnginePlayer.RunFrame(1f / 30f);
 
         /// <summary>Types the text into the input field and ends the edit, as the player does; true when the field shows.</summary>
         public static bool Type(string path, string text)
@@ -278,7 +296,5 @@ namespace Mirage.Tests
             }
             return field != null;
         }
-
-        private static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
     }
 }

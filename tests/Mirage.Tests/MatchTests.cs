@@ -14,7 +14,9 @@ using Pelsara.Mirage.Multiplayer.Socket.Messages;
 using Pelsara.Mirage.Resources;
 using Pelsara.Mirage.Rewards;
 using Pelsara.Mirage.StateMachine.Game;
+using Pelsara.Mirage.UI.Visualizers;
 using Promises;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -102,6 +104,8 @@ namespace Mirage.Tests
         public void RankedMatchFromTheMenuEndsBackAtTheMenu()
         {
             GameSession.MenuUsable();
+            // The menu's debug deep link sends a friend request whose refusal cancels pending waits: let it pass first.
+            GameSession.RunUntil(() => false, 1.5f);
             // The menu's ranked button searches through the matchmaking window.
             Assert.True(GameSession.Click(GameSession.Windows + "MainMenuWindow/rankedButton"));
             IGameService game = GameSession.LocalTurn();
@@ -140,14 +144,43 @@ namespace Mirage.Tests
             game.GameResultQueue.AddResultListener<CardRecycled>(results.Add);
             game.GameResultQueue.AddResultListener<CardDrawn>(results.Add);
 
-            // The bin shows the recycle through the result queue, as the hand shows the draw.
-            Assert.Equal(PromiseState.Resolved, GameSession.Settle(game.RecycleCard(card)));
+            // The player drags the card from the hand onto the bin, which shows once the card is picked up;
+            // the bin shows the recycle through the result queue, as the hand shows the draw.
+            Assert.True(GameSession.Drag(InHand(card), Hud + "playerCards/binController/dropbox"));
             Assert.True(GameSession.RunUntil(() => results.Count == 2));
             Assert.Same(card, Assert.IsType<CardRecycled>(results[0]).Card);
             Assert.Same(game.LocalPlayer, Assert.IsType<CardDrawn>(results[1]).Card.Owner);
             Assert.DoesNotContain(card, game.LocalPlayer.Hand);
             Assert.Equal(handSize, game.LocalPlayer.Hand.Count);
         }
+
+        [Fact]
+        public void CardCostingMoreThanTheManaLeftIsRefusedOnTheField()
+        {
+            IGameService game = GameSession.InMatch();
+            Player player = game.LocalPlayer;
+            Card card;
+            // Affordable cards spend the turn's mana (through the game service) until one in hand costs more than is left.
+            while ((card = player.Hand.FirstOrDefault(c => c.ManaCost > player.CurrentMana)) == null)
+            {
+                Card spent = player.Hand.First(c => game.Options.CanPlayCard(c));
+                GameSession.Settle(game.PlayCard(spent, game.Options.GetPlayOptions(spent).Targets.FirstOrDefault()));
+                Assert.True(GameSession.RunUntil(() => !player.Hand.Contains(spent) && !game.GameResultQueue.IsPlaying));
+            }
+            int mana = player.CurrentMana;
+
+            Assert.True(GameSession.Drag(InHand(card), Hud + "playerCards/cardDragPointer/fieldDropBox"));
+
+            // The field's own check tells of the mana and puts the card back in the hand.
+            Assert.True(GameSession.RunUntil(() => GameSession.Find(Hud + "messages/text")?.GetComponent<Text>().text.Length > 0));
+            Assert.True(GameSession.RunUntil(() => InHand(card) != null));
+            Assert.Contains(card, player.Hand);
+            Assert.Equal(mana, player.CurrentMana);
+        }
+
+        /// <summary>The hand's card visuals that show the card.</summary>
+        private static GameObject InHand(Card card) => GameSession.Find(Hud + "playerCards/handVisualsController/handAnchor")?.transform.Cast<Transform>()
+            .FirstOrDefault(t => t.GetComponent<CardVisuals>()?.Item == card)?.gameObject;
 
         [Fact]
         public void ResumeAnswersWithTheMatchState()

@@ -1,4 +1,4 @@
-// Stand-in for Unity's event system (UnityEngine.EventSystems): event data and the pointer and drag handler interfaces.
+// Stand-in for Unity's event system (UnityEngine.EventSystems): the event system, event data and the pointer and drag handler interfaces.
 using UnityEngine;
 
 namespace UnityEngine.EventSystems
@@ -24,15 +24,19 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    /// <summary>The scene's event system: the host sends pointer events straight to the handlers.</summary>
+    /// <summary>The scene's event system: each frame it reads the mouse and sends the pointer events (see PointerInput).</summary>
     public class EventSystem : UIBehaviour
     {
+        private readonly PointerInput input = new PointerInput();
+
         /// <summary>The last enabled event system (null when the scene has none).</summary>
         public static EventSystem current { get; set; }
 
         public GameObject currentSelectedGameObject { get; private set; }
 
         private void OnEnable() => current = this;
+
+        private void Update() => input.Process(this);
     }
 
     public abstract class AbstractEventData

@@ -125,7 +125,7 @@ namespace UnityEngine.UI
         public float value { get => m_Value; set => SetValue(ref m_Value, Mathf.Clamp(value, m_MinValue, m_MaxValue), m_OnValueChanged); }
     }
 
-    /// <summary>The legacy dropdown: its options and the chosen index.</summary>
+    /// <summary>The legacy dropdown: its options and the chosen index; a change tells onValueChanged.</summary>
     public class Dropdown : Selectable
     {
         [System.Serializable]
@@ -138,11 +138,16 @@ namespace UnityEngine.UI
             public string text { get => m_Text; set => m_Text = value; }
         }
 
+        [System.Serializable]
+        public class DropdownEvent : UnityEvent<int> { }
+
         [SerializeField] int m_Value;
         [SerializeField] List<OptionData> m_Options = new List<OptionData>();
+        [SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
 
         public List<OptionData> options { get => m_Options; set => m_Options = value; }
-        public int value { get => m_Value; set => m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1); }
+        public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public int value { get => m_Value; set => SetValue(ref m_Value, Mathf.Clamp(value, 0, m_Options.Count - 1), m_OnValueChanged); }
 
         public void AddOptions(List<string> newOptions) => m_Options.AddRange(newOptions.ConvertAll(o => new OptionData(o)));
     }

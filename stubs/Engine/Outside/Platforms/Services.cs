@@ -1,4 +1,4 @@
-// Stand-in for small outside services (Fabric Crashlytics, Opencoding console, UnityDeeplinks, Unity Analytics): they log or do nothing.
+// Stand-in for small outside services (Fabric Crashlytics, Opencoding console, UnityDeeplinks, Unity Analytics): they log or do nothing; UnityDeeplinks passes on the links the host hands it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -46,8 +46,11 @@ namespace UnityEngine.Analytics
     }
 }
 
-/// <summary>Reports links the app is opened with; none arrive here.</summary>
+/// <summary>Reports links the app is opened with: here, those the host hands it.</summary>
 public class UnityDeeplinks : MonoBehaviour
 {
     public event Action<string> DeepLinkLaunched;
+
+    /// <summary>The app is opened with the link, as the system does when one is followed.</summary>
+    public void Launch(string link) => DeepLinkLaunched?.Invoke(link);
 }
