@@ -46,6 +46,7 @@ namespace Mirage.Tests
             GameSession.Ready();
             // The menu's debug deep link sends a friend request whose refusal cancels pending waits: let it pass first.
             GameSession.RunUntil(() => false, 1.5f);
+            GameSession.MenuUsable();
             Service<GameDataService>.Instance.GameType = GameType.Ranked;
             Action stopWaiting;
             IPromise<MatchStartData> start = Multiplayer.ListenOnce<MatchStartListener, MatchStartData>(out stopWaiting);
@@ -106,6 +107,7 @@ namespace Mirage.Tests
             GameSession.MenuUsable();
             // The menu's debug deep link sends a friend request whose refusal cancels pending waits: let it pass first.
             GameSession.RunUntil(() => false, 1.5f);
+            GameSession.MenuUsable();
             // The menu's ranked button searches through the matchmaking window.
             Assert.True(GameSession.Click(GameSession.Windows + "MainMenuWindow/rankedButton"));
             IGameService game = GameSession.LocalTurn();
