@@ -11,6 +11,7 @@ using Pelsara.Mirage.Ads.RewardVideo;
 using Pelsara.Mirage.Audio;
 using Pelsara.Mirage.Camera;
 using Pelsara.Mirage.Client;
+using Pelsara.Mirage.Deeplink;
 using Pelsara.Mirage.GameActivities;
 using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Graphics.AbilityGraphics;
@@ -67,6 +68,8 @@ namespace Pelsara.Mirage
             Create<VisualsManager>();
             Create<GameSceneActivationCheck>();
             Create<BackButtonController>();
+            // The deep link service of the first scene, which takes the links the app is opened with.
+            Service<DeeplinkService>.Register(Create<DeeplinkService>());
             // The arena's camera, above the board's middle looking down, for what points at tiles.
             Create<CameraObject>().transform.SetPositionAndRotation(new Vector3(1.5f, 10f, 2f), Quaternion.Euler(90f, 0f, 0f));
             MirageWindowsManager windows = Create<MirageWindowsManager>();

@@ -93,7 +93,10 @@ namespace MirageHost
                     PlayerInput.Press(Enum.Parse<KeyCode>(words[1], true), Frame);
                     break;
                 case "link":
-                    foreach (UnityDeeplinks deeplinks in UnityEngine.Object.FindObjectsOfType<UnityDeeplinks>())
+                    UnityDeeplinks[] takers = UnityEngine.Object.FindObjectsOfType<UnityDeeplinks>();
+                    if (takers.Length == 0)
+                        Console.WriteLine("! nothing takes links yet");
+                    foreach (UnityDeeplinks deeplinks in takers)
                         deeplinks.Launch(line.Substring(line.IndexOf(' ') + 1).Trim());
                     break;
                 case "wait":

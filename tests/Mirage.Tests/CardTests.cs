@@ -11,6 +11,7 @@ using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Windows.Collection;
 using Promises;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Mirage.Tests
@@ -70,6 +71,23 @@ namespace Mirage.Tests
             CollectionCardVisualizer[] shown = null;
             Assert.True(GameSession.RunUntil(() => (shown = panel.GetComponentsInChildren<CollectionCardVisualizer>()).Length > 0));
             Assert.True(shown.Select(card => card.Item.Kingdom).Distinct().Count() > 1);
+        }
+
+        [Fact]
+        public void RightClickOnADeckEditorCardOpensItsInfoWhichTheBackKeyCloses()
+        {
+            GameSession.MenuUsable();
+            // The menu's deck button opens the deck editor on the collection's cards.
+            Assert.True(GameSession.Click(GameSession.Windows + "MainMenuWindow/deckButton/prefab(Clone)/button"));
+            const string card = GameSession.Windows + "DeckEditWindow/cardsPanel/cardsRoot/DeckEditCollectionCard(Clone)#0/cardVisualsSubPrefab/prefab(Clone)";
+            Assert.True(GameSession.RunUntil(() => GameSession.Find(card) != null));
+            CardInfoWindow info = Service<IWindowService>.Instance.GetWindow<CardInfoWindow>();
+
+            // On desktop the right button opens the card's info; Escape reaches the top window's back handler.
+            GameSession.Click(card, PointerEventData.InputButton.Right);
+            Assert.True(GameSession.RunUntil(() => info.State == WindowState.Shown));
+            GameSession.Press(KeyCode.Escape);
+            Assert.True(GameSession.RunUntil(() => info.State != WindowState.Shown));
         }
 
         [Fact]

@@ -53,6 +53,23 @@ namespace Mirage.Tests
         }
 
         [Fact]
+        public void FriendLinkSendsAFriendRequestOnceThePlayersGameInfoHasCome()
+        {
+            GameSession.MenuUsable();
+            string uid = GameSession.NewUser();
+
+            // The system hands the running game a friend link, as following one does; the deep link
+            // service keeps it until the player's game info comes, which the menu asks for once the
+            // tutorial is done.
+            foreach (UnityDeeplinks links in UnityEngine.Object.FindObjectsOfType<UnityDeeplinks>())
+            {
+                links.Launch("stormbound://friends/" + uid);
+            }
+            Service<MultiplayerService>.Instance.SendPlayerGameInfoRequest();
+            Assert.True(Listed(uid, FriendListStatus.Pending));
+        }
+
+        [Fact]
         public void RequestedFriendIsListedAsPendingUntilCancelled()
         {
             GameSession.MenuUsable();

@@ -20,8 +20,9 @@ namespace UnityEngine.EventSystems
         private readonly bool[] eligibleForClick = new bool[3];
         private Vector2 lastPosition = Input.mousePosition;
 
-        /// <summary>The object the player points at (see <see cref="PlayerInput"/>).</summary>
+        /// <summary>The object the player points at (see <see cref="PlayerInput"/>), and where the pointer was put on it.</summary>
         internal static GameObject aimedAt;
+        internal static Vector2? aimedFrom;
 
         /// <summary>One frame of the module: press or release, then hover (left button), then drag, button by button.</summary>
         public void Process(EventSystem eventSystem)
@@ -195,6 +196,9 @@ namespace UnityEngine.EventSystems
         private static GameObject Raycast(Vector2 position)
         {
             GameObject aimed = aimedAt != null && aimedAt.activeInHierarchy ? aimedAt : null;
+            // The object pointed at stays hit while the pointer rests where it was put on it (a hover
+            // that moves it, as a card's pop, does not take it from under the pointer).
+            bool resting = aimedFrom == position;
             GameObject ui = null, board = null;
             float nearest = float.MaxValue;
             foreach (GameObject root in EnginePlayer.RootGameObjects)
@@ -207,7 +211,7 @@ namespace UnityEngine.EventSystems
                     }
                     if (t is RectTransform rect)
                     {
-                        if (BlocksRaycasts(t) && (RectTransformUtility.RectangleContainsScreenPoint(rect, position, PlayerInput.CameraOf(rect)) || (PlayerInput.ScreenPosition(t.gameObject) - position).sqrMagnitude < 1f) && ui != aimed)
+                        if (BlocksRaycasts(t) && (RectTransformUtility.RectangleContainsScreenPoint(rect, position, PlayerInput.CameraOf(rect)) || (resting && t.gameObject == aimed)) && ui != aimed)
                         {
                             ui = t.gameObject;
                         }
@@ -217,7 +221,7 @@ namespace UnityEngine.EventSystems
                         Vector3 at = eye.WorldToScreenPoint(t.position);
                         float radius = ((Vector2)eye.WorldToScreenPoint(t.position + eye.transform.right * 0.5f) - (Vector2)at).magnitude;
                         float distance = ((Vector2)at - position).magnitude;
-                        if (at.z > 0f && distance <= radius && board != aimed && (t.gameObject == aimed || distance < nearest))
+                        if (at.z > 0f && (distance <= radius || (resting && t.gameObject == aimed)) && board != aimed && (t.gameObject == aimed || distance < nearest))
                         {
                             board = t.gameObject;
                             nearest = distance;
@@ -262,7 +266,7 @@ namespace UnityEngine.EventSystems
         public static void Click(GameObject target, PointerEventData.InputButton button, Action frame)
         {
             KeyCode key = KeyCode.Mouse0 + (int)button;
-            PointTo(target, ScreenPosition(target), frame);
+            PointTo(target, ScreenPosition(target), true, frame);
             EnginePlayer.SetKey(key, true);
             frame();
             EnginePlayer.SetKey(key, false);
@@ -277,7 +281,7 @@ namespace UnityEngine.EventSystems
         /// </summary>
         public static void Drag(GameObject from, Func<GameObject> to, Action frame)
         {
-            PointTo(from, ScreenPosition(from), frame);
+            PointTo(from, ScreenPosition(from), true, frame);
             EnginePlayer.SetPointer(Input.mousePosition, true);
             frame();
             // The hand lifts what it holds past the drag threshold first, so that a drag begins even
@@ -291,7 +295,7 @@ namespace UnityEngine.EventSystems
                     // What goes away during the drag (a drop box, when the card is refused) is still moved to.
                     GameObject target = to();
                     end = target != null ? ScreenPosition(target) : end ?? throw new ArgumentException("nothing to drag to");
-                    PointTo(target, Vector2.Lerp(start, end.Value, step / (float)DragSteps), frame);
+                    PointTo(target, Vector2.Lerp(start, end.Value, step / (float)DragSteps), step == DragSteps, frame);
                 }
                 frame();
             }
@@ -385,9 +389,11 @@ namespace UnityEngine.EventSystems
             return canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera ?? Eye;
         }
 
-        private static void PointTo(GameObject target, Vector2 position, Action frame)
+        /// <summary>Moves the pointer towards the object (onto it when <c>on</c>) and runs a frame.</summary>
+        private static void PointTo(GameObject target, Vector2 position, bool on, Action frame)
         {
             PointerInput.aimedAt = target;
+            PointerInput.aimedFrom = on ? position : null;
             EnginePlayer.SetPointer(position, Input.GetKey(KeyCode.Mouse0));
             frame();
         }
