@@ -114,7 +114,7 @@ namespace MirageHost
 
         private static GameObject Find(string path) => PlayerInput.Find(path) ?? throw new ArgumentException("no active object " + path);
 
-        /// <summary>Prints each active object that shows a text or takes input, with its path, what takes the pointer there and a dropdown's options.</summary>
+        /// <summary>Prints each active object that shows a text or takes input, with its path, what takes the pointer there and where it shows on the screen, and a dropdown's options.</summary>
         private static void Look()
         {
             foreach (GameObject root in EnginePlayer.RootGameObjects)
@@ -126,7 +126,7 @@ namespace MirageHost
                     string[] handlers = t.GetComponents<Component>().Where(c => c is IEventSystemHandler && !(c is Selectable)).Select(c => c.GetType().Name).ToArray();
                     List<string> options = t.GetComponent<TMP_Dropdown>()?.options.Select(o => o.text).ToList() ?? t.GetComponent<Dropdown>()?.options.Select(o => o.text).ToList();
                     if (!string.IsNullOrEmpty(text) || (input != null && input.interactable) || field != null || handlers.Length > 0)
-                        Console.WriteLine("  " + PathOf(t) + (input != null || field != null ? " [" + (input != null ? input.GetType().Name : "TMP_InputField") + "]" : "") + (handlers.Length > 0 ? " {" + string.Join(",", handlers) + "}" : "") + (string.IsNullOrEmpty(text) ? "" : " \"" + text + "\"")
+                        Console.WriteLine("  " + PathOf(t) + (input != null || field != null ? " [" + (input != null ? input.GetType().Name : "TMP_InputField") + "]" : "") + (handlers.Length > 0 ? " {" + string.Join(",", handlers) + "}" : "") + (handlers.Length > 0 || input != null ? " @" + PlayerInput.ScreenPosition(t.gameObject) : "") + (string.IsNullOrEmpty(text) ? "" : " \"" + text + "\"")
                             + (options == null ? "" : " options: " + string.Join(", ", options.Select((o, i) => i + " \"" + o + "\"")) + " (chosen " + (t.GetComponent<TMP_Dropdown>()?.value ?? t.GetComponent<Dropdown>().value) + ")"));
                 }
         }

@@ -73,21 +73,55 @@ namespace Mirage.Tests
             Assert.True(shown.Select(card => card.Item.Kingdom).Distinct().Count() > 1);
         }
 
+        private const string DeckEditorCards = GameSession.Windows + "DeckEditWindow/cardsPanel/";
+
+        /// <summary>The card visuals at the place on the deck editor's collection page.</summary>
+        private static string DeckEditorCard(int place) => DeckEditorCards + "cardsRoot/DeckEditCollectionCard(Clone)#" + place + "/cardVisualsSubPrefab/prefab(Clone)";
+
+        /// <summary>The menu's deck button opens the deck editor on the collection's first page (12 of the player's 16 cards).</summary>
+        private static void OpenDeckEditor()
+        {
+            GameSession.MenuUsable();
+            Assert.True(GameSession.Click(GameSession.Windows + "MainMenuWindow/deckButton/prefab(Clone)/button"));
+            Assert.True(GameSession.RunUntil(() => GameSession.Find(DeckEditorCard(11)) != null));
+        }
+
+        private static string[] DeckEditorPage() => GameSession.Find(DeckEditorCards + "cardsRoot").GetComponentsInChildren<DeckEditCollectionCard>().Select(card => card.Item?.CardId).ToArray();
+
         [Fact]
         public void RightClickOnADeckEditorCardOpensItsInfoWhichTheBackKeyCloses()
         {
-            GameSession.MenuUsable();
-            // The menu's deck button opens the deck editor on the collection's cards.
-            Assert.True(GameSession.Click(GameSession.Windows + "MainMenuWindow/deckButton/prefab(Clone)/button"));
-            const string card = GameSession.Windows + "DeckEditWindow/cardsPanel/cardsRoot/DeckEditCollectionCard(Clone)#0/cardVisualsSubPrefab/prefab(Clone)";
-            Assert.True(GameSession.RunUntil(() => GameSession.Find(card) != null));
+            OpenDeckEditor();
             CardInfoWindow info = Service<IWindowService>.Instance.GetWindow<CardInfoWindow>();
 
             // On desktop the right button opens the card's info; Escape reaches the top window's back handler.
-            GameSession.Click(card, PointerEventData.InputButton.Right);
+            GameSession.Click(DeckEditorCard(0), PointerEventData.InputButton.Right);
             Assert.True(GameSession.RunUntil(() => info.State == WindowState.Shown));
             GameSession.Press(KeyCode.Escape);
             Assert.True(GameSession.RunUntil(() => info.State != WindowState.Shown));
+        }
+
+        [Fact]
+        public void SwipeToTheLeftOnTheDeckEditorsCollectionTurnsToTheNextPage()
+        {
+            OpenDeckEditor();
+            var turns = new List<int>();
+            GameSession.Find(DeckEditorCards + "pageSwipe").GetComponent<PageSwipe>().OnSelectedPageChanged += (from, to) => turns.Add(to);
+
+            // From the page's middle to the card 300 pixels to its left.
+            Assert.True(GameSession.Drag(GameSession.Find(DeckEditorCards + "pageSwipe/backgroundDragListener"), DeckEditorCard(4)));
+            Assert.Equal(1, turns.First());
+        }
+
+        [Fact]
+        public void SortChosenInTheDeckEditorsDropdownOrdersTheCardsAgain()
+        {
+            OpenDeckEditor();
+            string[] byCost = DeckEditorPage();
+
+            PlayerInput.Choose(GameSession.Find(DeckEditorCards + "sortDropdown/prefab(Clone)"), "sort-name");
+
+            Assert.True(GameSession.RunUntil(() => !DeckEditorPage().SequenceEqual(byCost)));
         }
 
         [Fact]

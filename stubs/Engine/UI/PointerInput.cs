@@ -35,7 +35,7 @@ namespace UnityEngine.EventSystems
             {
                 return;
             }
-            GameObject over = Raycast(position);
+            GameObject over = Raycast(position, pointers[0]?.pointerDrag);
             for (int i = 0; i < pointers.Length; i++)
             {
                 PointerEventData data = pointers[i] ??= new PointerEventData(eventSystem) { button = (PointerEventData.InputButton)i, pointerId = -1 - i };
@@ -191,9 +191,9 @@ namespace UnityEngine.EventSystems
         /// <summary>
         /// What lies under the pointer: the screen-space UI before the board. Among UI objects the
         /// one pointed at, else the last drawn; among board objects the one pointed at, else the
-        /// nearest.
+        /// nearest. What is being dragged lets the pointer through to what lies below it.
         /// </summary>
-        private static GameObject Raycast(Vector2 position)
+        private static GameObject Raycast(Vector2 position, GameObject dragged)
         {
             GameObject aimed = aimedAt != null && aimedAt.activeInHierarchy ? aimedAt : null;
             // The object pointed at stays hit while the pointer rests where it was put on it (a hover
@@ -205,12 +205,13 @@ namespace UnityEngine.EventSystems
             {
                 foreach (Transform t in root.GetComponentsInChildren<Transform>())
                 {
-                    if (!t.gameObject.activeInHierarchy || (t.gameObject != aimed && !Handlers<IEventSystemHandler>(t.gameObject).Any()))
+                    if (!t.gameObject.activeInHierarchy || (t.gameObject != aimed && !Handlers<IEventSystemHandler>(t.gameObject).Any()) || (dragged != null && t.IsChildOf(dragged.transform)))
                     {
                         continue;
                     }
-                    if (t is RectTransform rect)
+                    if (PlayerInput.IsUI(t))
                     {
+                        var rect = (RectTransform)t;
                         if (BlocksRaycasts(t) && (RectTransformUtility.RectangleContainsScreenPoint(rect, position, PlayerInput.CameraOf(rect)) || (resting && t.gameObject == aimed)) && ui != aimed)
                         {
                             ui = t.gameObject;
@@ -335,12 +336,13 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        /// <summary>Where the object shows on the screen: a UI object's (RectTransform's) rectangle centre through its canvas, a board object through the camera.</summary>
+        /// <summary>Where the object shows on the screen: a UI object's rectangle centre through its canvas, a board object through the camera.</summary>
         public static Vector2 ScreenPosition(GameObject target)
         {
             Transform t = target.transform;
-            if (t is RectTransform rect)
+            if (IsUI(t))
             {
+                var rect = (RectTransform)t;
                 return RectTransformUtility.WorldToScreenPoint(CameraOf(rect), rect.TransformPoint(rect.rect.center));
             }
             Camera eye = Eye ?? throw new ArgumentException("no camera shows " + PathOf(t));
@@ -380,7 +382,14 @@ namespace UnityEngine.EventSystems
             return null;
         }
 
-        internal static Camera Eye => Camera.main ?? Camera.allCameras.FirstOrDefault(c => c.isActiveAndEnabled);
+        /// <summary>The camera that shows the board: the main camera, else the first one outside the canvases.</summary>
+        internal static Camera Eye => Camera.main ?? Camera.allCameras.FirstOrDefault(c => c.isActiveAndEnabled && c.GetComponentInParent<Canvas>() == null);
+
+        /// <summary>
+        /// A UI object lies under a canvas or is (or lies under) a UI component; every object has a
+        /// RectTransform here, so only the others are taken for board objects.
+        /// </summary>
+        internal static bool IsUI(Transform t) => t.GetComponentInParent<Canvas>() != null || t.GetComponentInParent<UIBehaviour>() != null;
 
         /// <summary>The camera a UI object shows through: none on a screen overlay (world units are pixels), as a UI object outside any canvas is taken to be.</summary>
         internal static Camera CameraOf(RectTransform rect)
