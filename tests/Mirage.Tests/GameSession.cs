@@ -175,7 +175,7 @@ namespace Mirage.Tests
         {
             AtMenu();
             Service<IWindowService>.Instance.Open(WindowID.MainMenuWindow);
-            if (!RunUntil(() => { Click(PopupConfirm); TapToContinue("RewardDisplayWindow"); return Find(Windows + "MainMenuWindow/rankedButton")?.GetComponent<Button>().IsInteractable() == true && Find(Windows + "InfoPopupWindow") == null; }))
+            if (!RunUntil(() => { Click(PopupConfirm); TapToContinue("RewardDisplayWindow"); return Find(Windows + "MainMenuWindow/rankedButton")?.GetComponent<Button>().IsInteractable() == true; }))
             {
                 throw new InvalidOperationException("The main menu's buttons stayed disabled.");
             }

@@ -105,9 +105,6 @@ namespace Mirage.Tests
         public void RankedMatchFromTheMenuEndsBackAtTheMenu()
         {
             GameSession.MenuUsable();
-            // The menu's debug deep link sends a friend request whose refusal cancels pending waits: let it pass first.
-            GameSession.RunUntil(() => false, 1.5f);
-            GameSession.MenuUsable();
             // The menu's ranked button searches through the matchmaking window.
             Assert.True(GameSession.Click(GameSession.Windows + "MainMenuWindow/rankedButton"));
             IGameService game = GameSession.LocalTurn();

@@ -2,7 +2,8 @@
 // and for the player's hand on the mouse and keys: once a frame the event system reads the mouse from Input and
 // sends the pointer events in the engine's order to what lies under the pointer. Nothing is drawn here and the
 // placeholders have no layout, so what covers what cannot be seen: only objects that take pointer events are hit
-// (no image blocks them), and the object the player points at is hit wherever it lies under the pointer.
+// (no image blocks them), the object the player points at is hit where the pointer rests on it, and what is being
+// dragged lets the pointer through.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -382,8 +383,8 @@ namespace UnityEngine.EventSystems
             return null;
         }
 
-        /// <summary>The camera that shows the board: the main camera, else the first one outside the canvases.</summary>
-        internal static Camera Eye => Camera.main ?? Camera.allCameras.FirstOrDefault(c => c.isActiveAndEnabled && c.GetComponentInParent<Canvas>() == null);
+        /// <summary>The camera that shows the board: the main camera, else the first one outside the canvases (an enabled one first).</summary>
+        internal static Camera Eye => Camera.main ?? Camera.allCameras.Where(c => c.GetComponentInParent<Canvas>() == null).OrderBy(c => c.isActiveAndEnabled ? 0 : 1).FirstOrDefault();
 
         /// <summary>
         /// A UI object lies under a canvas or is (or lies under) a UI component; every object has a
