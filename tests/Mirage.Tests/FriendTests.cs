@@ -56,6 +56,23 @@ namespace Mirage.Tests
         }
 
         [Fact]
+        public void FriendLinkSendsAFriendRequestOnceThePlayersGameInfoHasCome()
+        {
+            GameSession.MenuUsable();
+            string uid = GameSession.NewUser();
+
+            // The system hands the running game a friend link, as following one does; the deep link
+            // service keeps it until the player's game info comes, which the menu asks for once the
+            // tutorial is done.
+            foreach (UnityDeeplinks links in UnityEngine.Object.FindObjectsOfType<UnityDeeplinks>())
+            {
+                links.Launch("mirage://friends/" + uid);
+            }
+            Service<MultiplayerService>.Instance.SendPlayerGameInfoRequest();
+            Assert.True(Listed(uid, FriendListStatus.Pending));
+        }
+
+        [Fact]
         public void RequestedFriendIsListedAsPendingUntilCancelled()
         {
             GameSession.MenuUsable();
@@ -86,7 +103,7 @@ namespace Mirage.Tests
             UnityDeeplinks links = GameSession.Find("Bootstrap/DeeplinkService/deeplinks").GetComponent<UnityDeeplinks>();
             var launched = (Action<string>)typeof(UnityDeeplinks).GetField(nameof(UnityDeeplinks.DeepLinkLaunched), BindingFlags.Instance | BindingFlags.NonPublic).GetValue(links);
 
-            launched("stormbound://friends/" + uid);
+            launched("mirage://friends/" + uid);
             // Links wait for the player's first game info, which the menu asks for when it opens (these tests reach
             // the menu without it, and an earlier test's network error ends the service's wait for it).
             Service<DeeplinkService>.Instance.OnInitialized();
