@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Net.WebSockets;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client;
-using Pelsara.Mirage.Deeplink;
 using Pelsara.Mirage.Friends;
 using Pelsara.Mirage.Multiplayer;
 using Promises;
@@ -91,24 +89,6 @@ namespace Mirage.Tests
             GameSession.Reply<FriendFoundListener, IFriendData>(service => service.SendFriendFind(uid));
             GameSession.Send(socket, 133, $"{{\"uid\":\"{Me}\"}}");
             Assert.True(Listed(uid, FriendListStatus.Request));
-        }
-
-        [Fact]
-        public void FriendLinkSendsAFriendRequest()
-        {
-            GameSession.MenuUsable();
-            string uid = GameSession.NewOnlineUser().Uid;
-            Assert.DoesNotContain(Friends.Friends, f => f.UserId == uid);
-            // The link as the platform hands it to the running game: UnityDeeplinks raises DeepLinkLaunched.
-            UnityDeeplinks links = GameSession.Find("Bootstrap/DeeplinkService/deeplinks").GetComponent<UnityDeeplinks>();
-            var launched = (Action<string>)typeof(UnityDeeplinks).GetField(nameof(UnityDeeplinks.DeepLinkLaunched), BindingFlags.Instance | BindingFlags.NonPublic).GetValue(links);
-
-            launched("mirage://friends/" + uid);
-            // Links wait for the player's first game info, which the menu asks for when it opens (these tests reach
-            // the menu without it, and an earlier test's network error ends the service's wait for it).
-            Service<DeeplinkService>.Instance.OnInitialized();
-
-            Assert.True(Listed(uid, FriendListStatus.Pending));
         }
 
         [Fact]

@@ -17,6 +17,7 @@ using Pelsara.Mirage;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Multiplayer;
+using Pelsara.Mirage.Multiplayer.Socket.Messages;
 using Pelsara.Mirage.StateMachine.Game;
 using Pelsara.Mirage.UI.Windows.RewardDisplay;
 using Pelsara.Pangaea.Client;
@@ -70,6 +71,12 @@ namespace Mirage.Tests
             login.MaintenanceAnnounced = login.Confirmed && RunUntil(() => Find(PopupTitle)?.GetComponent<Text>().text == "MAINTENENCE WINDOW") && ConfirmPopup();
             login.InMatch = login.MaintenanceAnnounced && RunUntil(() => Find(Windows + "GameplayWindow") != null);
             login.SplashClosed = Find(Windows + "SplashWindow") == null;
+            if (login.Succeeded)
+            {
+                // The player wins the tutorial's match, as one who goes on to the menu's matches has.
+                Service<MultiplayerService>.Instance.SendCheatMessage(new MessageSendWinGame(LocalTurn().CurrentMatchId));
+                RunUntil(() => !(Service<GameStateMachine>.Instance.CurrentState is GameplayState));
+            }
             return login;
         }
 

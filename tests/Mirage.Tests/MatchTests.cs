@@ -193,7 +193,7 @@ namespace Mirage.Tests
         {
             GameSession.AtMenu();
             CampaignService campaign = Service<CampaignService>.Instance;
-            CampaignStage stage = campaign.GetStageByID("tutorial-1");
+            CampaignStage stage = campaign.GetStageByID("chapter-1-1");
 
             campaign.PlayStage(stage);
             IGameService game = GameSession.LocalTurn();
