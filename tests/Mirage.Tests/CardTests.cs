@@ -76,7 +76,7 @@ namespace Mirage.Tests
         private const string DeckEditorCards = GameSession.Windows + "DeckEditWindow/cardsPanel/";
 
         /// <summary>The card visuals at the place on the deck editor's collection page.</summary>
-        private static string DeckEditorCard(int place) => DeckEditorCards + "cardsRoot/DeckEditCollectionCard(Clone)#" + place + "/cardVisualsSubPrefab/prefab(Clone)";
+        private static string DeckEditorCard(int place) => DeckEditorCards + "cardsRoot/DeckEditCollectionCard(Clone)#" + place + "/card/CardVisuals(Clone)";
 
         /// <summary>The menu's deck button opens the deck editor on the collection's first page (12 of the player's 16 cards).</summary>
         private static void OpenDeckEditor()
