@@ -7,6 +7,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using Pelsara.Mirage.UI.Visualizers;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -126,8 +127,10 @@ namespace MirageHost
                     TMP_InputField field = t.GetComponent<TMP_InputField>();
                     string[] handlers = t.GetComponents<Component>().Where(c => c is IEventSystemHandler && !(c is Selectable)).Select(c => c.GetType().Name).ToArray();
                     List<string> options = t.GetComponent<TMP_Dropdown>()?.options.Select(o => o.text).ToList() ?? t.GetComponent<Dropdown>()?.options.Select(o => o.text).ToList();
-                    if (!string.IsNullOrEmpty(text) || (input != null && input.interactable) || field != null || handlers.Length > 0)
-                        Console.WriteLine("  " + PathOf(t) + (input != null || field != null ? " [" + (input != null ? input.GetType().Name : "TMP_InputField") + "]" : "") + (handlers.Length > 0 ? " {" + string.Join(",", handlers) + "}" : "") + (handlers.Length > 0 || input != null ? " @" + PlayerInput.ScreenPosition(t.gameObject) : "") + (string.IsNullOrEmpty(text) ? "" : " \"" + text + "\"")
+                    // What shows on the board (a tile, a base, a unit): the game's visualizers outside the UI.
+                    Component shown = PlayerInput.IsUI(t) ? null : t.GetComponent<IDataVisualizer>() as Component;
+                    if (!string.IsNullOrEmpty(text) || (input != null && input.interactable) || field != null || handlers.Length > 0 || shown != null)
+                        Console.WriteLine("  " + PathOf(t) + (input != null || field != null ? " [" + (input != null ? input.GetType().Name : "TMP_InputField") + "]" : "") + (handlers.Length > 0 ? " {" + string.Join(",", handlers) + "}" : "") + (shown != null ? " <" + shown.GetType().Name + ">" : "") + (handlers.Length > 0 || input != null || shown != null ? " @" + PlayerInput.ScreenPosition(t.gameObject) : "") + (string.IsNullOrEmpty(text) ? "" : " \"" + text + "\"")
                             + (options == null ? "" : " options: " + string.Join(", ", options.Select((o, i) => i + " \"" + o + "\"")) + " (chosen " + (t.GetComponent<TMP_Dropdown>()?.value ?? t.GetComponent<Dropdown>().value) + ")"));
                 }
         }

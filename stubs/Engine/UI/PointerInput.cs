@@ -390,7 +390,7 @@ namespace UnityEngine.EventSystems
         /// A UI object lies under a canvas or is (or lies under) a UI component; every object has a
         /// RectTransform here, so only the others are taken for board objects.
         /// </summary>
-        internal static bool IsUI(Transform t) => t.GetComponentInParent<Canvas>() != null || t.GetComponentInParent<UIBehaviour>() != null;
+        public static bool IsUI(Transform t) => t.GetComponentInParent<Canvas>() != null || t.GetComponentInParent<UIBehaviour>() != null;
 
         /// <summary>The camera a UI object shows through: none on a screen overlay (world units are pixels), as a UI object outside any canvas is taken to be.</summary>
         internal static Camera CameraOf(RectTransform rect)
