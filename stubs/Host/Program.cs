@@ -122,15 +122,17 @@ namespace MirageHost
             foreach (GameObject root in EnginePlayer.RootGameObjects)
                 foreach (Transform t in root.GetComponentsInChildren<Transform>())
                 {
-                    string text = t.GetComponent<TMP_Text>()?.text ?? t.GetComponent<Text>()?.text;
+                    string text = t.GetComponent<TMP_Text>()?.text ?? t.GetComponent<Text>()?.text ?? t.GetComponent<TextMesh>()?.text;
                     Selectable input = t.GetComponent<Selectable>();
                     TMP_InputField field = t.GetComponent<TMP_InputField>();
                     string[] handlers = t.GetComponents<Component>().Where(c => c is IEventSystemHandler && !(c is Selectable)).Select(c => c.GetType().Name).ToArray();
                     List<string> options = t.GetComponent<TMP_Dropdown>()?.options.Select(o => o.text).ToList() ?? t.GetComponent<Dropdown>()?.options.Select(o => o.text).ToList();
                     // What shows on the board (a tile, a base, a unit): the game's visualizers outside the UI.
                     Component shown = PlayerInput.IsUI(t) ? null : t.GetComponent<IDataVisualizer>() as Component;
-                    if (!string.IsNullOrEmpty(text) || (input != null && input.interactable) || field != null || handlers.Length > 0 || shown != null)
-                        Console.WriteLine("  " + PathOf(t) + (input != null || field != null ? " [" + (input != null ? input.GetType().Name : "TMP_InputField") + "]" : "") + (handlers.Length > 0 ? " {" + string.Join(",", handlers) + "}" : "") + (shown != null ? " <" + shown.GetType().Name + ">" : "") + (handlers.Length > 0 || input != null || shown != null ? " @" + PlayerInput.ScreenPosition(t.gameObject) : "") + (string.IsNullOrEmpty(text) ? "" : " \"" + text + "\"")
+                    // An image filled in part (a bar, as the turn timer's) shows how full it is.
+                    float? fill = t.GetComponent<Image>()?.fillAmount is float amount && amount < 1f ? amount : null;
+                    if (!string.IsNullOrEmpty(text) || (input != null && input.interactable) || field != null || handlers.Length > 0 || shown != null || fill != null)
+                        Console.WriteLine("  " + PathOf(t) + (input != null || field != null ? " [" + (input != null ? input.GetType().Name : "TMP_InputField") + "]" : "") + (handlers.Length > 0 ? " {" + string.Join(",", handlers) + "}" : "") + (shown != null ? " <" + shown.GetType().Name + ">" : "") + (handlers.Length > 0 || input != null || shown != null || (text != null && !PlayerInput.IsUI(t)) ? " @" + PlayerInput.ScreenPosition(t.gameObject) : "") + (string.IsNullOrEmpty(text) ? "" : " \"" + text + "\"") + (fill == null ? "" : " filled " + fill.Value.ToString("0.00"))
                             + (options == null ? "" : " options: " + string.Join(", ", options.Select((o, i) => i + " \"" + o + "\"")) + " (chosen " + (t.GetComponent<TMP_Dropdown>()?.value ?? t.GetComponent<Dropdown>().value) + ")"));
                 }
         }
