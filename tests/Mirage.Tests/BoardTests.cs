@@ -5,7 +5,6 @@ using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Configs.Players;
 using Pelsara.Mirage.Graphics;
-using Promises;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -27,7 +26,7 @@ namespace Mirage.Tests
 
             Card card = game.LocalPlayer.Hand.First(c => c is UnitCard && game.Options.CanPlayCard(c));
             Tile tile = game.Options.GetPlayOptions(card).Targets.First();
-            Assert.Equal(PromiseState.Resolved, GameSession.Settle(game.PlayCard(card, tile)));
+            Assert.True(GameSession.DragOnto(card, tile));
 
             // The unit stands on the tile it was played onto.
             Vector3 square = Service<IGrid>.Instance.CoordinatesToWorldPosition(tile.Coordinates);

@@ -15,10 +15,14 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.UserInterface;
 using Pelsara.Mirage;
 using Pelsara.Mirage.Client;
+using Pelsara.Mirage.Client.Board;
+using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Client.Data;
+using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
 using Pelsara.Mirage.StateMachine.Game;
+using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Windows.RewardDisplay;
 using Pelsara.Pangaea.Client;
 using Promises;
@@ -305,6 +309,17 @@ namespace Mirage.Tests
             }
             PlayerInput.Drag(from, () => Find(to), Frame);
             return true;
+        }
+
+        /// <summary>The hand's card visuals that show the card.</summary>
+        public static GameObject InHand(Card card) => Find(Windows + "GameplayWindow/playerCards/handVisualsController/handAnchor")?.transform.Cast<Transform>()
+            .FirstOrDefault(t => t.GetComponent<CardVisuals>()?.Item == card)?.gameObject;
+
+        /// <summary>Plays the card as the player does: drags it from the hand onto the tile where the board shows it; false when either does not show.</summary>
+        public static bool DragOnto(Card card, Tile tile)
+        {
+            TileVisuals onBoard = UnityEngine.Object.FindObjectsOfType<TileVisuals>().FirstOrDefault(visuals => visuals.Item == tile);
+            return onBoard != null && Drag(InHand(card), PlayerInput.PathOf(onBoard.transform));
         }
 
         /// <summary>Presses the key and lets it go, as the player does.</summary>

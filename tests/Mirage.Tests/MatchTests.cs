@@ -66,10 +66,11 @@ namespace Mirage.Tests
         {
             IGameService game = GameSession.InMatch();
             Player player = game.LocalPlayer;
-            Card card = player.Hand.First(c => game.Options.CanPlayCard(c));
+            Card card = player.Hand.First(c => c is UnitCard && game.Options.CanPlayCard(c));
             int mana = player.CurrentMana;
 
-            Assert.Equal(PromiseState.Resolved, GameSession.Settle(game.PlayCard(card, game.Options.GetPlayOptions(card).Targets.FirstOrDefault())));
+            // The player drags the card from the hand onto a tile it may be played on.
+            Assert.True(GameSession.DragOnto(card, game.Options.GetPlayOptions(card).Targets.First()));
             // The results of the play go through the game's result queue, frame by frame.
             Assert.True(GameSession.RunUntil(() => !player.Hand.Contains(card)));
             Assert.Equal(mana - card.ManaCost, player.CurrentMana);
@@ -217,7 +218,7 @@ namespace Mirage.Tests
 
             // The player drags the card from the hand onto the bin, which shows once the card is picked up;
             // the bin shows the recycle through the result queue, as the hand shows the draw.
-            Assert.True(GameSession.Drag(InHand(card), Hud + "playerCards/binController/dropbox"));
+            Assert.True(GameSession.Drag(GameSession.InHand(card), Hud + "playerCards/binController/dropbox"));
             Assert.True(GameSession.RunUntil(() => results.Count == 2));
             Assert.Same(card, Assert.IsType<CardRecycled>(results[0]).Card);
             Assert.Same(game.LocalPlayer, Assert.IsType<CardDrawn>(results[1]).Card.Owner);
@@ -240,18 +241,14 @@ namespace Mirage.Tests
             }
             int mana = player.CurrentMana;
 
-            Assert.True(GameSession.Drag(InHand(card), Hud + "playerCards/cardDragPointer/fieldDropBox"));
+            Assert.True(GameSession.Drag(GameSession.InHand(card), Hud + "playerCards/cardDragPointer/fieldDropBox"));
 
             // The field's own check tells of the mana and puts the card back in the hand.
             Assert.True(GameSession.RunUntil(() => GameSession.Find(Hud + "messages/text")?.GetComponent<Text>().text.Length > 0));
-            Assert.True(GameSession.RunUntil(() => InHand(card) != null));
+            Assert.True(GameSession.RunUntil(() => GameSession.InHand(card) != null));
             Assert.Contains(card, player.Hand);
             Assert.Equal(mana, player.CurrentMana);
         }
-
-        /// <summary>The hand's card visuals that show the card.</summary>
-        private static GameObject InHand(Card card) => GameSession.Find(Hud + "playerCards/handVisualsController/handAnchor")?.transform.Cast<Transform>()
-            .FirstOrDefault(t => t.GetComponent<CardVisuals>()?.Item == card)?.gameObject;
 
         [Fact]
         public void ResumeAnswersWithTheMatchState()
