@@ -39,7 +39,7 @@ namespace MirageHost
             while (!EnginePlayer.QuitRequested)
             {
                 Frame();
-                if (Time.time < waitUntil || !commands.TryTake(out string line))
+                if (Time.unscaledTime < waitUntil || !commands.TryTake(out string line))
                     continue;
                 if (line == null || line.Trim() == "quit")
                     break;
@@ -70,7 +70,7 @@ namespace MirageHost
             Thread.Sleep((int)(FrameTime * 1000));
         }
 
-        /// <summary>Runs one command; returns the game time until which the next one waits.</summary>
+        /// <summary>Runs one command; returns the time (unscaled: the game may be paused) until which the next one waits.</summary>
         private static float Run(string line)
         {
             string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
@@ -102,14 +102,14 @@ namespace MirageHost
                         deeplinks.Launch(line.Substring(line.IndexOf(' ') + 1).Trim());
                     break;
                 case "wait":
-                    return Time.time + float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture);
+                    return Time.unscaledTime + float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture);
                 case "":
                     break;
                 default:
                     Console.WriteLine("! commands: look, click PATH [left|right|middle], type PATH TEXT, drag PATH PATH, choose PATH OPTION, key KEY, link URL, wait SECONDS, quit");
                     break;
             }
-            return Time.time + 0.2f;
+            return Time.unscaledTime + 0.2f;
         }
 
         private static string PathOf(Transform t) => PlayerInput.PathOf(t);
