@@ -1,6 +1,6 @@
 // Stand-in for the Unity player: calls the [RuntimeInitializeOnLoadMethod] methods, creates the
 // game's bootstrap, runs frames and takes typed commands on standard input so a person can play:
-// look, click PATH [BUTTON], type PATH TEXT, drag PATH PATH, choose PATH OPTION, key KEY, link URL,
+// look, click PATH [BUTTON], type PATH TEXT, drag PATH PATH|POINTS, choose PATH OPTION, key KEY, link URL,
 // wait SECONDS, quit. The pointer and keys go through the engine stand-in's PlayerInput, as a player's hand.
 using System;
 using System.Collections.Concurrent;
@@ -86,7 +86,10 @@ namespace MirageHost
                     TypeText(Find(words[1]), words.Length > 2 ? words[2] : "");
                     break;
                 case "drag":
-                    PlayerInput.Drag(Find(words[1]), () => PlayerInput.Find(words[2]), Frame);
+                    // TO is a path, or points of the screen "X,Y X,Y ..." (pixels from the bottom left) that the pointer goes through.
+                    Vector2[] points = words[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(',').Select(n => float.TryParse(n, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float v) ? v : float.NaN).ToArray())
+                        .TakeWhile(p => p.Length == 2 && !p.Any(float.IsNaN)).Select(p => new Vector2(p[0], p[1])).ToArray();
+                    PlayerInput.Drag(Find(words[1]), () => PlayerInput.Find(words[2]), Frame, points);
                     break;
                 case "choose":
                     PlayerInput.Choose(Find(words[1]), words.Length > 2 ? words[2] : "");

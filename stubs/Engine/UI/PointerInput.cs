@@ -279,25 +279,32 @@ namespace UnityEngine.EventSystems
         /// Presses the left button on one object, lifts it and moves the pointer in steps to the other
         /// (named once the press has shown it, as drop boxes show during a drag), holds still there,
         /// and lets go: enter and down, begin-drag, drag steps with the enter and exit of what the
-        /// pointer passes over, then up, drop and end-drag.
+        /// pointer passes over, then up, drop and end-drag; or through points of the screen instead.
         /// </summary>
-        public static void Drag(GameObject from, Func<GameObject> to, Action frame)
+        public static void Drag(GameObject from, Func<GameObject> to, Action frame, params Vector2[] points)
         {
             PointTo(from, ScreenPosition(from), true, frame);
             EnginePlayer.SetPointer(Input.mousePosition, true);
             frame();
-            // The hand lifts what it holds past the drag threshold first, so that a drag begins even
-            // where the placeholders lie on top of each other.
-            Vector2 start = (Vector2)Input.mousePosition + Vector2.up * 3f * PointerInput.DragThreshold;
+            // The hand lifts what it holds past the drag threshold first, towards where it goes (up
+            // while that does not show yet), so that a drag begins even where the placeholders lie
+            // on top of each other.
+            Vector2 pressed = Input.mousePosition;
+            GameObject first = points.Length == 0 ? to() : null;
+            Vector2 toward = (points.Length > 0 ? points[0] : first != null ? ScreenPosition(first) : pressed) - pressed;
+            Vector2 start = pressed + (toward.magnitude < 1f ? Vector2.up : toward.normalized) * 3f * PointerInput.DragThreshold;
             Vector2? end = null;
             try
             {
-                for (int step = 0; step <= DragSteps; step++)
+                for (int leg = 0; leg < Math.Max(1, points.Length); leg++, start = end.Value)
                 {
-                    // What goes away during the drag (a drop box, when the card is refused) is still moved to.
-                    GameObject target = to();
-                    end = target != null ? ScreenPosition(target) : end ?? throw new ArgumentException("nothing to drag to");
-                    PointTo(target, Vector2.Lerp(start, end.Value, step / (float)DragSteps), step == DragSteps, frame);
+                    for (int step = 0; step <= DragSteps; step++)
+                    {
+                        // What goes away during the drag (a drop box, when the card is refused) is still moved to.
+                        GameObject target = points.Length == 0 ? to() : null;
+                        end = target != null ? ScreenPosition(target) : points.Length > 0 ? points[leg] : end ?? throw new ArgumentException("nothing to drag to");
+                        PointTo(target, Vector2.Lerp(start, end.Value, step / (float)DragSteps), step == DragSteps, frame);
+                    }
                 }
                 frame();
             }
