@@ -7,7 +7,10 @@ using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Configs.Cards;
 using Pelsara.Mirage.Configs.Decks;
 using Pelsara.Mirage.Multiplayer;
+using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Windows;
+using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Mirage.Tests
@@ -64,6 +67,25 @@ namespace Mirage.Tests
             Assert.Equal("Marsh", saved.Name);
             Assert.Equal(11, saved.Count);
             Assert.DoesNotContain("b201", saved.CardIds);
+        }
+
+        [Fact]
+        public void CollectionCardPulledOntoTheDecksSideJoinsADeckWithRoom()
+        {
+            GameSession.MenuUsable();
+            DeckTemplate deck = Decks.GetDeck(Create("Moles"));
+            deck.RemoveCard("b201");
+            DeckEditWindow.Show(deck);
+            DeckEditCollectionCard card = null;
+            Assert.True(GameSession.RunUntil(() => (card = Object.FindObjectsOfType<DeckEditCollectionCard>().FirstOrDefault(c => c.Item != null && !deck.CardIds.Contains(c.Item.CardId))) != null));
+            string added = card.Item.CardId;
+
+            // On desktop the deck lies on the screen's right side; the card is pulled down out of the page first.
+            GameObject visuals = card.GetComponentInChildren<CardVisuals>().gameObject;
+            Assert.True(GameSession.Drag(visuals, PlayerInput.ScreenPosition(visuals) + Vector2.down * 100f, new Vector2(Screen.width * 0.9f, Screen.height / 2f)));
+
+            Assert.True(GameSession.RunUntil(() => deck.CardIds.Contains(added)));
+            Assert.Equal(12, deck.Count);
         }
 
         [Fact]

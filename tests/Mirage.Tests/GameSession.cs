@@ -311,6 +311,17 @@ namespace Mirage.Tests
             return true;
         }
 
+        /// <summary>Drags the object through points of the screen with the pointer, as the player does; false when it does not show.</summary>
+        public static bool Drag(GameObject from, params Vector2[] points)
+        {
+            if (from == null || !from.activeInHierarchy)
+            {
+                return false;
+            }
+            PlayerInput.Drag(from, () => null, Frame, points);
+            return true;
+        }
+
         /// <summary>The hand's card visuals that show the card.</summary>
         public static GameObject InHand(Card card) => Find(Windows + "GameplayWindow/playerCards/handVisualsController/handAnchor")?.transform.Cast<Transform>()
             .FirstOrDefault(t => t.GetComponent<CardVisuals>()?.Item == card)?.gameObject;
