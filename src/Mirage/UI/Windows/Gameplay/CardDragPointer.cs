@@ -233,7 +233,6 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay {
 
     public IPromise DropCardOnField(CardVisuals visuals) {
       return cardDragVisualization.PlayCard(visuals)
-                                  .Catch(exc => controller.HandVisualsController.PutBackInHand(visuals))
                                   .Then(() => {
                                           if (playCardAudio != null) {
                                             playCardAudio.PlayRandom();
@@ -242,7 +241,8 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay {
                                           // The card is removed from the controller only on the
                                           // success path after playing.
                                           controller.RemoveCard(visuals);
-                                        });
+                                        })
+                                  .Catch(exc => controller.HandVisualsController.PutBackInHand(visuals));
     }
 
     private void DragCleanup() {
