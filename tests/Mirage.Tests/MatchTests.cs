@@ -9,6 +9,7 @@ using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Client.Results;
+using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Graphics.EmoteVisualization;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
@@ -18,6 +19,7 @@ using Pelsara.Mirage.StateMachine.Game;
 using Pelsara.Mirage.UI.Visualizers;
 using Promises;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -98,7 +100,10 @@ namespace Mirage.Tests
                     continue;
                 }
                 List<Tile> targets = game.Options.GetPlayOptions(card).Targets;
-                GameSession.Settle(game.PlayCard(card, targets.FirstOrDefault(t => t.Base != null) ?? targets.OrderBy(t => t.Coordinates.y).Last()));
+                Tile tile = targets.FirstOrDefault(t => t.Base != null) ?? targets.OrderBy(t => t.Coordinates.y).Last();
+                // Dragged from the hand onto the tile, as the player plays it.
+                Assert.True(GameSession.Drag(InHand(card), PlayerInput.PathOf(UnityEngine.Object.FindObjectsOfType<TileVisuals>().First(v => v.Item == tile).transform)));
+                Assert.True(GameSession.RunUntil(() => ended() || !game.LocalPlayer.Hand.Contains(card)));
             }
         }
 
@@ -171,11 +176,11 @@ namespace Mirage.Tests
         {
             IGameService game = GameSession.NewMatch();
             Card card;
-            while ((card = game.LocalPlayer.Hand.FirstOrDefault(c => c is UnitCard && game.Options.CanPlayCard(c))) == null)
+            while ((card = game.LocalPlayer.Hand.FirstOrDefault(c => c is UnitCard unitCard && unitCard.Movement == 1 && game.Options.CanPlayCard(c))) == null)
             {
                 NextTurn();
             }
-            // On the back row nothing of the bot's can stand in its way.
+            // A unit that moves one tile: on the back row nothing of the bot's can stand in its way.
             Tile back = game.Options.GetPlayOptions(card).Targets.OrderBy(t => t.Coordinates.y).First();
             Assert.Equal(PromiseState.Resolved, GameSession.Settle(game.PlayCard(card, back)));
             Assert.True(GameSession.RunUntil(() => back.Unit != null));
