@@ -1,6 +1,6 @@
 // Stand-in for the Unity player: calls the [RuntimeInitializeOnLoadMethod] methods, creates the
 // game's bootstrap, runs frames and takes typed commands on standard input so a person can play:
-// look, click PATH [BUTTON], type PATH TEXT, drag PATH PATH, choose PATH OPTION, key KEY, link URL,
+// look, click PATH [BUTTON], type PATH TEXT, drag PATH PATH|POINTS, choose PATH OPTION, key KEY, link URL,
 // wait SECONDS, quit. The pointer and keys go through the engine stand-in's PlayerInput, as a player's hand.
 using System;
 using System.Collections.Concurrent;
@@ -39,7 +39,7 @@ namespace MirageHost
             while (!EnginePlayer.QuitRequested)
             {
                 Frame();
-                if (Time.time < waitUntil || !commands.TryTake(out string line))
+                if (Time.unscaledTime < waitUntil || !commands.TryTake(out string line))
                     continue;
                 if (line == null || line.Trim() == "quit")
                     break;
@@ -70,7 +70,7 @@ namespace MirageHost
             Thread.Sleep((int)(FrameTime * 1000));
         }
 
-        /// <summary>Runs one command; returns the game time until which the next one waits.</summary>
+        /// <summary>Runs one command; returns the time (unscaled: the game may be paused) until which the next one waits.</summary>
         private static float Run(string line)
         {
             string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
@@ -86,7 +86,10 @@ namespace MirageHost
                     TypeText(Find(words[1]), words.Length > 2 ? words[2] : "");
                     break;
                 case "drag":
-                    PlayerInput.Drag(Find(words[1]), () => PlayerInput.Find(words[2]), Frame);
+                    // TO is a path, or points of the screen "X,Y X,Y ..." (pixels from the bottom left) that the pointer goes through.
+                    Vector2[] points = words[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(',').Select(n => float.TryParse(n, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float v) ? v : float.NaN).ToArray())
+                        .TakeWhile(p => p.Length == 2 && !p.Any(float.IsNaN)).Select(p => new Vector2(p[0], p[1])).ToArray();
+                    PlayerInput.Drag(Find(words[1]), () => PlayerInput.Find(words[2]), Frame, points);
                     break;
                 case "choose":
                     PlayerInput.Choose(Find(words[1]), words.Length > 2 ? words[2] : "");
@@ -102,14 +105,14 @@ namespace MirageHost
                         deeplinks.Launch(line.Substring(line.IndexOf(' ') + 1).Trim());
                     break;
                 case "wait":
-                    return Time.time + float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture);
+                    return Time.unscaledTime + float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture);
                 case "":
                     break;
                 default:
                     Console.WriteLine("! commands: look, click PATH [left|right|middle], type PATH TEXT, drag PATH PATH, choose PATH OPTION, key KEY, link URL, wait SECONDS, quit");
                     break;
             }
-            return Time.time + 0.2f;
+            return Time.unscaledTime + 0.2f;
         }
 
         private static string PathOf(Transform t) => PlayerInput.PathOf(t);
@@ -122,15 +125,17 @@ namespace MirageHost
             foreach (GameObject root in EnginePlayer.RootGameObjects)
                 foreach (Transform t in root.GetComponentsInChildren<Transform>())
                 {
-                    string text = t.GetComponent<TMP_Text>()?.text ?? t.GetComponent<Text>()?.text;
+                    string text = t.GetComponent<TMP_Text>()?.text ?? t.GetComponent<Text>()?.text ?? t.GetComponent<TextMesh>()?.text;
                     Selectable input = t.GetComponent<Selectable>();
                     TMP_InputField field = t.GetComponent<TMP_InputField>();
                     string[] handlers = t.GetComponents<Component>().Where(c => c is IEventSystemHandler && !(c is Selectable)).Select(c => c.GetType().Name).ToArray();
                     List<string> options = t.GetComponent<TMP_Dropdown>()?.options.Select(o => o.text).ToList() ?? t.GetComponent<Dropdown>()?.options.Select(o => o.text).ToList();
                     // What shows on the board (a tile, a base, a unit): the game's visualizers outside the UI.
                     Component shown = PlayerInput.IsUI(t) ? null : t.GetComponent<IDataVisualizer>() as Component;
-                    if (!string.IsNullOrEmpty(text) || (input != null && input.interactable) || field != null || handlers.Length > 0 || shown != null)
-                        Console.WriteLine("  " + PathOf(t) + (input != null || field != null ? " [" + (input != null ? input.GetType().Name : "TMP_InputField") + "]" : "") + (handlers.Length > 0 ? " {" + string.Join(",", handlers) + "}" : "") + (shown != null ? " <" + shown.GetType().Name + ">" : "") + (handlers.Length > 0 || input != null || shown != null ? " @" + PlayerInput.ScreenPosition(t.gameObject) : "") + (string.IsNullOrEmpty(text) ? "" : " \"" + text + "\"")
+                    // An image filled in part (a bar, as the turn timer's) shows how full it is.
+                    float? fill = t.GetComponent<Image>()?.fillAmount is float amount && amount < 1f ? amount : null;
+                    if (!string.IsNullOrEmpty(text) || (input != null && input.interactable) || field != null || handlers.Length > 0 || shown != null || fill != null)
+                        Console.WriteLine("  " + PathOf(t) + (input != null || field != null ? " [" + (input != null ? input.GetType().Name : "TMP_InputField") + "]" : "") + (handlers.Length > 0 ? " {" + string.Join(",", handlers) + "}" : "") + (shown != null ? " <" + shown.GetType().Name + ">" : "") + (handlers.Length > 0 || input != null || shown != null || (text != null && !PlayerInput.IsUI(t)) ? " @" + PlayerInput.ScreenPosition(t.gameObject) : "") + (string.IsNullOrEmpty(text) ? "" : " \"" + text + "\"") + (fill == null ? "" : " filled " + fill.Value.ToString("0.00"))
                             + (options == null ? "" : " options: " + string.Join(", ", options.Select((o, i) => i + " \"" + o + "\"")) + " (chosen " + (t.GetComponent<TMP_Dropdown>()?.value ?? t.GetComponent<Dropdown>().value) + ")"));
                 }
         }
