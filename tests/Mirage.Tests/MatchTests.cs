@@ -9,7 +9,6 @@ using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Client.Results;
-using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Graphics.EmoteVisualization;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
@@ -19,7 +18,6 @@ using Pelsara.Mirage.StateMachine.Game;
 using Pelsara.Mirage.UI.Visualizers;
 using Promises;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -103,7 +101,7 @@ namespace Mirage.Tests
                 List<Tile> targets = game.Options.GetPlayOptions(card).Targets;
                 Tile tile = targets.FirstOrDefault(t => t.Base != null) ?? targets.OrderBy(t => t.Coordinates.y).Last();
                 // Dragged from the hand onto the tile, as the player plays it.
-                Assert.True(GameSession.Drag(InHand(card), PlayerInput.PathOf(UnityEngine.Object.FindObjectsOfType<TileVisuals>().First(v => v.Item == tile).transform)));
+                Assert.True(GameSession.DragOnto(card, tile));
                 Assert.True(GameSession.RunUntil(() => ended() || !game.LocalPlayer.Hand.Contains(card)));
             }
         }
