@@ -99,7 +99,10 @@ namespace Mirage.Tests
                     continue;
                 }
                 List<Tile> targets = game.Options.GetPlayOptions(card).Targets;
-                GameSession.Settle(game.PlayCard(card, targets.FirstOrDefault(t => t.Base != null) ?? targets.OrderBy(t => t.Coordinates.y).Last()));
+                Tile tile = targets.FirstOrDefault(t => t.Base != null) ?? targets.OrderBy(t => t.Coordinates.y).Last();
+                // Dragged from the hand onto the tile, as the player plays it.
+                Assert.True(GameSession.DragOnto(card, tile));
+                Assert.True(GameSession.RunUntil(() => ended() || !game.LocalPlayer.Hand.Contains(card)));
             }
         }
 
@@ -172,11 +175,11 @@ namespace Mirage.Tests
         {
             IGameService game = GameSession.NewMatch();
             Card card;
-            while ((card = game.LocalPlayer.Hand.FirstOrDefault(c => c is UnitCard && game.Options.CanPlayCard(c))) == null)
+            while ((card = game.LocalPlayer.Hand.FirstOrDefault(c => c is UnitCard unitCard && unitCard.Movement == 1 && game.Options.CanPlayCard(c))) == null)
             {
                 NextTurn();
             }
-            // On the back row nothing of the bot's can stand in its way.
+            // A unit that moves one tile: on the back row nothing of the bot's can stand in its way.
             Tile back = game.Options.GetPlayOptions(card).Targets.OrderBy(t => t.Coordinates.y).First();
             Assert.Equal(PromiseState.Resolved, GameSession.Settle(game.PlayCard(card, back)));
             Assert.True(GameSession.RunUntil(() => back.Unit != null));
