@@ -17,7 +17,8 @@ namespace Mirage.Tests
         [Fact]
         public void BoardShowsTilesBasesAndThePlayedUnit()
         {
-            IGameService game = GameSession.InMatch();
+            // A new match: its first hand has a unit that the first turn's mana pays for.
+            IGameService game = GameSession.NewMatch();
             // A tile shows on each square; each base shows its strength.
             Assert.Equal(game.GameBoard.Count, Object.FindObjectsOfType<TileVisuals>().Length);
             Base local = Enumerable.Range(0, game.GameBoard.Count).Select(i => game.GameBoard[i].TileObject).OfType<Base>().Single(b => b.Controller.GetPlayerType() == PlayerType.LocalPlayer);

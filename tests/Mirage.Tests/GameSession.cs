@@ -77,9 +77,10 @@ namespace Mirage.Tests
             login.SplashClosed = Find(Windows + "SplashWindow") == null;
             if (login.Succeeded)
             {
-                // The player wins the tutorial's match, as one who goes on to the menu's matches has.
+                // The player wins the tutorial's match, as one who goes on to the menu's matches has, and takes the menu's gifts.
                 Service<MultiplayerService>.Instance.SendCheatMessage(new MessageSendWinGame(LocalTurn().CurrentMatchId));
                 RunUntil(() => !(Service<GameStateMachine>.Instance.CurrentState is GameplayState));
+                MenuUsable();
             }
             return login;
         }
@@ -113,11 +114,11 @@ namespace Mirage.Tests
             new GameObject("Bootstrap").AddComponent<GameBootstrap>();
         }
 
-        /// <summary>Runs frames (about 30 a second) until the condition holds; false after the time-out.</summary>
+        /// <summary>Runs frames (30 to a game second) until the condition holds; false once the time-out has passed both in game time and on the clock.</summary>
         public static bool RunUntil(Func<bool> condition, float seconds = 20f)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (DateTime.Now < end)
+            for (int frame = 0; DateTime.Now < end || frame < seconds * 30; frame++)
             {
                 EnginePlayer.RunFrame(1f / 30f);
                 if (condition())

@@ -64,7 +64,7 @@ namespace Mirage.Tests
         [Fact]
         public void PlayedCardLeavesTheHandTheTurnComesBackAndForfeitLoses()
         {
-            IGameService game = GameSession.InMatch();
+            IGameService game = GameSession.NewMatch();
             Player player = game.LocalPlayer;
             Card card = player.Hand.First(c => c is UnitCard && game.Options.CanPlayCard(c));
             int mana = player.CurrentMana;
