@@ -17,7 +17,6 @@ namespace Mirage.Tests
         [Fact]
         public void BoardShowsTilesBasesAndThePlayedUnit()
         {
-            // A new match: its first hand has a unit that the first turn's mana pays for.
             IGameService game = GameSession.NewMatch();
             // A tile shows on each square; each base shows its strength.
             Assert.Equal(game.GameBoard.Count, Object.FindObjectsOfType<TileVisuals>().Length);
@@ -25,7 +24,7 @@ namespace Mirage.Tests
             Assert.Equal(local.Strength.ToString(), GameSession.Find("Board/localBase/label")?.GetComponent<TMP_Text>().text);
             Assert.NotNull(GameSession.Find("Board/remoteBase/label"));
 
-            Card card = game.LocalPlayer.Hand.First(c => c is UnitCard && game.Options.CanPlayCard(c));
+            Card card = GameSession.PlayableUnit(game, unit => true);
             Tile tile = game.Options.GetPlayOptions(card).Targets.First();
             Assert.True(GameSession.DragOnto(card, tile));
 

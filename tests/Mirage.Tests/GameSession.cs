@@ -206,6 +206,34 @@ namespace Mirage.Tests
             return LocalTurn();
         }
 
+        /// <summary>The hand's unit card that fits and can be played: until one comes, the player recycles a card that does not fit, else ends the turn.</summary>
+        public static UnitCard PlayableUnit(IGameService game, Func<UnitCard, bool> fits)
+        {
+            UnitCard unit;
+            while ((unit = game.LocalPlayer.Hand.OfType<UnitCard>().FirstOrDefault(c => fits(c) && game.Options.CanPlayCard(c))) == null)
+            {
+                Card other = game.LocalPlayer.Hand.FirstOrDefault(c => !(c is UnitCard u && fits(u)) && game.Options.CanRecycleCard(c));
+                if (other == null)
+                {
+                    EndTurn();
+                    continue;
+                }
+                Settle(game.RecycleCard(other));
+                RunUntil(() => !game.LocalPlayer.Hand.Contains(other) && !game.GameResultQueue.IsPlaying);
+            }
+            return unit;
+        }
+
+        /// <summary>Ends the turn with the gameplay window's done button and waits until the player's next turn can be ended too.</summary>
+        public static void EndTurn()
+        {
+            Func<bool> doneUsable = () => Find(Windows + "GameplayWindow/doneButton")?.GetComponent<Button>().interactable == true;
+            if (!RunUntil(doneUsable) || !Click(Windows + "GameplayWindow/doneButton") || !RunUntil(doneUsable))
+            {
+                throw new InvalidOperationException("The turn did not come back to the player: " + Service<GameStateMachine>.Instance.CurrentState.GetType().Name);
+            }
+        }
+
         /// <summary>Waits until the match is loaded, its results have played and it is the local player's turn.</summary>
         public static IGameService LocalTurn()
         {

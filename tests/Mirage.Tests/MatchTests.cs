@@ -66,7 +66,7 @@ namespace Mirage.Tests
         {
             IGameService game = GameSession.NewMatch();
             Player player = game.LocalPlayer;
-            Card card = player.Hand.First(c => c is UnitCard && game.Options.CanPlayCard(c));
+            Card card = GameSession.PlayableUnit(game, unit => true);
             int mana = player.CurrentMana;
 
             // The player drags the card from the hand onto a tile it may be played on.
@@ -161,31 +161,19 @@ namespace Mirage.Tests
             Assert.IsType<MenuGameState>(Service<GameStateMachine>.Instance.CurrentState);
         }
 
-        /// <summary>Ends the turn with the done button and waits until the player's next turn can be ended too.</summary>
-        private static void NextTurn()
-        {
-            Func<bool> doneUsable = () => GameSession.Find(Hud + "doneButton")?.GetComponent<Button>().interactable == true;
-            Assert.True(GameSession.RunUntil(doneUsable));
-            GameSession.Click(Hud + "doneButton");
-            Assert.True(GameSession.RunUntil(doneUsable));
-        }
-
         [Fact]
         public void PlayedUnitAdvancesAtTheStartOfItsSidesNextTurn()
         {
             IGameService game = GameSession.NewMatch();
-            Card card;
-            while ((card = game.LocalPlayer.Hand.FirstOrDefault(c => c is UnitCard unitCard && unitCard.Movement == 1 && game.Options.CanPlayCard(c))) == null)
-            {
-                NextTurn();
-            }
-            // A unit that moves one tile: on the back row nothing of the bot's can stand in its way.
-            Tile back = game.Options.GetPlayOptions(card).Targets.OrderBy(t => t.Coordinates.y).First();
+            Card card = GameSession.PlayableUnit(game, unit => unit.Movement == 1);
+            // A unit that moves one tile, on the back row where nothing stands two tiles ahead (the bot's unit there could step into its way).
+            Func<Tile, int, bool> clear = (t, ahead) => game.GameBoard.GetTile(new IntVector2(t.Coordinates.x, t.Coordinates.y + ahead))?.TileObject == null;
+            Tile back = game.Options.GetPlayOptions(card).Targets.First(t => t.Coordinates.y == 0 && clear(t, 1) && clear(t, 2));
             Assert.Equal(PromiseState.Resolved, GameSession.Settle(game.PlayCard(card, back)));
             Assert.True(GameSession.RunUntil(() => back.Unit != null));
             Unit unit = back.Unit;
 
-            NextTurn();
+            GameSession.EndTurn();
 
             Assert.Null(back.TileObject);
             Assert.Equal(back.Coordinates.y + 1, unit.LastTile.Coordinates.y);
