@@ -224,11 +224,13 @@ namespace Mirage.Tests
             return unit;
         }
 
+        /// <summary>The gameplay window's done button shows and can be pressed.</summary>
+        public static bool DoneUsable() => Find(Windows + "GameplayWindow/doneButton")?.GetComponent<Button>().interactable == true;
+
         /// <summary>Ends the turn with the gameplay window's done button and waits until the player's next turn can be ended too.</summary>
         public static void EndTurn()
         {
-            Func<bool> doneUsable = () => Find(Windows + "GameplayWindow/doneButton")?.GetComponent<Button>().interactable == true;
-            if (!RunUntil(doneUsable) || !Click(Windows + "GameplayWindow/doneButton") || !RunUntil(doneUsable))
+            if (!RunUntil(DoneUsable) || !Click(Windows + "GameplayWindow/doneButton") || !RunUntil(DoneUsable))
             {
                 throw new InvalidOperationException("The turn did not come back to the player: " + Service<GameStateMachine>.Instance.CurrentState.GetType().Name);
             }

@@ -78,7 +78,7 @@ namespace Mirage.Tests
             var turns = new List<Player>();
             game.GameResultQueue.AddResultListener<TurnStarted>(result => turns.Add(result.Player));
             // The gameplay window's done button ends the turn once the play's results have shown.
-            Assert.True(GameSession.RunUntil(() => GameSession.Find(Hud + "doneButton")?.GetComponent<Button>().interactable == true));
+            Assert.True(GameSession.RunUntil(GameSession.DoneUsable));
             Assert.True(GameSession.Click(Hud + "doneButton"));
             Assert.True(GameSession.RunUntil(() => turns.Count == 2));
             Assert.Equal(new[] { game.RemotePlayer, player }, turns);
@@ -90,7 +90,7 @@ namespace Mirage.Tests
         private static void PlayToTheEnd(IGameService game)
         {
             Func<bool> ended = () => !(Service<GameStateMachine>.Instance.CurrentState is GameplayState);
-            while (GameSession.RunUntil(() => ended() || GameSession.Find(Hud + "doneButton")?.GetComponent<Button>().interactable == true, 60f) && !ended())
+            while (GameSession.RunUntil(() => ended() || GameSession.DoneUsable(), 60f) && !ended())
             {
                 Card card = game.LocalPlayer.Hand.FirstOrDefault(c => game.Options.CanPlayCard(c));
                 if (card == null)
