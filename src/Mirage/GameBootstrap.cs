@@ -72,6 +72,7 @@ namespace Pelsara.Mirage
             Create<GameSceneActivationCheck>();
             Create<BackButtonController>();
             Service<DeeplinkService>.Register(Create<DeeplinkService>());
+            Service<Friends.FriendsService>.Register(new Friends.FriendsService());
             Create<AnalyticsReporter>();
             Create<CrossPromotionManager>();
             Create<CrashlyticsManager>();
@@ -221,6 +222,8 @@ namespace Pelsara.Mirage
                     string item = entry.items[i];
                     made.SetValue(type == typeof(string) ? item : typeof(ScriptableObject).IsAssignableFrom(type) ? UnityEngine.Resources.Load(item, TypeNamed(item.Split('/').Last())) : Make(owner, item, type, field != null && field.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 && !type.Name.EndsWith("SubPrefab", StringComparison.Ordinal), entry.active), i);
                 }
+                // An object the scene starts inactive (a panel that its code shows when asked for).
+                made.OfType<Component>().Where(_ => entry.inactive).ToList().ForEach(component => component.gameObject.SetActive(false));
                 if (field != null)
                 {
                     Replace(owner, field, field.FieldType.IsArray ? made : made.GetValue(0));
@@ -329,6 +332,7 @@ namespace Pelsara.Mirage
             public string field = null;
             public string[] items = null;
             public bool active = false;
+            public bool inactive = false;
         }
 
         private static WindowLayer LayerOf(string window)

@@ -328,8 +328,9 @@ namespace MirageServer
             var target = PieceAt(tile);
             int damage = J.I(JsonNode.Parse(J.S(t["level" + lvl], "ability")), "damage");
             if (target == null || damage <= 0) return;
-            target.Str -= damage;
+            target.Str = Math.Max(0, target.Str - damage);
             Add("TileObjectDamagedResult", new JsonObject { ["tileObjectId"] = target.Id, ["amount"] = damage });
+            Add("StrengthChangedResult", new JsonObject { ["tileObjectId"] = target.Id, ["strength"] = target.Str });
             if (target.Str > 0) return;
             pieces.Remove(target);
             Add("TileObjectDestroyedResult", new JsonObject { ["tileObjectId"] = target.Id });

@@ -17,6 +17,20 @@ namespace Pelsara.Framework.TweakPanel
 
         private readonly HashSet<string> shown = new HashSet<string>();
 
+        /// <summary>
+        /// The scene's objects whose class is marked [TweakableClass] offer their actions too.
+        /// </summary>
+        private void Start()
+        {
+            foreach (MonoBehaviour tweakable in FindObjectsOfType<MonoBehaviour>(true))
+            {
+                if (tweakable.GetType().IsDefined(typeof(TweakableClassAttribute), true))
+                {
+                    tweakPanelService.Reference.RegisterTweakableObject(tweakable);
+                }
+            }
+        }
+
         private void Update()
         {
             TweakPanelService service = tweakPanelService.Reference as TweakPanelService;

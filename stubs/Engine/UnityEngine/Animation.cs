@@ -53,9 +53,19 @@ namespace UnityEngine
         internal string stateName;
     }
 
-    /// <summary>An animator with no clips: keeps the parameters set on it; the current state is the one last played (none at first).</summary>
+    /// <summary>The animation events of the clip that a trigger starts: the functions it calls on the animator's object (set in scene data).</summary>
+    [Serializable]
+    public class AnimatorTriggerEvents
+    {
+        public string trigger = "";
+        public string[] functions = new string[0];
+    }
+
+    /// <summary>An animator with no clips: keeps the parameters set on it; the current state is the one last played (none at first).
+    /// A trigger's clip ends at once, so its events (m_TriggerEvents) are called as it is set.</summary>
     public class Animator : Behaviour
     {
+        [SerializeField] private AnimatorTriggerEvents[] m_TriggerEvents = new AnimatorTriggerEvents[0];
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
         private readonly Dictionary<int, AnimatorStateInfo> states = new Dictionary<int, AnimatorStateInfo>();
 
@@ -81,8 +91,13 @@ namespace UnityEngine
         public void SetBool(int id, bool value) => Set(NameOf(id), value);
         public bool GetBool(string name) => Get(name, false);
         public bool GetBool(int id) => GetBool(NameOf(id));
-        public void SetTrigger(string name) => Set(name, true);
-        public void SetTrigger(int id) => Set(NameOf(id), true);
+        public void SetTrigger(string name)
+        {
+            Set(name, true);
+            foreach (string function in m_TriggerEvents.Where(e => e.trigger == name).SelectMany(e => e.functions))
+                gameObject.SendMessage(function);
+        }
+        public void SetTrigger(int id) => SetTrigger(NameOf(id));
         public void ResetTrigger(string name) => Set(name, false);
         public void ResetTrigger(int id) => Set(NameOf(id), false);
         public void SetInteger(string name, int value) => Set(name, value);

@@ -8,14 +8,11 @@ namespace Pelsara.Mirage.UI.Visualizers
 	/// What a card visual needs to show anything as a card: templates, collection cards, cards in
 	/// a match and the pieces on the board.
 	/// </summary>
-	public interface IVisualizableAsCard
+	public interface IVisualizableAsCard : ICardName, ICardKingdom
 	{
 		string CardId { get; }
-		string CardName { get; }
-		string LocalizationKey { get; }
 		CardType CardType { get; }
 		Rarity Rarity { get; }
-		Kingdom Kingdom { get; }
 		int ManaCost { get; }
 		int Level { get; }
 		Ability Ability { get; }
