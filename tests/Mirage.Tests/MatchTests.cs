@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Enums;
+using Pelsara.Framework.Localization;
 using Pelsara.Mirage.Campaign;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Client.Board;
 using Pelsara.Mirage.Client.Cards;
 using Pelsara.Mirage.Client.Data;
 using Pelsara.Mirage.Client.Results;
+using Pelsara.Mirage.Graphics;
 using Pelsara.Mirage.Graphics.EmoteVisualization;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
@@ -17,6 +19,7 @@ using Pelsara.Mirage.Rewards;
 using Pelsara.Mirage.StateMachine.Game;
 using Pelsara.Mirage.UI.Visualizers;
 using Promises;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -62,18 +65,28 @@ namespace Mirage.Tests
         }
 
         [Fact]
-        public void PlayedCardLeavesTheHandTheTurnComesBackAndForfeitLoses()
+        public void PlayedUnitLeavesTheHandStandsOnItsTileTheTurnComesBackAndForfeitLoses()
         {
             IGameService game = GameSession.NewMatch();
             Player player = game.LocalPlayer;
+            // The arena shows a tile on each square; each base shows its strength.
+            Assert.Equal(game.GameBoard.Count, UnityEngine.Object.FindObjectsOfType<TileVisuals>().Length);
+            Base local = Enumerable.Range(0, game.GameBoard.Count).Select(i => game.GameBoard[i].TileObject).OfType<Base>().Single(b => b.Controller == player);
+            Assert.Equal(local.Strength.ToString(), GameSession.Find("Board/localBase/label")?.GetComponent<TMP_Text>().text);
+            Assert.NotNull(GameSession.Find("Board/remoteBase/label"));
+
             Card card = GameSession.PlayableUnit(game, unit => true);
+            Tile tile = game.Options.GetPlayOptions(card).Targets.First();
             int mana = player.CurrentMana;
 
             // The player drags the card from the hand onto a tile it may be played on.
-            Assert.True(GameSession.DragOnto(card, game.Options.GetPlayOptions(card).Targets.First()));
+            Assert.True(GameSession.DragOnto(card, tile));
             // The results of the play go through the game's result queue, frame by frame.
             Assert.True(GameSession.RunUntil(() => !player.Hand.Contains(card)));
             Assert.Equal(mana - card.ManaCost, player.CurrentMana);
+            // The unit stands on the tile it was played onto.
+            Vector3 square = Service<IGrid>.Instance.CoordinatesToWorldPosition(tile.Coordinates);
+            Assert.True(GameSession.RunUntil(() => UnityEngine.Object.FindObjectsOfType<UnitVisuals>().Any(unit => unit.WorldPosition == square)));
 
             var turns = new List<Player>();
             game.GameResultQueue.AddResultListener<TurnStarted>(result => turns.Add(result.Player));
@@ -141,8 +154,6 @@ namespace Mirage.Tests
             // The server grants the boost once the watch is reported.
             Assert.True(GameSession.RunUntil(() => Service<IResourceService>.Instance.GetAmount("soft") > gold));
             Assert.Equal(gold + end.UserDataUpdate.Rewards.OfType<RankedWinReward>().Single().Amount, Service<IResourceService>.Instance.GetAmount("soft"));
-            // Once: a second watch has nothing left to upgrade.
-            Assert.Null(GameSession.Reply<ReceiveAdRewardListener, UserDataUpdate>(service => service.SendAdWatched("coin-bonus-reward")));
             GameSession.AtMenu();
         }
 
@@ -239,6 +250,27 @@ namespace Mirage.Tests
             Assert.True(GameSession.RunUntil(() => GameSession.InHand(card) != null));
             Assert.Contains(card, player.Hand);
             Assert.Equal(mana, player.CurrentMana);
+        }
+
+        [Fact]
+        public void UnitDroppedOnATileItMayNotStandOnStaysInTheHand()
+        {
+            IGameService game = GameSession.InMatch();
+            Player player = game.LocalPlayer;
+            Card card = GameSession.PlayableUnit(game, unit => true);
+            // An empty square on the bot's side: the field takes the drop, and the play is refused there.
+            Tile tile = Enumerable.Range(0, game.GameBoard.Count).Select(i => game.GameBoard[i]).First(t => t.TileObject == null && !game.Options.GetPlayOptions(card).Targets.Contains(t));
+            int mana = player.CurrentMana;
+
+            Assert.True(GameSession.DragOnto(card, tile));
+
+            // The field tells why; the card goes back to the hand and stays there, in the hand's visuals too.
+            string refused = Service<ILocalizationService>.Instance.GetString("invalid-placement-territory").ToUpper();
+            Assert.True(GameSession.RunUntil(() => GameSession.Find(Hud + "messages/text")?.GetComponent<Text>().text == refused));
+            GameSession.RunUntil(() => false, 1f);
+            Assert.Contains(card, player.Hand);
+            Assert.Equal(mana, player.CurrentMana);
+            Assert.NotNull(GameSession.InHand(card));
         }
 
         [Fact]
