@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Starts the server stand-in on 127.0.0.1 and the game in the host stand-in against it.
-# Type commands on standard input: look, click PATH, type PATH TEXT, drag PATH PATH, wait SECONDS, quit.
+# Type commands on standard input (see the README): look, click PATH [right|middle], type PATH TEXT,
+# drag FROM TO (TO a path or screen points X,Y ...), choose PATH OPTION, key KEY, link URL, wait SECONDS, quit.
 set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build stubs/Server/Server.csproj -v:q -nologo >&2

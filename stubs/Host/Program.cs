@@ -109,7 +109,7 @@ namespace MirageHost
                 case "":
                     break;
                 default:
-                    Console.WriteLine("! commands: look, click PATH [left|right|middle], type PATH TEXT, drag PATH PATH, choose PATH OPTION, key KEY, link URL, wait SECONDS, quit");
+                    Console.WriteLine("! commands: look, click PATH [right|middle], type PATH TEXT, drag FROM TO (TO a path or screen points X,Y ...), choose PATH OPTION, key KEY, link URL, wait SECONDS, quit");
                     break;
             }
             return Time.unscaledTime + 0.2f;
