@@ -125,7 +125,7 @@ namespace Mirage.Tests
         }
 
         [Fact]
-        public void CollectionIsPagedByItsArrowsAndLeftByItsBackButton()
+        public void CollectionIsPagedByItsArrowsAndLeftByTheBackKey()
         {
             GameSession.MenuUsable();
             const string collection = GameSession.Windows + "CollectionWindow/";
@@ -140,7 +140,7 @@ namespace Mirage.Tests
             Arrow(collection + "collectionPanel/previousPage");
             Assert.True(GameSession.RunUntil(() => panel.CurrentPage == 0));
 
-            Assert.True(GameSession.Click(collection + "collectionBackButton"));
+            GameSession.Press(KeyCode.Escape);
             Assert.True(GameSession.RunUntil(() => GameSession.Find(collection) == null && GameSession.Find(GameSession.Windows + "DeckEditWindow") != null));
         }
 

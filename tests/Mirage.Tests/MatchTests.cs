@@ -113,9 +113,12 @@ namespace Mirage.Tests
                 }
                 List<Tile> targets = game.Options.GetPlayOptions(card).Targets;
                 Tile tile = targets.FirstOrDefault(t => t.Base != null) ?? targets.OrderBy(t => t.Coordinates.y).Last();
+                string strength = GameSession.Find("Board/remoteBase/label").GetComponent<TMP_Text>().text;
                 // Dragged from the hand onto the tile, as the player plays it.
                 Assert.True(GameSession.DragOnto(card, tile));
                 Assert.True(GameSession.RunUntil(() => ended() || !game.LocalPlayer.Hand.Contains(card)));
+                // A spell's damage shows on the base's label at once (every spell of the seed deals some).
+                Assert.True(!(card is SpellCard) || tile.Base == null || GameSession.RunUntil(() => ended() || GameSession.Find("Board/remoteBase/label").GetComponent<TMP_Text>().text != strength, 2f));
             }
         }
 
@@ -134,6 +137,24 @@ namespace Mirage.Tests
             // The ranked win's gold shows as the ranked-win reward, not as a gold reward of its own.
             Assert.Equal(Service<IResourceService>.Instance.GetAmount("soft") - gold, end.UserDataUpdate.Rewards.OfType<RankedWinReward>().Single().Amount);
             Assert.DoesNotContain(end.UserDataUpdate.Rewards, r => r.GetType() == typeof(ResourceReward));
+        }
+
+        [Fact]
+        public void WinPastARanksTrophiesShowsTheNewRank()
+        {
+            IGameService game = GameSession.NewMatch();
+            // 40 trophies: rank 5 of the seed; the win's 20 reach rank 4's 50.
+            GameSession.Reply<ReceiveResourcesListener, UserDataUpdate>(service => service.SendCheatMessage(new MessageSendResetTrophies()));
+            GameSession.Reply<ReceiveResourcesListener, UserDataUpdate>(service => service.SendCheatMessage(new MessageSendGetTrophies(40)));
+            Multiplayer.SendCheatMessage(new MessageSendWinGame(game.CurrentMatchId));
+            string rank = GameSession.Windows + "RewardDisplayWindow/RankRewardGUI/rankText";
+            Assert.True(GameSession.RunUntil(() => GameSession.Find(rank) != null || GameSession.TapToContinue("RewardDisplayWindow")));
+
+            // The rank screen's gain animation tells it when to show the new rank.
+            Assert.True(GameSession.RunUntil(() => GameSession.Find(rank).GetComponent<TMP_Text>().text == "4"));
+            GameSession.AtMenu();
+            // The menu's rank display follows.
+            Assert.True(GameSession.RunUntil(() => GameSession.Find(GameSession.Windows + "MainMenuWindow/smallRankDisplay/rankDisplay")?.GetComponent<TMP_Text>().text == "4"));
         }
 
         [Fact]

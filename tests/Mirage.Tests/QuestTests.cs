@@ -8,6 +8,7 @@ using Pelsara.Mirage.Quest;
 using Pelsara.Mirage.Resources;
 using Pelsara.Mirage.UI.Visualizers;
 using Promises;
+using TMPro;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
@@ -57,6 +58,10 @@ namespace Mirage.Tests
 
             Assert.True(Quests.GetQuests()[index].Granted);
             Assert.Contains(before, r => Service<IResourceService>.Instance.GetAmount(r.Key) > r.Value);
+            // Past the reward, the claimed quest's row shows none of an open quest's texts.
+            GameSession.RewardsSeen();
+            Assert.True(GameSession.RunUntil(() => GameSession.Find(GameSession.Windows + "QuestWindow/questLayout")?.GetComponentsInChildren<QuestVisualizer>() is QuestVisualizer[] rows
+                && rows.Any(shown => shown.Item?.Granted == true) && rows.Where(shown => shown.Item?.Granted == true).All(shown => shown.GetComponentsInChildren<TextMeshProUGUI>().All(text => text.name == "timerText"))));
         }
 
         [Fact]

@@ -9,6 +9,7 @@ using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Resources;
 using Pelsara.Mirage.Rewards;
 using Pelsara.Mirage.Shop;
+using Pelsara.Mirage.UI.CardVisualization;
 using Pelsara.Mirage.UI.Windows.Shop;
 using Promises;
 using TMPro;
@@ -49,6 +50,9 @@ namespace Mirage.Tests
             Assert.True(GameSession.RunUntil(() => (shown = Enumerable.Range(1, 3).Select(i => GameSession.Find(offers + "cardOffer" + i)?.GetComponent<CardOfferVisualizer>())
                 .FirstOrDefault(v => v?.Item != null && !v.Item.MaxReached)) != null));
             CardOffer offer = shown.Item;
+            // The offer's card face, shown from its template, carries that card's own name.
+            string name = Service<ILocalizationService>.Instance.GetString((Service<ICardConfigManager>.Instance.GetCardTemplate(offer.ProductId).LocalizationKey + "-name").ToUpper());
+            Assert.Equal(name, shown.GetComponentInChildren<NameDisplay>().GetComponentInChildren<TextMeshProUGUI>().text);
             int amount = Resources.GetAmount(offer.Resource);
             int copies = Service<ICardCollectionManager>.Instance.GetCard(offer.ProductId)?.CurrentExperience ?? 0;
 
