@@ -119,7 +119,7 @@ namespace Mirage.Tests
             OpenDeckEditor();
             string[] byCost = DeckEditorPage();
 
-            PlayerInput.Choose(GameSession.Find(DeckEditorCards + "sortDropdown/prefab(Clone)"), "sort-name");
+            PlayerInput.Choose(GameSession.Find(DeckEditorCards + "sortDropdown/prefab(Clone)"), "Name");
 
             Assert.True(GameSession.RunUntil(() => !DeckEditorPage().SequenceEqual(byCost)));
         }
