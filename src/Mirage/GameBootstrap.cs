@@ -223,7 +223,10 @@ namespace Pelsara.Mirage
                     made.SetValue(type == typeof(string) ? item : typeof(ScriptableObject).IsAssignableFrom(type) ? UnityEngine.Resources.Load(item, TypeNamed(item.Split('/').Last())) : Make(owner, item, type, field != null && field.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 && !type.Name.EndsWith("SubPrefab", StringComparison.Ordinal), entry.active), i);
                 }
                 // An object the scene starts inactive (a panel that its code shows when asked for).
-                made.OfType<Component>().Where(_ => entry.inactive).ToList().ForEach(component => component.gameObject.SetActive(false));
+                if (entry.inactive)
+                {
+                    made.OfType<Component>().ToList().ForEach(component => component.gameObject.SetActive(false));
+                }
                 if (field != null)
                 {
                     Replace(owner, field, field.FieldType.IsArray ? made : made.GetValue(0));
