@@ -103,6 +103,7 @@ namespace Mirage.Tests
         private static void PlayToTheEnd(IGameService game)
         {
             Func<bool> ended = () => !(Service<GameStateMachine>.Instance.CurrentState is GameplayState);
+            Func<string> remoteBase = () => GameSession.Find("Board/remoteBase/label").GetComponent<TMP_Text>().text;
             while (GameSession.RunUntil(() => ended() || GameSession.DoneUsable(), 60f) && !ended())
             {
                 Card card = game.LocalPlayer.Hand.FirstOrDefault(c => game.Options.CanPlayCard(c));
@@ -113,12 +114,12 @@ namespace Mirage.Tests
                 }
                 List<Tile> targets = game.Options.GetPlayOptions(card).Targets;
                 Tile tile = targets.FirstOrDefault(t => t.Base != null) ?? targets.OrderBy(t => t.Coordinates.y).Last();
-                string strength = GameSession.Find("Board/remoteBase/label").GetComponent<TMP_Text>().text;
+                string strength = remoteBase();
                 // Dragged from the hand onto the tile, as the player plays it.
                 Assert.True(GameSession.DragOnto(card, tile));
                 Assert.True(GameSession.RunUntil(() => ended() || !game.LocalPlayer.Hand.Contains(card)));
                 // A spell's damage shows on the base's label at once (every spell of the seed deals some).
-                Assert.True(!(card is SpellCard) || tile.Base == null || GameSession.RunUntil(() => ended() || GameSession.Find("Board/remoteBase/label").GetComponent<TMP_Text>().text != strength, 2f));
+                Assert.True(!(card is SpellCard) || tile.Base == null || GameSession.RunUntil(() => ended() || remoteBase() != strength, 2f));
             }
         }
 
