@@ -143,7 +143,8 @@ namespace MirageServer
             u.Cards = s["cards"].AsArray().ToDictionary(c => c[0].ToString(), c => new[] { c[1].GetValue<int>(), c[2].GetValue<int>() });
             u.Decks.Clear(); GrantDecks(u);
             u.Quests = s["quests"].AsArray().Select(q => NewQuest(q.ToString(), true)).ToList();
-            u.Campaign = Seed["campaign"]["stages"].AsArray().Select((st, i) => (S(st, "id"), i == 0 ? 1 : 0)).ToDictionary(p => p.Item1, p => p.Item2);
+            var stages = Seed["campaign"]["stages"].AsArray();
+            u.Campaign = stages.ToDictionary(st => S(st, "id"), st => stages.First(x => S(x, "group") == S(st, "group")) == st ? 1 : 0);
             u.Consumed.Clear(); u.Pending.Clear(); u.Offers.Clear();
         }
 

@@ -70,8 +70,8 @@ namespace MirageServer
                         // account is rebuilt from the seed under that uid, past the tutorial group it had finished.
                         user = state.Create(uid, string.IsNullOrEmpty(password) ? null : password);
                         string tutorial = J.S(state.Seed["campaign"]["groups"][0], "id");
-                        foreach (var stage in state.Seed["campaign"]["stages"].AsArray())
-                            user.Campaign[J.S(stage, "id")] = J.S(stage, "group") == tutorial ? 2 : user.Campaign.ContainsValue(1) ? user.Campaign[J.S(stage, "id")] : 1;
+                        foreach (var stage in state.Seed["campaign"]["stages"].AsArray().Where(st => J.S(st, "group") == tutorial))
+                            user.Campaign[J.S(stage, "id")] = 2;
                     }
                     user ??= state.Create();
                     return SignIn(state, user);

@@ -58,8 +58,8 @@ namespace MirageServer
         /// <summary>Starts a match of user a (with deckA) against user b or, when b is null, the bot, and sends MATCH_START to each user.</summary>
         public static Match Start(GameState g, User a, string deckA, User b, string deckB, string mode, string stageId = null)
         {
-            var sa = MakeSide(g, a, deckA, null);
-            var sb = b != null ? MakeSide(g, b, deckB, null) : MakeSide(g, null, deckA, a);
+            var sa = MakeSide(g, a, deckA, null, mode);
+            var sb = b != null ? MakeSide(g, b, deckB, null, mode) : MakeSide(g, null, deckA, a, mode);
             var stage = g.Seed["campaign"]["stages"].AsArray().FirstOrDefault(st => J.S(st, "id") == stageId);
             var match = new Match(g, mode, stageId, sa, sb, stage != null ? J.I(stage, "board") : sa.Kingdom);
             match.StartTurn(0);
@@ -74,7 +74,7 @@ namespace MirageServer
             return match;
         }
 
-        static Side MakeSide(GameState g, User u, string deckId, User mirrorOf)
+        static Side MakeSide(GameState g, User u, string deckId, User mirrorOf, string mode)
         {
             var owner = u ?? mirrorOf;
             var deck = owner.Decks.FirstOrDefault(d => J.S(d, "deckId") == deckId) ?? owner.Decks.FirstOrDefault()
@@ -84,7 +84,8 @@ namespace MirageServer
             foreach (var id in deck["cards"].AsArray().Select(c => c.ToString()).Where(id => g.Template(id) != null))
             {
                 var t = g.Template(id);
-                int lvl = u != null && u.Cards.TryGetValue(id, out var c) ? c[0] : 1;
+                // In a friend challenge's "lvl1" mode every card is dealt at level 1.
+                int lvl = mode != "lvl1" && u != null && u.Cards.TryGetValue(id, out var c) ? c[0] : 1;
                 side.Deck.Add(new JsonObject { ["id"] = g.NewId("card"), ["tId"] = id, ["lvl"] = lvl, ["mc"] = J.I(t, "manaCost"), ["str"] = J.I(t["level" + lvl], "strength") });
                 side.Counts[id] = side.Counts.GetValueOrDefault(id) + 1;
             }

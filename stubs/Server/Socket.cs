@@ -323,7 +323,7 @@ namespace MirageServer
                     {
                         c.from.Match?.Abandon(c.from);
                         c.to.Match?.Abandon(c.to);
-                        Match.Start(g, c.from, c.deckId, c.to, S("deckId"), "challenge");
+                        Match.Start(g, c.from, c.deckId, c.to, S("deckId"), c.mode == "lvl1" ? "lvl1" : "challenge");
                     }
                     else
                         g.Send(u == c.from ? c.to : c.from, 141, new JsonObject { ["from"] = u.Uid, ["cancel"] = true });

@@ -72,7 +72,7 @@ namespace Mirage.Tests
             login.GuestChosen = login.SignedIn && RunUntil(() => Click(Windows + "SplashWindow/kongServiceLogin/guestbutton"));
             login.Confirmed = login.GuestChosen && ConfirmPopup();
             // The seed's planned maintenance window is announced before the game starts; the player continues.
-            login.MaintenanceAnnounced = login.Confirmed && RunUntil(() => Find(PopupTitle)?.GetComponent<Text>().text == "MAINTENENCE WINDOW") && ConfirmPopup();
+            login.MaintenanceAnnounced = login.Confirmed && RunUntil(() => Find(PopupTitle)?.GetComponent<Text>().text == "MAINTENANCE WINDOW") && ConfirmPopup();
             login.InMatch = login.MaintenanceAnnounced && RunUntil(() => Find(Windows + "GameplayWindow") != null);
             login.SplashClosed = Find(Windows + "SplashWindow") == null;
             if (login.Succeeded)

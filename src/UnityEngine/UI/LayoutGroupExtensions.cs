@@ -88,11 +88,16 @@ namespace UnityEngine.UI
 
             /// <summary>
             /// Matches the views to new items: the existing views are kept in order, missing ones
-            /// are created and surplus ones are reset and released from the end.
+            /// are reset before Initialize runs on them again, missing ones are created and surplus
+            /// ones are reset and released from the end.
             /// </summary>
             public void Update(List<TData> newItems, Func<TVisualizer> create, Action<TVisualizer> onResetCallback)
             {
                 items = newItems;
+                for (int i = 0; i < visualizers.Count && i < items.Count; i++)
+                {
+                    visualizers[i].Reset();
+                }
                 while (visualizers.Count < items.Count)
                 {
                     visualizers.Add(create());

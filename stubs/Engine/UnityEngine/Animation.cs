@@ -1,4 +1,5 @@
-// Stand-in for Unity's Animator, legacy Animation and ParticleSystem: parameters and states are kept, nothing is animated, a state ends at once.
+// Stand-in for Unity's Animator, legacy Animation and ParticleSystem: parameters and states are kept, nothing is animated, a state ends at once
+// (a trigger's state lasts for the length that scene data gives its clip).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -53,21 +54,25 @@ namespace UnityEngine
         internal string stateName;
     }
 
-    /// <summary>The animation events of the clip that a trigger starts: the functions it calls on the animator's object (set in scene data).</summary>
+    /// <summary>The clip that a trigger starts (set in scene data): the functions its events call on the animator's object, and the
+    /// state it plays for its length in seconds.</summary>
     [Serializable]
     public class AnimatorTriggerEvents
     {
         public string trigger = "";
         public string[] functions = new string[0];
+        public string state = "";
+        public float length;
     }
 
     /// <summary>An animator with no clips: keeps the parameters set on it; the current state is the one last played (none at first).
-    /// A trigger's clip ends at once, so its events (m_TriggerEvents) are called as it is set.</summary>
+    /// A trigger's clip (m_TriggerEvents) calls its events as it is set, and is its state for the clip's length.</summary>
     public class Animator : Behaviour
     {
         [SerializeField] private AnimatorTriggerEvents[] m_TriggerEvents = new AnimatorTriggerEvents[0];
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
         private readonly Dictionary<int, AnimatorStateInfo> states = new Dictionary<int, AnimatorStateInfo>();
+        private float triggeredStateEnd;
 
         public RuntimeAnimatorController runtimeAnimatorController;
         public bool applyRootMotion;
@@ -94,6 +99,8 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             Set(name, true);
+            foreach (AnimatorTriggerEvents clip in m_TriggerEvents.Where(e => e.trigger == name && e.state != ""))
+                Enter(0, new AnimatorStateInfo { hash = StringToHash(clip.state), stateName = clip.state }, clip.length);
             foreach (string function in m_TriggerEvents.Where(e => e.trigger == name).SelectMany(e => e.functions))
                 gameObject.SendMessage(function);
         }
@@ -111,11 +118,24 @@ namespace UnityEngine
         public float GetFloat(int id) => GetFloat(NameOf(id));
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) =>
-            states[Math.Max(layer, 0)] = new AnimatorStateInfo { hash = StringToHash(stateName.Split('.').Last()), stateName = stateName.Split('.').Last() };
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => states[Math.Max(layer, 0)] = new AnimatorStateInfo { hash = stateNameHash };
+            Enter(Math.Max(layer, 0), new AnimatorStateInfo { hash = StringToHash(stateName.Split('.').Last()), stateName = stateName.Split('.').Last() }, 0f);
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => Enter(Math.Max(layer, 0), new AnimatorStateInfo { hash = stateNameHash }, 0f);
+        private void Enter(int layer, AnimatorStateInfo state, float length)
+        {
+            states[layer] = state;
+            triggeredStateEnd = length > 0f ? Time.time + length : 0f;
+        }
         public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(stateName, layer);
         public void CrossFadeInFixedTime(string stateName, float transitionDuration, int layer = -1) => Play(stateName, layer);
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => states.TryGetValue(layerIndex, out AnimatorStateInfo s) ? s : default;
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            if (triggeredStateEnd > 0f && Time.time >= triggeredStateEnd)
+            {
+                states.Remove(0);
+                triggeredStateEnd = 0f;
+            }
+            return states.TryGetValue(layerIndex, out AnimatorStateInfo s) ? s : default;
+        }
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;
         public bool IsInTransition(int layerIndex) => false;
         public int GetLayerIndex(string layerName) => 0;

@@ -4,9 +4,9 @@ using Pelsara.Mirage.Configs.Units;
 namespace Pelsara.Mirage.UI.Visualizers
 {
 	/// <summary>
-	/// A card shown with the unit parts: movement and unit types.
+	/// A card shown with the unit parts: strength, movement and unit types.
 	/// </summary>
-	public interface IVisualizableAsUnitCard : IVisualizableAsCard
+	public interface IVisualizableAsUnitCard : IVisualizableAsBuildingCard
 	{
 		int Movement { get; }
 		List<UnitType> UnitTypes { get; }

@@ -54,10 +54,12 @@ namespace Pelsara.Pangaea.Client.Remote
 
         private static IEnumerator WaitForReply<TResult>(Promise<TResult> promise, Task<Tuple<int, string>> post)
         {
-            while (!post.IsCompleted)
+            // As in Unity, the answer is read on a later frame than the one that sent the request.
+            do
             {
                 yield return null;
             }
+            while (!post.IsCompleted);
 
             if (post.IsFaulted || post.IsCanceled)
             {
