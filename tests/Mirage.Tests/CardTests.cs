@@ -56,6 +56,11 @@ namespace Mirage.Tests
             Assert.Equal(2, Collection.GetCard("u002").Level);
             Assert.Equal(copies - 2, Collection.GetCard("u002").CurrentExperience);
             Assert.Equal(gold - 20, Resources.GetAmount("soft"));
+            // Once the fuse animation has played, the window shows level 2: its copies bar and the carousel around it, up to level 3.
+            string info = GameSession.Windows + "CardInfoWindow/";
+            Assert.True(GameSession.RunUntil(() => GameSession.Find(info + "backButton/prefab(Clone)/button")?.GetComponent<UnityEngine.UI.Button>().IsInteractable() == true));
+            Assert.Equal((copies - 2) + "/4", GameSession.Find(info + "UpgradeCardActionGUI/fuseBarText").GetComponent<TMPro.TMP_Text>().text);
+            Assert.Equal("Level 3", GameSession.Find(info + "cardsCarousel/cardsRoot/CardInfoCardVisualizer(Clone)#2/card/CardVisuals(Clone)/face/level/text").GetComponent<TMPro.TMP_Text>().text);
         }
 
         [Fact]

@@ -5,7 +5,10 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Friends;
 using Pelsara.Mirage.Multiplayer;
+using Pelsara.Mirage.UI.Visualizers;
+using UnityEngine.EventSystems;
 using Promises;
+using TMPro;
 using Xunit;
 
 namespace Mirage.Tests
@@ -15,6 +18,8 @@ namespace Mirage.Tests
     {
         private static FriendsService Friends => Service<FriendsService>.Instance;
         private static string Me => Service<UserDataService>.Instance.UserData.UserID;
+
+        private const string Popup = GameSession.Windows + "InfoPopupWindow/infoPopup/prefab(Clone)/messageText";
 
         private static bool Listed(string uid, FriendListStatus status) => GameSession.RunUntil(() => Friends.Friends.Any(f => f.UserId == uid && f.ListStatus == status));
 
@@ -108,11 +113,22 @@ namespace Mirage.Tests
             MultiplayerService service = Service<MultiplayerService>.Instance;
             IFriendChallengeData challenge = null;
             service.ListenOnce<FriendChallengeListener, IFriendChallengeData>().Then(data => { challenge = data; });
+            // The friends window's list is updated a few times: two more players ask to be friends.
+            Assert.True(GameSession.RunUntil(() => GameSession.Click(GameSession.Windows + "MainMenuWindow/challengeButton")));
+            for (int i = 0; i < 2; i++)
+            {
+                var asker = GameSession.NewOnlineUser();
+                GameSession.Send(asker.Socket, 133, $"{{\"uid\":\"{Me}\"}}");
+                Assert.True(Listed(asker.Uid, FriendListStatus.Request));
+            }
 
-            // The friend's challenge button; the friend's device declines with the challenge's token.
+            // One click on the friend's challenge button asks for the rules; the friend's device declines.
             IChallengeResponseData response = GameSession.Reply<ChallengeResponseListener, IChallengeResponseData>(s =>
             {
-                s.ChallengeFriend(uid, "default");
+                FriendVisualizer row = null;
+                Assert.True(GameSession.RunUntil(() => (row = GameSession.Find(GameSession.Windows + "FriendsWindow").GetComponentsInChildren<FriendVisualizer>().FirstOrDefault(v => v.Item.UserId == uid)) != null));
+                Assert.True(GameSession.Click(PlayerInput.PathOf(row.transform) + "/challengeButton"));
+                Assert.True(GameSession.ConfirmPopup());
                 Assert.True(GameSession.RunUntil(() => challenge != null));
                 GameSession.Send(socket, 141, $"{{\"token\":\"{challenge.Token}\",\"accept\":false}}");
             });
@@ -120,6 +136,10 @@ namespace Mirage.Tests
             Assert.Equal(Me, challenge.FriendUid);
             Assert.True(response?.Cancelled);
             Assert.Equal(uid, response.FriendUid);
+            // The friend going offline afterwards calls off no challenge: the rules were asked for once.
+            socket.Abort();
+            Assert.True(GameSession.RunUntil(() => Friends.Friends.Single(f => f.UserId == uid).AvailabilityStatus != FriendAvaiabilityStatus.Available));
+            Assert.False(GameSession.RunUntil(() => GameSession.Find(Popup)?.GetComponent<TMP_Text>().text == "The challenge was called off.", 2f));
         }
     }
 }
