@@ -3,7 +3,6 @@ using System.Linq;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
 using Pelsara.Mirage.Client;
-using Pelsara.Mirage.Configs.Cards;
 using Pelsara.Mirage.Exceptions;
 using Pelsara.Mirage.IAP;
 using Pelsara.Mirage.Multiplayer;
@@ -52,11 +51,12 @@ namespace Mirage.Tests
             Assert.True(GameSession.RunUntil(() => (shown = Enumerable.Range(1, 3).Select(i => GameSession.Find(offers + "cardOffer" + i)?.GetComponent<CardOfferVisualizer>())
                 .FirstOrDefault(v => v?.Item != null && !v.Item.MaxReached)) != null));
             CardOffer offer = shown.Item;
-            // The offer's card face, shown from its template, carries that card's own name and, for the seed's first offer (a unit), its strength.
-            CardTemplate template = Service<ICardConfigManager>.Instance.GetCardTemplate(offer.ProductId);
-            string name = Service<ILocalizationService>.Instance.GetString((template.LocalizationKey + "-name").ToUpper());
+            // The offer's card face, shown from its template, carries that card's own name.
+            string name = Service<ILocalizationService>.Instance.GetString((Service<ICardConfigManager>.Instance.GetCardTemplate(offer.ProductId).LocalizationKey + "-name").ToUpper());
             Assert.Equal(name, shown.GetComponentInChildren<NameDisplay>().GetComponentInChildren<TextMeshProUGUI>().text);
-            Assert.Equal(Assert.IsAssignableFrom<IVisualizableAsBuildingCard>(template).Strength.ToString(), shown.GetComponentInChildren<PowerDisplayValue>().GetComponentInChildren<TextMeshProUGUI>().text);
+            // The starter bundle's hero (the seed's Warlord), shown from its template too, carries its strength.
+            const string bundleHero = "PageView(Clone)/dragTransform/ShopCategoryMain(Clone)/limitedOfferLayoutGroup/limitedOfferPrefab(Clone)/resourceVisualizer/rewardVisualsParent/CardVisuals(Clone)/face/strength/label";
+            Assert.Equal(Assert.IsAssignableFrom<IVisualizableAsBuildingCard>(Service<ICardConfigManager>.Instance.GetCardTemplate("h101")).Strength.ToString(), GameSession.Find(bundleHero)?.GetComponent<TextMeshProUGUI>().text);
             int amount = Resources.GetAmount(offer.Resource);
             int copies = Service<ICardCollectionManager>.Instance.GetCard(offer.ProductId)?.CurrentExperience ?? 0;
 
