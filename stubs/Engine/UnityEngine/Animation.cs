@@ -52,6 +52,8 @@ namespace UnityEngine
         public bool IsName(string name) => hash != 0 && (Animator.StringToHash(name) == hash || name.EndsWith("." + stateName));
         public bool IsTag(string tag) => false;
         internal string stateName;
+        /// <summary>When a trigger's clip of a given length leaves the state (0: never).</summary>
+        internal float end;
     }
 
     /// <summary>The clip that a trigger starts (set in scene data): the functions its events call on the animator's object, and the
@@ -72,7 +74,6 @@ namespace UnityEngine
         [SerializeField] private AnimatorTriggerEvents[] m_TriggerEvents = new AnimatorTriggerEvents[0];
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
         private readonly Dictionary<int, AnimatorStateInfo> states = new Dictionary<int, AnimatorStateInfo>();
-        private float triggeredStateEnd;
 
         public RuntimeAnimatorController runtimeAnimatorController;
         public bool applyRootMotion;
@@ -100,7 +101,7 @@ namespace UnityEngine
         {
             Set(name, true);
             foreach (AnimatorTriggerEvents clip in m_TriggerEvents.Where(e => e.trigger == name && e.state != ""))
-                Enter(0, new AnimatorStateInfo { hash = StringToHash(clip.state), stateName = clip.state }, clip.length);
+                states[0] = new AnimatorStateInfo { hash = StringToHash(clip.state), stateName = clip.state, end = Time.time + clip.length };
             foreach (string function in m_TriggerEvents.Where(e => e.trigger == name).SelectMany(e => e.functions))
                 gameObject.SendMessage(function);
         }
@@ -118,24 +119,12 @@ namespace UnityEngine
         public float GetFloat(int id) => GetFloat(NameOf(id));
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) =>
-            Enter(Math.Max(layer, 0), new AnimatorStateInfo { hash = StringToHash(stateName.Split('.').Last()), stateName = stateName.Split('.').Last() }, 0f);
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => Enter(Math.Max(layer, 0), new AnimatorStateInfo { hash = stateNameHash }, 0f);
-        private void Enter(int layer, AnimatorStateInfo state, float length)
-        {
-            states[layer] = state;
-            triggeredStateEnd = length > 0f ? Time.time + length : 0f;
-        }
+            states[Math.Max(layer, 0)] = new AnimatorStateInfo { hash = StringToHash(stateName.Split('.').Last()), stateName = stateName.Split('.').Last() };
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => states[Math.Max(layer, 0)] = new AnimatorStateInfo { hash = stateNameHash };
         public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(stateName, layer);
         public void CrossFadeInFixedTime(string stateName, float transitionDuration, int layer = -1) => Play(stateName, layer);
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            if (triggeredStateEnd > 0f && Time.time >= triggeredStateEnd)
-            {
-                states.Remove(0);
-                triggeredStateEnd = 0f;
-            }
-            return states.TryGetValue(layerIndex, out AnimatorStateInfo s) ? s : default;
-        }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
+            states.TryGetValue(layerIndex, out AnimatorStateInfo s) && (s.end == 0f || Time.time < s.end) ? s : default;
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;
         public bool IsInTransition(int layerIndex) => false;
         public int GetLayerIndex(string layerName) => 0;
