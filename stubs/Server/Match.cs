@@ -208,7 +208,7 @@ namespace MirageServer
                     side.Hand.Remove(card);
                     side.Deck.Add(card);
                     side.Recycled = true;
-                    Add("CardRecycledResult", new JsonObject { ["cardId"] = J.S(card, "id") });
+                    Add("CardRecycledResult", new JsonObject { ["cardId"] = J.S(card, "id") }, side.Uid);
                     Draw(side, true);
                     break;
                 }

@@ -1,10 +1,13 @@
 using System;
 using System.Linq;
 using System.Net.WebSockets;
+using System.Text;
+using System.Threading;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Friends;
 using Pelsara.Mirage.Multiplayer;
+using Pelsara.Mirage.StateMachine.Game;
 using Pelsara.Mirage.UI.Visualizers;
 using UnityEngine.EventSystems;
 using Promises;
@@ -33,6 +36,41 @@ namespace Mirage.Tests
             Friends.RespondToRequest(other.Uid, true);
             Assert.True(Listed(other.Uid, FriendListStatus.Accepted));
             return other;
+        }
+
+        /// <summary>Clicks the friend's challenge button in the open friends window and confirms the rules; gives the challenge as the server has sent it.</summary>
+        private static IFriendChallengeData Challenge(string uid)
+        {
+            IFriendChallengeData challenge = null;
+            Service<MultiplayerService>.Instance.ListenOnce<FriendChallengeListener, IFriendChallengeData>().Then(data => { challenge = data; });
+            FriendVisualizer row = null;
+            Assert.True(GameSession.RunUntil(() => (row = GameSession.Find(GameSession.Windows + "FriendsWindow").GetComponentsInChildren<FriendVisualizer>().FirstOrDefault(v => v.Item.UserId == uid)) != null));
+            Assert.True(GameSession.Click(PlayerInput.PathOf(row.transform) + "/challengeButton"));
+            Assert.True(GameSession.ConfirmPopup());
+            Assert.True(GameSession.RunUntil(() => challenge != null));
+            return challenge;
+        }
+
+        /// <summary>Reads the other device's messages until one holds the text; null if none does within 20 seconds.</summary>
+        private static string Received(ClientWebSocket socket, string text)
+        {
+            var buffer = new byte[1 << 16];
+            using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(20));
+            string message = "";
+            try
+            {
+                while (true)
+                {
+                    WebSocketReceiveResult result = socket.ReceiveAsync(buffer, timeout.Token).Result;
+                    message += Encoding.UTF8.GetString(buffer, 0, result.Count);
+                    if (result.EndOfMessage && message.Contains(text)) return message;
+                    if (result.EndOfMessage) message = "";
+                }
+            }
+            catch (AggregateException)
+            {
+                return null;
+            }
         }
 
         [Fact]
@@ -110,9 +148,7 @@ namespace Mirage.Tests
         public void DeclinedChallengeComesBackCancelled()
         {
             var (uid, socket) = NewFriend();
-            MultiplayerService service = Service<MultiplayerService>.Instance;
             IFriendChallengeData challenge = null;
-            service.ListenOnce<FriendChallengeListener, IFriendChallengeData>().Then(data => { challenge = data; });
             // The friends window's list is updated a few times: two more players ask to be friends.
             Assert.True(GameSession.RunUntil(() => GameSession.Click(GameSession.Windows + "MainMenuWindow/challengeButton")));
             for (int i = 0; i < 2; i++)
@@ -125,11 +161,7 @@ namespace Mirage.Tests
             // One click on the friend's challenge button asks for the rules; the friend's device declines.
             IChallengeResponseData response = GameSession.Reply<ChallengeResponseListener, IChallengeResponseData>(s =>
             {
-                FriendVisualizer row = null;
-                Assert.True(GameSession.RunUntil(() => (row = GameSession.Find(GameSession.Windows + "FriendsWindow").GetComponentsInChildren<FriendVisualizer>().FirstOrDefault(v => v.Item.UserId == uid)) != null));
-                Assert.True(GameSession.Click(PlayerInput.PathOf(row.transform) + "/challengeButton"));
-                Assert.True(GameSession.ConfirmPopup());
-                Assert.True(GameSession.RunUntil(() => challenge != null));
+                challenge = Challenge(uid);
                 GameSession.Send(socket, 141, $"{{\"token\":\"{challenge.Token}\",\"accept\":false}}");
             });
 
@@ -140,6 +172,28 @@ namespace Mirage.Tests
             socket.Abort();
             Assert.True(GameSession.RunUntil(() => Friends.Friends.Single(f => f.UserId == uid).AvailabilityStatus != FriendAvaiabilityStatus.Available));
             Assert.False(GameSession.RunUntil(() => GameSession.Find(Popup)?.GetComponent<TMP_Text>().text == "The challenge was called off.", 2f));
+        }
+
+        [Fact]
+        public void AcceptedChallengeIsPlayedToItsEndAfterTheFriendRecycles()
+        {
+            var (uid, socket) = NewFriend();
+            Assert.True(GameSession.RunUntil(() => GameSession.Click(GameSession.Windows + "MainMenuWindow/challengeButton")));
+            GameSession.Send(socket, 141, $"{{\"token\":\"{Challenge(uid).Token}\",\"accept\":true}}");
+
+            // The challenger ends the first turn; on the friend's turn, the friend recycles a card, which only the friend's device knows, and ends the turn.
+            IGameService game = GameSession.LocalTurn();
+            Assert.True(GameSession.Click(GameSession.Windows + "GameplayWindow/doneButton"));
+            Assert.True(GameSession.RunUntil(() => game.ActivePlayer != game.LocalPlayer && !game.GameResultQueue.IsPlaying));
+            string match = $"\"matchId\":\"{game.CurrentMatchId}\"";
+            GameSession.Send(socket, 84, $"{{{match},\"cardIndex\":0}}");
+            GameSession.Send(socket, 81, $"{{{match}}}");
+            Assert.True(GameSession.RunUntil(GameSession.DoneUsable));
+
+            // The friend concedes: both players get the match's end.
+            GameSession.Send(socket, 82, $"{{{match}}}");
+            Assert.True(GameSession.RunUntil(() => Service<GameStateMachine>.Instance.CurrentState is MenuGameState || GameSession.TapToContinue("RewardDisplayWindow")));
+            Assert.NotNull(Received(socket, "\"matchResults\":{"));
         }
     }
 }

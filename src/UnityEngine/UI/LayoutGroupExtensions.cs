@@ -87,7 +87,7 @@ namespace UnityEngine.UI
             }
 
             /// <summary>
-            /// Matches the views to new items: the existing views are kept in order, missing ones
+            /// Matches the views to new items: the existing views are kept in order, kept ones
             /// are reset before Initialize runs on them again, missing ones are created and surplus
             /// ones are reset and released from the end.
             /// </summary>

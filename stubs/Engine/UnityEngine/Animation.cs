@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animator, legacy Animation and ParticleSystem: parameters and states are kept, nothing is animated, a state ends at once
+// Stand-in for Unity's Animator, legacy Animation and ParticleSystem: parameters and states are kept, nothing is animated, a state ends at once unless a trigger's clip gives it a length
 // (a trigger's state lasts for the length that scene data gives its clip).
 using System;
 using System.Collections;
@@ -36,7 +36,7 @@ namespace UnityEngine
         public bool legacy;
     }
 
-    /// <summary>The current state of a layer: with no clips, a state is over as soon as it starts.</summary>
+    /// <summary>The current state of a layer: normalizedTime is always 1; a state that a trigger's clip names with a length stays the layer's state until that time has passed.</summary>
     public struct AnimatorStateInfo
     {
         internal int hash;
