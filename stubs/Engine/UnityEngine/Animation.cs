@@ -1,5 +1,5 @@
-// Stand-in for Unity's Animator, legacy Animation and ParticleSystem: parameters and states are kept, nothing is animated, a state ends at once unless a trigger's clip gives it a length
-// (a trigger's state lasts for the length that scene data gives its clip).
+// Stand-in for Unity's Animator, legacy Animation and ParticleSystem: parameters and states are kept, nothing is animated, a state ends at once
+// (but a trigger's state lasts for the length that scene data gives its clip).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -100,10 +100,13 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             Set(name, true);
-            foreach (AnimatorTriggerEvents clip in m_TriggerEvents.Where(e => e.trigger == name && e.state != ""))
-                states[0] = new AnimatorStateInfo { hash = StringToHash(clip.state), stateName = clip.state, end = Time.time + clip.length };
-            foreach (string function in m_TriggerEvents.Where(e => e.trigger == name).SelectMany(e => e.functions))
-                gameObject.SendMessage(function);
+            foreach (AnimatorTriggerEvents clip in m_TriggerEvents.Where(e => e.trigger == name))
+            {
+                if (clip.state != "")
+                    states[0] = new AnimatorStateInfo { hash = StringToHash(clip.state), stateName = clip.state, end = Time.time + clip.length };
+                foreach (string function in clip.functions)
+                    gameObject.SendMessage(function);
+            }
         }
         public void SetTrigger(int id) => SetTrigger(NameOf(id));
         public void ResetTrigger(string name) => Set(name, false);
