@@ -18,6 +18,7 @@ public class Attention : MonoBehaviour, IPointerDownHandler
         /// fade out ends.
         /// </summary>
         [SerializeField] float timeDisplayed = 5.4f;
+        bool started;
 
         void Awake()
         {
@@ -44,6 +45,8 @@ public class Attention : MonoBehaviour, IPointerDownHandler
 
         void Continue()
         {
+                if (started) return;
+                started = true;
                 splash.StartGame();
         }
 
@@ -51,8 +54,8 @@ public class Attention : MonoBehaviour, IPointerDownHandler
         {
                 // Clearing all tweens also stops other DOTween animations in the scene.
                 DOTween.Clear(true);
-                // The delayed Continue from Awake is not cancelled here, so StartGame can run a
-                // second time.
+                // The delayed Continue from Awake is not cancelled here; Continue starts the
+                // game only once.
                 Continue();
         }
 }
