@@ -305,7 +305,7 @@ public class DragSelector : MonoBehaviour, IPointerDownHandler, IPointerEnterHan
         {
             // Top of the rect is item 0. For example, with 4 items and y = 0.8, the index is 4 - 1
             // - 3 = 0.
-            newSelectedItem = numberOfItems - 1 - Mathf.FloorToInt(positionNormalized.y * numberOfItems);
+            newSelectedItem = numberOfItems - 1 - Mathf.Clamp(Mathf.FloorToInt(positionNormalized.y * numberOfItems), 0, numberOfItems - 1);
             selecedItemChanged = newSelectedItem != selectedItem;
             if (selecedItemChanged)
             {
@@ -328,7 +328,7 @@ public class DragSelector : MonoBehaviour, IPointerDownHandler, IPointerEnterHan
             {
                 if (positionSet)
                 {
-                    newSelectedItem = Mathf.FloorToInt(positionNormalized.x * numberOfItems);
+                    newSelectedItem = Mathf.Clamp(Mathf.FloorToInt(positionNormalized.x * numberOfItems), 0, numberOfItems - 1);
                 }
 
                 selecedItemChanged = newSelectedItem != selectedItem;
