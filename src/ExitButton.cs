@@ -12,6 +12,7 @@ public class ExitButton : MonoBehaviour
     void Start()
     {
         button = GetComponent<UnityEngine.UI.Button>();
+        button.onClick.AddListener(OnButtonClick);
         gameObject.SetActive(false);
     }
 
