@@ -209,6 +209,8 @@ namespace Pelsara.Framework.Localization.UI
 
         private void OnDestroy()
         {
+            this.SetUpdateContinuously(false);
+
             // Checked because the service can be gone by the time this object is destroyed.
             if (this.localizationService.Reference != null)
             {
