@@ -53,8 +53,13 @@ namespace Pelsara.Framework.UserInterface
         {
             var state = animation[clip.name];
 
-            // Jumps to the end frame and completes immediately without playing.
-            state.time = state.length;
+            // Jumps to the start frame and completes immediately without playing.
+            animation.Stop();
+            state.time = 0;
+            state.enabled = true;
+            state.weight = 1;
+            animation.Sample();
+            state.enabled = false;
 
             InvokeOnCompleteCallback();
         }
