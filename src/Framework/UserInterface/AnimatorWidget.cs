@@ -55,10 +55,11 @@ namespace Pelsara.Framework.UserInterface
         }
 
         /// <summary>
-        /// An instant hide does not touch the animator parameter; it only reports completion.
+        /// An instant hide clears the animator parameter and reports completion without waiting.
         /// </summary>
         private void SetHiddenState()
         {
+            animator.SetBool(isShownAnimatorParameter, false);
             InvokeOnCompleteCallback();
         }
 
