@@ -155,6 +155,12 @@ namespace Pelsara.Framework.UserInterface
             {
                 if (this.gameObject.activeInHierarchy)
                     StartCoroutine(HideAllElements());
+                else
+                {
+                    for (int i = 0; i < hideAnimations.Length; i++)
+                        hideAnimations[i].widget.Hide(true);
+                    InvokeOnCompleteCallback();
+                }
             }
         }
 
