@@ -34,6 +34,15 @@ namespace Pelsara.Framework.UserInterface
             window.OnUnfocusEvent += OnUnfocusEvent;
         }
 
+        /// <summary>
+        /// Detaches only from the given window, so a widget since linked to another window keeps
+        /// that link.
+        /// </summary>
+        public void UnregisterEvents(IWindow window)
+        {
+            if (this.window == window) UnregisterEvents();
+        }
+
         protected void UnregisterEvents()
         {
             if (window != null)

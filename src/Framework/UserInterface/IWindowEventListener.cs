@@ -6,5 +6,6 @@ namespace Pelsara.Framework.UserInterface
     public interface IWindowEventListener
     {
         void RegisterEvents(IWindow window);
+        void UnregisterEvents(IWindow window);
     }
 }

@@ -63,7 +63,7 @@ namespace Pelsara.Framework.UserInterface
         {
             for (int i = 0; i < eventListeners.Length; i++)
             {
-                eventListeners[i].RegisterEvents(window);
+                eventListeners[i].UnregisterEvents(window);
             }
         }
     }
