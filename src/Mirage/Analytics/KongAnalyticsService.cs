@@ -278,7 +278,7 @@ namespace Pelsara.Mirage.Analytics
                     {
                         // This measures time from the last StartMatchmaking. Other modes report 0.
                         matchmakingTimeInSeconds = (int)(DateTime.Now - DataStorage<AnalyticsDataKey>.GetData<DateTime>(AnalyticsDataKey.TimeMatchmakingStarted)).TotalSeconds;
-                        pvp = opponentId == "cpu-" + matchState.LocalPlayer.Id;
+                        pvp = opponentId != "cpu-" + matchState.LocalPlayer.Id;
                     }
                     break;
             }
@@ -361,7 +361,7 @@ namespace Pelsara.Mirage.Analytics
                     break;
                 case GameType.Ranked:
                     {
-                        pvp = opponentId == "cpu-" + matchState.LocalPlayer.Id;
+                        pvp = opponentId != "cpu-" + matchState.LocalPlayer.Id;
                     }
                     break;
             }
