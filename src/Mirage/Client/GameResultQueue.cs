@@ -62,6 +62,7 @@ namespace Pelsara.Mirage.Client
         private DateTime resultStartingTime;
         private Routine resultTimeoutRoutine;
         private TimeSpan longestResultTime = TimeSpan.MinValue;
+        private ResultTask currentResultTask;
 
         public IEnumerable<GameResult> RemainingGameResults
         {
@@ -114,6 +115,7 @@ namespace Pelsara.Mirage.Client
             GameResult result = this.gameResults.Dequeue();
             compositeTask.OnResultTaskFinised += this.OnCurrentResultTaskFinished;
             compositeTask.AddResultTasks(this.PlayGameResult(result));
+            this.currentResultTask = compositeTask;
             compositeTask.Start();
             // A result with no listeners or only instant handlers finishes during Start, and then
             // no timer is set.
@@ -285,11 +287,21 @@ namespace Pelsara.Mirage.Client
         }
 
         /// <summary>
-        /// Drops all listeners and pending results. A task already running still calls back, and
-        /// with no pending results it then plays the end marker.
+        /// Drops all listeners and pending results. A task already running no longer calls back
+        /// into the queue.
         /// </summary>
         public void Clear()
         {
+            if (this.currentResultTask != null)
+            {
+                this.currentResultTask.OnResultTaskFinised -= this.OnCurrentResultTaskFinished;
+                this.currentResultTask = null;
+            }
+            if (this.resultTimeoutRoutine != null)
+            {
+                this.resultTimeoutRoutine.Stop();
+                this.resultTimeoutRoutine = null;
+            }
             this.resultListenerList.Clear();
             this.gameResults.Clear();
             this.functionsPerResultType.Clear();
