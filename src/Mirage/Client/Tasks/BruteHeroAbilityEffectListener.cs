@@ -55,6 +55,9 @@ namespace Pelsara.Mirage.Client.Tasks {
                 }
             }
             positions.Shuffle();
+            if (positions.Count == 0) {
+                heroPawn.EndAbilityLoop(2);
+            }
             
             for (var index = 0; index < positions.Count; index++) {
                 var pos = positions[index];
