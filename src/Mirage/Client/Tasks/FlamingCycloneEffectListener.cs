@@ -66,8 +66,8 @@ namespace Pelsara.Mirage.Client.Tasks
             yield return new WaitForSeconds(effectToPushTime);
 
 
-            // Only objects that actually move are entered; the empty tile list tracks where a
-            // later push may still go.
+            // Only objects that actually move or take damage are entered; the empty tile list
+            // tracks where a later push may still go.
             Dictionary<Tile, Tile> originTilesToTargetTiles = new Dictionary<Tile, Tile>();
             var emptyTiles = ClientModel<Tile>.GetAll().Where(t => t.TileObject == null).ToList();
 
@@ -95,7 +95,7 @@ namespace Pelsara.Mirage.Client.Tasks
                     }
 
                 } while (temporaryResult != null);
-                if (result != originTile)
+                if (result != originTile || damageEffectData.AffectedTiles.Contains(originTile))
                 {
                     originTilesToTargetTiles[originTile] = result;
                 }
@@ -120,7 +120,10 @@ namespace Pelsara.Mirage.Client.Tasks
                 var distance = Math.Abs(targetTile.Coordinates.y - originTile.Coordinates.y);
                 maxDistance = maxDistance >= distance ? maxDistance : distance;
                 var tileObject = originTile.TileObject;
-                routineList.Add(PushEffect(originTile, targetTile, VisualEffectsPoolDataItem.PushGraphics, pushDuration* distance, pushDuration* distance));
+                if (targetTile != originTile)
+                {
+                    routineList.Add(PushEffect(originTile, targetTile, VisualEffectsPoolDataItem.PushGraphics, pushDuration* distance, pushDuration* distance));
+                }
                 int index = damageEffectData.AffectedTiles.IndexOf(originTile);
                 if (index > -1)
                 {
@@ -136,7 +139,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
                     // The hit is timed for the last step of the push; with delay 1, duration 1 and
                     // distance 3, it lands at 1 + 1 × 2 = 3 seconds.
-                    var finalTime = pushToDamageTime + pushDuration * (distance - 1);
+                    var finalTime = pushToDamageTime + pushDuration * Math.Max(distance - 1, 0);
                     SpawnEffectAtPosition(tileObjectPosition, VisualEffectsPoolDataItem.PushDamageHit, 0.1f, finalTime);
 
                     EffectIcon previousIcon;
