@@ -31,7 +31,7 @@ namespace Pelsara.Mirage.Client.Tasks
 		public override void OnResultActivated(GenericAbilityEffectResult gameResult, Action onFinished) {
 			IAbilityEffectData pushEffectData = gameResult[AbilityEffectType.Push];
 			IAbilityEffectData moveEffectData = gameResult[AbilityEffectType.Move];
-			if (pushEffectData.AffectedTiles.IsEmpty() && moveEffectData.AffectedTiles.IsEmpty()) {
+			if ((pushEffectData == null || pushEffectData.AffectedTiles.IsEmpty()) && (moveEffectData == null || moveEffectData.AffectedTiles.IsEmpty())) {
 				onFinished();
 				return;
 			}
@@ -47,7 +47,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			// SourceTiles and AffectedTiles are read as parallel arrays, so AffectedTiles must be
 			// at least as long as SourceTiles.
 			for (int iTile = startIndex; iTile < gameResult.SourceTiles.Length; iTile++) {
-				if (gameResult.AffectedTiles[iTile].TileObject == null || pushedList.Contains(gameResult.AffectedTiles[iTile].TileObject)) {
+				if (gameResult.AffectedTiles[iTile].TileObject != null && !pushedList.Contains(gameResult.AffectedTiles[iTile].TileObject)) {
 					routineList.Add(PushEffect(gameResult.SourceTiles[iTile], gameResult.AffectedTiles[iTile], VisualEffectsPoolDataItem.PushGraphics, pushEffectDuration, pushEffectDuration));
 					pushedList.Add(gameResult.AffectedTiles[iTile].TileObject);
 				}
