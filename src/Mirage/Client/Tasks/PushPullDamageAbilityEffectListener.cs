@@ -54,13 +54,13 @@ namespace Pelsara.Mirage.Client.Tasks
 			anyEffectData.Add(gameResult[AbilityEffectType.Push]);
 			anyEffectData.Add(gameResult[AbilityEffectType.Pull]);
 			anyEffectData.Add(gameResult[AbilityEffectType.Move]);
-			// Push wins over pull, and pull over move; First throws if all three are null, which
-			// happens when only damage is present.
-			IAbilityEffectData moveEffectData = anyEffectData.First(d => d != null);
+			// Push wins over pull, and pull over move; the result is null if all three are null,
+			// which happens when only damage is present.
+			IAbilityEffectData moveEffectData = anyEffectData.FirstOrDefault(d => d != null);
 
 			Dictionary<Tile, Tile> originTilesToTargetTiles = new Dictionary<Tile, Tile>();
 
-			switch (moveEffectData.EffectType) {
+			switch (moveEffectData?.EffectType) {
 				case AbilityEffectType.Push:
 				case AbilityEffectType.Pull:
 					// Only empty tiles are candidates, and the list is updated as pieces slide so
