@@ -81,9 +81,9 @@ namespace Pelsara.Mirage.Client.Tasks
 
 			yield return new WaitForSeconds(animationStartupTime);
 
-			// The hero is looked up from the move data, so the move data must be present even when
-			// there is no actual move.
-			HeroVisuals heroVisuals = ago.Reference.GetHeroVisuals(moveEffectData.FirstSourceTile.Hero);
+			// The hero is looked up from the move data, or from the result's source tile when there
+			// is no move data.
+			HeroVisuals heroVisuals = ago.Reference.GetHeroVisuals((moveEffectData != null ? moveEffectData.FirstSourceTile : gameResult.SourceTile).Hero);
 
 			if (moveEffectData != null && moveEffectData.AffectedTiles.Count > 1)
 				heroVisuals.MoveUnit(moveEffectData.AffectedTiles[1], () => { });
