@@ -81,7 +81,9 @@ namespace Pelsara.Mirage.Deeplink
             };
 
             // Debug
+#if UNITY_EDITOR
             ParseDeeplink("stormbound://friends/100000");
+#endif
         }
 
         /// <summary>
@@ -124,9 +126,9 @@ namespace Pelsara.Mirage.Deeplink
             // FRIENDS and "100000".
             if (deeplinkData.Length < 2) return;
 
-            // The segment is upper-cased to match the enum names; an unknown name makes Enum.Parse
-            // throw.
-            Activity activity = (Activity) Enum.Parse(typeof(Activity), deeplinkData[0].ToUpper());
+            // The segment is upper-cased to match the enum names; an unknown name is ignored.
+            Activity activity;
+            if (!Enum.TryParse(deeplinkData[0].ToUpper(), out activity)) return;
             IDeepLinkData data = new DeepLinkData(activity, deeplinkData[1]);
             if (this.initialized)
             {
