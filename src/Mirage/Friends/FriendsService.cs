@@ -39,9 +39,9 @@ namespace Pelsara.Mirage.Friends {
 			if (a.AvailabilityStatus > FriendAvaiabilityStatus.Offline && b.AvailabilityStatus > FriendAvaiabilityStatus.Offline) {
 				return a.Name.CompareTo(b.Name);
 			} else if (a.ListStatus == b.ListStatus) {
-				if (a.AvailabilityStatus == FriendAvaiabilityStatus.Offline) {
+				if (a.AvailabilityStatus == FriendAvaiabilityStatus.Offline && b.AvailabilityStatus != FriendAvaiabilityStatus.Offline) {
 					return 1;
-				} else if (b.AvailabilityStatus == FriendAvaiabilityStatus.Offline) {
+				} else if (b.AvailabilityStatus == FriendAvaiabilityStatus.Offline && a.AvailabilityStatus != FriendAvaiabilityStatus.Offline) {
 					return -1;
 				}
 				return a.Name.CompareTo(b.Name);
