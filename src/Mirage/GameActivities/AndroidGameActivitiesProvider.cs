@@ -21,7 +21,7 @@ namespace Pelsara.Mirage.GameActivities {
 
         public bool IsAuthenticating {
             get {
-                return loginPromise.CurState == PromiseState.Pending;
+                return loginPromise != null && loginPromise.CurState == PromiseState.Pending;
             }
         }
 
