@@ -88,6 +88,7 @@ namespace Pelsara.Mirage.GameFlow
                 // Clears the client model left from the unfinished match before the rewards are
                 // shown.
                 ClientModel.ClearAll();
+                activeMatchId = null;
 
                 UserDataUpdate userDataUpdate = matchEndData.UserDataUpdate;
 
@@ -113,6 +114,7 @@ namespace Pelsara.Mirage.GameFlow
                 multiplayerService.Reference.GetListener<MatchResumeListener>().RemoveCallback(matchResumeListener);
 
                 // A resume reply starts the game with the match data from the server.
+                activeMatchId = null;
                 gameService.Reference.StartGame(matchStartData);
             };
 
