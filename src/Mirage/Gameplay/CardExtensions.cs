@@ -83,12 +83,14 @@ namespace Pelsara.Mirage.Gameplay
                         break;
                 }             
 
-                if (result == 0) {
-                    // Ties fall back to the card name, so equal keys still give a fixed order.
+                if (result == 0 && i == sortedOn.Length - 1) {
+                    // Ties on every key fall back to the card name, so equal keys still give a fixed order.
                     result = c1.CardName.CompareTo(c2.CardName);
                 }
 
-                return result;
+                if (result != 0) {
+                    return result;
+                }
             }
             // An empty sort key list treats every pair as equal.
             return 0;
