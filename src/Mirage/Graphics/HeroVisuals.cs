@@ -202,7 +202,7 @@ namespace Pelsara.Mirage.Graphics {
             // right away to let the queue continue. The kill waits in WaitForDestroyRoutine.
             // ignoreAbilities skips this wait and kills at once.
             if (hasAbilityThatTriggers && !ignoreAbilities) {
-                Routine.Start(WaitForDestroyRoutine(onFinished));
+                Routine.Start(WaitForDestroyRoutine());
                 onFinished.Dispatch();
                 return;
             }
