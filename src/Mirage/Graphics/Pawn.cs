@@ -147,8 +147,9 @@ namespace Pelsara.Mirage.Graphics
             }
             else
             {
-                // The still-playing sequence is awaited and then extended with the new steps.
+                // The still-playing sequence is awaited, then a new one is built for the new steps.
                 yield return movementSequence.WaitForCompletion();
+                movementSequence = DOTween.Sequence();
             }
 
             var movement = targetPosition - transform.position;
