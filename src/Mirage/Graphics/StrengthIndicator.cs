@@ -92,7 +92,14 @@ namespace Pelsara.Mirage.Graphics
 
             if(isActiveAndEnabled)
             {
-                SetStrengthValue(currentStrength);
+                if(spawned && currentStrength < minStrength)
+                {
+                    Despawn();
+                }
+                else if(!spawned && currentStrength >= minStrength)
+                {
+                    Spawn();
+                }
             }
         }
 
@@ -126,7 +133,7 @@ namespace Pelsara.Mirage.Graphics
                 {
                     Spawn();
                 }
-                else
+                else if(newValue >= minStrength)
                 {
                     UpdateVisualsIncrease();
                 }
