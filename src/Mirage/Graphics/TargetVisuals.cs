@@ -129,9 +129,9 @@ namespace Pelsara.Mirage.Graphics
                 transform.DOMove(position, 0.07f);
             }
             animator.SetBool(this.isValidOption, isValidOption);
-            // The shown bool is set only for invalid spots, so valid and invalid states drive
-            // distinct animations.
-            animator.SetBool(shownBool, !isValidOption);
+            // The shown bool is set for every spot; the valid bool drives the distinct valid and
+            // invalid animations.
+            animator.SetBool(shownBool, true);
 
             // Any old preview is cleared before a new one is built, so only one exists at a time.
             DestroyCurrentVisualizer();
