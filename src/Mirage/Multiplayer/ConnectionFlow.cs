@@ -164,6 +164,7 @@ namespace Pelsara.Mirage.Multiplayer
                     if (exc is RequestException)
                     {
                         promise.Reject(exc);
+                        return;
                     }
 
                     var localizationService = ServiceLocator.Service<ILocalizationService>.Instance;
@@ -181,7 +182,7 @@ namespace Pelsara.Mirage.Multiplayer
                         {
                             DonkeyKongManager.eventClosePanel -= onWindowClosed;
 
-                            AuthKongService(promise);
+                            AuthDonkeyKongService(promise);
                         };
 
                         DonkeyKongManager.eventClosePanel += onWindowClosed;
