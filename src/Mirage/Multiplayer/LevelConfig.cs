@@ -56,14 +56,15 @@ namespace Pelsara.Mirage.Multiplayer
 
 				// The last entry has no next threshold and falls back to 1.
 				int nextLevelExpRequired = 1;
-				if (levels.Length > i + 1)
+				if (levels.Length > i + 1 && levels[i+1] != null)
 					nextLevelExpRequired = levels[i+1].expRequired;
 
 				// Keys are array positions, so a null entry leaves a gap in the indices.
 				this.levels.Add(i, new Level(i, levels[i].expRequired, nextLevelExpRequired, levels[i].baseHp));
 			}
 
-			this.levels.Add(0, new Level(0, 1, 1, 10));
+			if (!this.levels.ContainsKey(0))
+				this.levels.Add(0, new Level(0, 1, 1, 10));
 		}
 
 		/// <summary>
