@@ -101,12 +101,14 @@ namespace Pelsara.Mirage.StateMachine
         // Reset state machine
         public void Reset()
         {
+            currentState.Exit();
+            currentState.IsCurrentState = false;
             SetInitialState();
         }
 
         /// <summary>
-        /// Previous and current are the same object after a reset, and the old current state is not
-        /// exited first.
+        /// Previous and current are the same object after a reset; Reset exits the old current state
+        /// first.
         /// </summary>
         void SetInitialState()
         {
