@@ -99,6 +99,11 @@ namespace Pelsara.Mirage.Timers
 			Debug.Log("<color=#ff0000>TIMER ROUTINE STOPPED</color>");
 			turnTimerUpdateRoutine.Stop();
 			turnTimerUpdateRoutine = null;
+			if (turnTimeEndingRoutine != null)
+			{
+				turnTimeEndingRoutine.Stop();
+				turnTimeEndingRoutine = null;
+			}
 			// Drops all subscribers, so listeners must resubscribe for the next game.
 			TurnTimerUpdated = null;
 			turnExpirationTime = default(DateTime);
