@@ -213,7 +213,7 @@ namespace Pelsara.Mirage.UI
             Vector2 previousPosition = rect.anchoredPosition;
             Vector2 previousSizeDelta = rect.sizeDelta;
             // Set position/size
-            rect.SetInsetAndSizeFromParentEdge(axis == 0 ? RectTransform.Edge.Left : RectTransform.Edge.Bottom, pos, size);
+            rect.SetInsetAndSizeFromParentEdge(axis == 0 ? RectTransform.Edge.Left : RectTransform.Edge.Top, pos, size);
 
             var animators = rect.GetComponents<ILayoutAnimation>();
             // The horizontal axis and children without animators keep the new placement
@@ -246,7 +246,7 @@ namespace Pelsara.Mirage.UI
             Vector2 previousPosition = rect.anchoredPosition;
             Vector2 previousSizeDelta = rect.sizeDelta;
             // Set position/size
-            rect.SetInsetAndSizeFromParentEdge(axis == 0 ? RectTransform.Edge.Left : RectTransform.Edge.Bottom, pos, rect.sizeDelta[axis]);
+            rect.SetInsetAndSizeFromParentEdge(axis == 0 ? RectTransform.Edge.Left : RectTransform.Edge.Top, pos, rect.sizeDelta[axis]);
 
             var animators = rect.GetComponents<ILayoutAnimation>();
             if (animators.Length == 0 || axis == 0) { return; }
