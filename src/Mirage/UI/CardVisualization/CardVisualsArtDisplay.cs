@@ -35,9 +35,9 @@ namespace Pelsara.Mirage.UI.CardVisualization
 			{
 				return;
 			}
-			// Available cards are tinted black, which is how the prefab is expected to present the
+			// Available cards are tinted white, which is how the prefab is expected to present the
 			// art when it is available.
-			cardArtImage.color = !cardVisuals.AvailableGraphics ? unavailableColor : Color.black;
+			cardArtImage.color = !cardVisuals.AvailableGraphics ? unavailableColor : Color.white;
 		}
 
 		protected override void OnDisplay()
@@ -51,7 +51,7 @@ namespace Pelsara.Mirage.UI.CardVisualization
 		/// </summary>
 		private void LoadArt()
 		{
-			if (Item == null)
+			if (Item == null || cardVisuals == null)
 			{
 				return;
 			}
