@@ -120,7 +120,7 @@ namespace Pelsara.Mirage.UI
 
         public void NextScreen()
         {
-            if (CurrentScreen() < screens - 1)
+            if (CurrentScreen() < screens)
             {
                 lerp = true;
                 // These buttons read the page from the scroll position. The Command variants use
@@ -144,7 +144,7 @@ namespace Pelsara.Mirage.UI
 
         private void NextScreenCommand()
         {
-            if (currentScreen < screens - 1)
+            if (currentScreen < screens)
             {
                 lerp = true;
                 lerpTarget = (currentScreen + 1) / (float)screens;
