@@ -26,6 +26,9 @@ namespace Pelsara.Mirage.UI.Gameplay
 
 		private void Start()
 		{
+			if(timerSequence != null)
+				return;
+
 			// The config value is in milliseconds; 15000 becomes 15 seconds.
 			countdownConfig = GeneralConfig.GetTimerCountdown() / 1000.0f;
 
@@ -76,6 +79,9 @@ namespace Pelsara.Mirage.UI.Gameplay
 
 			if(gameObject.activeInHierarchy == false)
 				gameObject.SetActive( true );
+
+			if(timerSequence == null)
+				Start();
 
 			float time = (float) timerService.Reference.RemainingTurnTime.TotalSeconds;
 
