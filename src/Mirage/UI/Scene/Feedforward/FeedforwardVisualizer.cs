@@ -68,24 +68,23 @@ namespace Pelsara.Mirage.UI.Scene.Feedforward
 
         bool IsForward(IntVector2 direction)
         {
-            // XOR flips the match on a mirrored board, which makes every non-matching direction
-            // count as true; when inversed these checks only hold as exclusions.
-            return (direction == IntVector2.Forward) ^ IsInversed();
+            // On a mirrored board the opposite direction is checked.
+            return direction == (IsInversed() ? IntVector2.Back : IntVector2.Forward);
         }
 
         bool IsBackward(IntVector2 direction)
         {
-            return (direction == IntVector2.Back) ^ IsInversed();
+            return direction == (IsInversed() ? IntVector2.Forward : IntVector2.Back);
         }
 
         bool IsLeft(IntVector2 direction)
         {
-            return (direction == IntVector2.Left) ^ IsInversed();
+            return direction == (IsInversed() ? IntVector2.Right : IntVector2.Left);
         }
 
         bool IsRight(IntVector2 direction)
         {
-            return (direction == IntVector2.Right) ^ IsInversed();
+            return direction == (IsInversed() ? IntVector2.Left : IntVector2.Right);
         }
 
         void VisualizeMovementStep(MovementStep step)
