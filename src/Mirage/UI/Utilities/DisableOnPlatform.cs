@@ -18,7 +18,7 @@ namespace Pelsara.Mirage.UI.Utilities {
         /// Only the android flag is read; ios, steam and webgl have no effect.
         /// </summary>
         private void Start() {
-            if (android) {
+            if (android && Application.platform == RuntimePlatform.Android) {
                 Disable();
             }
         }
