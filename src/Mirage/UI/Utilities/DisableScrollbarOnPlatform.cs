@@ -22,7 +22,7 @@ namespace Pelsara.Mirage.UI.Utilities {
         /// Only the android flag is read here; the other platform flags have no effect.
         /// </summary>
         private void Start() {
-            if (android) {
+            if (android && Application.platform == RuntimePlatform.Android) {
                 Disable();
             }
         }
