@@ -30,6 +30,8 @@ namespace Pelsara.Mirage.UI.Visualizers
 
             playerBorder.color = item.Player.Color;
 
+            tileObject = null;
+
             // The tile object is kept only when it was made from this same card, so clicks can
             // point at where that card now stands.
             if (item.Tile != null && item.Tile.TileObject != null && item.Tile.TileObject.CardTemplate.CardId == item.Card.CardId)
