@@ -91,6 +91,9 @@ namespace Pelsara.Mirage.UI.Visualizers
         {
             if (rotationAnimation != null)
                 rotationAnimation.Stop();
+
+            if (animateToParentTween != null)
+                animateToParentTween.Kill();
         }
 
         public void SetInteractable(bool interactable)
