@@ -33,11 +33,15 @@ namespace Pelsara.Mirage.UI.Visualizers
         [SerializeField]
         private Text costText;
 
+        private float? baseHeight;
+
         protected override void OnDisplay()
         {
-            // The current height is multiplied, not set. Displaying again without resetting scales
-            // the bar again, for example 100 × 0.5 twice gives 25.
-            barImage.rectTransform.sizeDelta = new Vector2(barImage.rectTransform.sizeDelta.x, barImage.rectTransform.sizeDelta.y * Item.size);
+            // The original height is kept and multiplied, so displaying again gives the same height,
+            // for example 100 × 0.5 gives 50 every time.
+            if (!baseHeight.HasValue)
+                baseHeight = barImage.rectTransform.sizeDelta.y;
+            barImage.rectTransform.sizeDelta = new Vector2(barImage.rectTransform.sizeDelta.x, baseHeight.Value * Item.size);
             amountText.text = Item.amount.ToString();
             costText.text = Item.cost.ToString();
         }
