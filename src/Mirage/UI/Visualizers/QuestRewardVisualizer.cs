@@ -94,9 +94,9 @@ namespace Pelsara.Mirage.UI.Visualizers
             // 3. Any gain from 1 to 10 uses steps of 1.
             int stepSize = Mathf.CeilToInt(Item.ProgressGained * 0.1f);
             float duration = 1f;
-            // Gaining 0 makes interval infinite, but the loop does not run. The extra 0.05 s makes
+            // Gaining 0 makes interval not a number, but the loop does not run. The extra 0.05 s makes
             // each step overlap the next a little.
-            float interval = duration / Item.ProgressGained;
+            float interval = duration * stepSize / Item.ProgressGained;
             interval += 0.05f;
 
             sequence = DOTween.Sequence();
@@ -105,7 +105,7 @@ namespace Pelsara.Mirage.UI.Visualizers
             {
                 // The last step is capped at NewProgress so the bar never goes past it.
                 int progressToSet = Mathf.Min(Item.CurrentProgress + i + stepSize, Item.NewProgress);
-                UpdateProgress(interval * i, progressToSet, interval);
+                UpdateProgress(interval * (i / stepSize), progressToSet, interval);
             }
 
             sequence.Play();
