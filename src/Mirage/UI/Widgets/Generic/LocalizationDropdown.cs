@@ -34,6 +34,11 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
 			languages = this.localization.Reference.GetLanguages();
 		}
 
+		public void OnDestroy()
+		{
+			this.localization.Reference.OnLanguageChangeEvent -= OnLanguageChanged;
+		}
+
 		public void OnWindowShow()
 		{
 			this.dropdown.Hide();
