@@ -37,6 +37,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
 			this.loopSequence.SetAutoKill(false);
 			// -1 loops forever; one cycle lasts 3.15s: 2.65s of scaling plus the 0.5s pause.
 			this.loopSequence.SetLoops(-1);
+			this.loopSequence.Pause();
 			this.loopSequence.Insert(0f, this.exclamation.DOScale(Vector3.one, 0f));
 			this.loopSequence.Insert(0.5f, this.exclamation.DOScale(Vector3.one * 1.2f, 0.75f).SetEase(Ease.InOutSine));
 			this.loopSequence.Insert(1.5f, this.exclamation.DOScale(Vector3.one, 1.15f).SetEase(Ease.InOutSine));
@@ -46,14 +47,14 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
 		public void OnDisable()
 		{
 			// Completing before pausing leaves the mark at full scale instead of mid-pulse.
-			this.loopSequence.Complete();
-			this.loopSequence.Pause();
-			this.openSequence.Complete();
+			this.loopSequence?.Complete();
+			this.loopSequence?.Pause();
+			this.openSequence?.Complete();
 		}
 
 		public void OnEnable()
 		{
-			this.openSequence.Restart(true);
+			this.openSequence?.Restart(true);
 		}
 
 		private void OnOpenComplete()
