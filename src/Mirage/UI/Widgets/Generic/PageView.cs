@@ -106,6 +106,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
 		{
 			// Hides the current page before despawn; needs at least one page.
 			this.pageViewRenderer.CurrentPage.Hide();
+			this.pageViewRenderer.OnSelectedPageChanged -= UpdatePageTicks;
 			SimplePool.Despawn(this.pageViewRenderer.gameObject);
 			this.pageViewRenderer = null;
 		}
