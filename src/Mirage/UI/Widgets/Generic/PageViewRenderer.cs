@@ -169,6 +169,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
 		{
 			//Calculate momentum based on queue speed.
 			float[] taps = dragMomentumQueue.ToArray();
+			dragMomentumQueue.Clear();
 			float momentum = 0f;
 			for (int i = 0; i < taps.Length; i++)
 			{
