@@ -54,6 +54,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
         private void OnDestroy()
         {
             dropdown.onValueChanged.RemoveAllListeners();
+            localization.Reference.OnLanguageChangeEvent -= OnLanguageChanged;
         }
 
         public void OnWindowInitialized(Window window)
@@ -91,7 +92,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
 
                 if (i == QualitySettings.GetQualityLevel())
                 {
-                    dropdown.value = i;
+                    dropdown.value = dropdown.options.Count - 1;
                 }
             }
             
@@ -123,7 +124,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
         {
             // The pick is saved before it is applied, because UpdateQualityAccordingToSaveData
             // reads the level back from storage.
-            DataStorage<OptionsDataKey>.SetData(OptionsDataKey.QualityLevel, index);
+            DataStorage<OptionsDataKey>.SetData(OptionsDataKey.QualityLevel, DropdownIndexToQualityLevel(index));
             dropdown.value = index;
             UpdateQualityAccordingToSaveData();
             UpdateDisplayedValue();
@@ -132,6 +133,27 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
         public void OnBackButtonPressed()
         {
             dropdown.Hide();
+        }
+
+        private int DropdownIndexToQualityLevel(int index)
+        {
+            int count = 0;
+            for (int i = 0; i < QualitySettings.names.Length; i++)
+            {
+                if (!this.qualityLevelToLocalizationKey.ContainsKey(QualitySettings.names[i]))
+                {
+                    continue;
+                }
+
+                if (count == index)
+                {
+                    return i;
+                }
+
+                count++;
+            }
+
+            return QualitySettings.GetQualityLevel();
         }
     }
 }
