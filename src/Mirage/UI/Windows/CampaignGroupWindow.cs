@@ -7,6 +7,7 @@ using Pelsara.Mirage.Campaign;
 using Pelsara.Mirage.SceneManagement;
 using Pelsara.Mirage.UI.Widgets.Buttons;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Pelsara.Mirage.UI.Windows
@@ -45,6 +46,8 @@ namespace Pelsara.Mirage.UI.Windows
 		private ServiceReference<BackgroundController> backgroundController = new ServiceReference<BackgroundController>();
 
 		private Sequence windowOpenSequence;
+
+		private UnityAction[] groupButtonActions;
 
 		private bool showStageInstantly;
 
@@ -87,6 +90,10 @@ namespace Pelsara.Mirage.UI.Windows
 			}
 			windowOpenSequence = DOTween.Sequence();
 			windowOpenSequence.SetAutoKill(false);
+			if (groupButtonActions == null)
+			{
+				groupButtonActions = new UnityAction[campaignButtons.Length];
+			}
 			for (int i = 0; i < campaignButtons.Length; i++)
 			{
 				string group = campaignReferences[i];
@@ -103,11 +110,16 @@ namespace Pelsara.Mirage.UI.Windows
 				});
 				windowOpenSequence.Insert(delay, campaignButtonCanvasGroups[index].DOFade(1f, 0.5f).SetEase(Ease.OutQuint));
 				windowOpenSequence.Insert(delay, button.transform.DOMove(button.transform.position + Vector3.up * -2f, 0.54f).SetEase(Ease.OutQuint).From());
-				// Added each time this runs, so repeated scene starts add more click listeners.
-				button.onClick.AddListener(delegate
+				// Replaces the listener added by an earlier scene start, so each button keeps one.
+				if (groupButtonActions[index] != null)
+				{
+					button.onClick.RemoveListener(groupButtonActions[index]);
+				}
+				groupButtonActions[index] = delegate
 				{
 					OnGroupButtonClicked(group, button);
-				});
+				};
+				button.onClick.AddListener(groupButtonActions[index]);
 			}
 			windowOpenSequence.Pause();
 		}
