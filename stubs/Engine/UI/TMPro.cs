@@ -76,6 +76,17 @@ namespace TMPro
             captionText.text = m_Value >= 0 && m_Value < options.Count ? options[m_Value].text : "";
         }
 
+        /// <summary>Sets and shows the value without telling the listeners.</summary>
+        public void SetValueWithoutNotify(int input)
+        {
+            if (options.Count == 0)
+            {
+                return;
+            }
+            m_Value = Mathf.Clamp(input, 0, options.Count - 1);
+            RefreshShownValue();
+        }
+
         public void AddOptions(List<OptionData> newOptions)
         {
             options.AddRange(newOptions);

@@ -236,16 +236,23 @@ namespace Pelsara.Mirage.UI.Windows.Collection {
 		}
 
 		public void RefreshFilters(bool resetValue = false) {
+			// ClearOptions sets the value to 0, so the shown choice is put back after the rebuild
+			// unless a reset is asked for. The filter is found by option, as a subclass may reorder.
+			TMP_Dropdown.OptionData filterOption = resetValue ? null : this.filterDropdown.Instance.options.ElementAtOrDefault(this.filterDropdown.Instance.value);
+			int sortValue = resetValue ? 0 : this.sortDropdown.Instance.value;
+
 			//Clear Options
 			this.filterDropdown.Instance.ClearOptions();
 			this.sortDropdown.Instance.ClearOptions();
 
 			//Add Options
 			this.filterDropdown.Instance.AddOptions(this.InitFilters());
+			this.filterDropdown.Instance.SetValueWithoutNotify(Mathf.Max(0, this.filterDropdown.Instance.options.IndexOf(filterOption)));
 			this.filterDropdown.Instance.captionText.text =
 				this.filterDropdown.Instance.options[this.filterDropdown.Instance.value].text;
 
 			this.sortDropdown.Instance.AddOptions(this.InitSorting());
+			this.sortDropdown.Instance.SetValueWithoutNotify(sortValue);
 			this.sortDropdown.Instance.captionText.text =
 				this.sortDropdown.Instance.options[this.sortDropdown.Instance.value].text;
 
@@ -253,6 +260,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection {
 			if (resetValue) {
 				this.filterDropdown.Instance.value = 0;
 				this.sortDropdown.Instance.value = 0;
+				this.sortBy = this.sortingOptions[0].sortBy;
 
 				this.FilterDropdownChanged(0);
 			}
@@ -508,6 +516,9 @@ namespace Pelsara.Mirage.UI.Windows.Collection {
 					visualizer.Display();
 
 					this.OnCardDisplayCreated(visualizer);
+				} else {
+					visualizer.Reset();
+					visualizer.gameObject.SetActive(false);
 				}
 			}
 		}
@@ -611,7 +622,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection {
 		public void ApplyFilter(params Filter[] filters) {
 			this.filters = filters;
 
-			this.SoftDisplay();
+			this.Display();
 		}
 
 		private void OnCardDisplayCreated(T collectionVisualizer) {
