@@ -32,6 +32,8 @@ namespace Pelsara.Mirage.UI.Windows.Collection
 
         private int cardsInKingdom;
 
+        private Kingdom filtersKingdom;
+
         public Kingdom Kingdom
         {
             set
@@ -52,8 +54,8 @@ namespace Pelsara.Mirage.UI.Windows.Collection
         {
             ResizeIfNecessary();
             // Filters are rebuilt only when the card count of the shown kingdom has changed since
-            // it was chosen.
-            RefreshFilters(cardCollection.Reference.CardsInKingdom(displayedKingdom) != cardsInKingdom);
+            // it was chosen, or when the deck's kingdom differs from the one the filters were built for.
+            RefreshFilters(cardCollection.Reference.CardsInKingdom(displayedKingdom) != cardsInKingdom || kingdom != filtersKingdom);
         }
 
         /// <summary>
@@ -70,6 +72,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection
         protected override List<TMPro.TMP_Dropdown.OptionData> InitFilters()
         {
             lastPage = 0;
+            filtersKingdom = kingdom;
             usedFilters = new List<TMPro.TMP_Dropdown.OptionData>();
             var noCardsInKingdom = cardCollection.Reference.CardsInKingdom(kingdom) == 0;
             for (int i = 0; i < filterOptions.Count; i++)
