@@ -92,6 +92,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection
         {
             dragging = true;
             dragDistance = 0f;
+            dragMomentumQueue.Clear();
         }
 
         private void OnDrag(PointerEventData eventData)
