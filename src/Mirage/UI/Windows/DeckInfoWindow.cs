@@ -51,8 +51,7 @@ namespace Pelsara.Mirage.UI.Windows
     {
       manaCardAmountDictionary.Clear();
 
-      // Costs 0 to 9 get a bar even when empty. A card costing more than 9 has no key and would
-      // throw on lookup.
+      // Costs 0 to 9 get a bar even when empty. A card costing more than 9 adds its own key.
       for (int i = 0; i < 10; i++)
       {
         manaCardAmountDictionary.Add(i, 0);
@@ -61,7 +60,9 @@ namespace Pelsara.Mirage.UI.Windows
       for (int i = 0; i < deckTemplate.CardIds.Count; i++)
       {
         Configs.Cards.CardTemplate card = cardConfigManager.Reference.GetCardTemplate(deckTemplate.CardIds[i], 1);
-        manaCardAmountDictionary[card.ManaCost]++;
+        int count;
+        manaCardAmountDictionary.TryGetValue(card.ManaCost, out count);
+        manaCardAmountDictionary[card.ManaCost] = count + 1;
       }
     }
 
