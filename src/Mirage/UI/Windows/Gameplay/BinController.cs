@@ -196,9 +196,10 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
 
 			Card card = visuals.Item as Card;
 
-			IPromise promise = gameService.Reference.RecycleCard(card)
-				.Catch(exc => controller.HandVisualsController.PutBackInHand(visuals))
-				.Then(() => controller.RemoveCard(visuals));
+			IPromise promise = gameService.Reference.RecycleCard(card);
+			promise
+				.Then(() => controller.RemoveCard(visuals))
+				.Catch(exc => controller.HandVisualsController.PutBackInHand(visuals));
 
 			StatusWindow.Show(promise, false);
 
