@@ -164,6 +164,7 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
         private void OnTurnTimerExtended()
         {
             playerHasTime = true;
+            UpdateButtonState();
         }
 
         private void OnTurnTimerEnded()
