@@ -62,15 +62,18 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
                 }
                 animator.Play(emote.StateName);
             });
-            sequence.Append(bubble.transform.DOScale(bubbleScale, 0.35f).SetEase(Ease.OutBack));
-            for (int i = 0; i < images.Length; i++)
+            sequence.AppendCallback(() =>
             {
-                if (i >= emote.AnimationAssets.Length)
-                    continue;
+                for (int i = 0; i < images.Length; i++)
+                {
+                    if (i >= emote.AnimationAssets.Length)
+                        continue;
 
-                Image image = images[i];
-                image.transform.localScale = bubbleScale;
-            }
+                    Image image = images[i];
+                    image.transform.localScale = bubbleScale;
+                }
+            });
+            sequence.Append(bubble.transform.DOScale(bubbleScale, 0.35f).SetEase(Ease.OutBack));
             // onFinished fires once the bubble has popped in, not after it has closed.
             sequence.AppendCallback(onFinished);
             sequence.AppendInterval(2.8f);
