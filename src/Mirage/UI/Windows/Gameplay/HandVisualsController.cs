@@ -135,6 +135,8 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
             gameService.Reference.OnLocalPlayerEndTurnEvent -= OnLocalPlayerEndTurn;
             timerService.Reference.LocalPlayerTimerEnded -= OnLocalPlayerTimerEnded;
             timerService.Reference.LocalPlayerTimerExtended -= OnLocalPlayerTimerExtended;
+            playersTurn = false;
+            playerHasTime = false;
             Cleanup();
         }
 
