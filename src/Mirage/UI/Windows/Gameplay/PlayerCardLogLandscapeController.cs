@@ -68,9 +68,14 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay
             // A missing setting counts as disabled here, unlike the portrait log.
             if (Data.DataStorage<Windows.Options.OptionsDataKey>.GetData(Windows.Options.OptionsDataKey.CardLogEnabled, false))
             {
-                // Only the shown state is applied; otherwise the scene layout is left as it is.
+                // The log and its button are placed to match the setting.
                 gameObject.GetComponent<AnimateOnOffScreen>().AnimateToOnScreen(true);
                 onButton.GetComponent<AnimateOnOffScreen>().AnimateToOffScreen(true);
+            }
+            else
+            {
+                gameObject.GetComponent<AnimateOnOffScreen>().AnimateToOffScreen(true);
+                onButton.GetComponent<AnimateOnOffScreen>().AnimateToOnScreen(true);
             }
 
 
