@@ -80,7 +80,7 @@ namespace Pelsara.Mirage.UI.Windows
             {
                 confirmCallback.Dispatch();
                 promise.Resolve();
-            }), null, null, false, closeCallback: ()=>
+            }), null, null, true, closeCallback: ()=>
             {
                 promise.Resolve();
             });
@@ -181,6 +181,7 @@ namespace Pelsara.Mirage.UI.Windows
 
         private void Display(Data data)
         {
+            isShowingData = true;
             infoPopup.Instance.Display(data);
             Open();
         }
