@@ -239,11 +239,12 @@ namespace Pelsara.Mirage.UI.Windows.MainMenu
         }
 
         /// <summary>
-        /// Re-running show redraws the texts in the new language. It also calls Display, which adds
-        /// the handlers again.
+        /// Re-running show redraws the texts in the new language. Hide runs first, so the handlers
+        /// Display adds again stay one each.
         /// </summary>
         private void OnLanguageChanged(ILocalizationService obj)
         {   
+            OnWindowHide();
             OnWindowShow();
         }
 
