@@ -50,6 +50,14 @@ namespace Pelsara.Mirage.UI.Windows.MainMenu
             Display();
         }
 
+        private void OnDestroy()
+        {
+            var userData = userDataService.Reference.UserData;
+            userData.OnDisplayNameChanged -= OnDisplayNameChanged;
+            userData.OnLevelChanged -= OnLevelChanged;
+            localizationService.Reference.OnLanguageChangeEvent -= OnLanguageChanged;
+        }
+
         private void OnLanguageChanged(ILocalizationService obj)
         {
             Display();
