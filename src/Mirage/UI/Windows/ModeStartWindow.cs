@@ -49,9 +49,9 @@ namespace Pelsara.Mirage.UI.Windows
             }
 
             // Using From() animates from 15 units lower and transparent to the layout position.
-            // This uses transform.position (world space) with DOLocalMove, so the start point
-            // depends on the parent's transform.
-            transform.DOLocalMove(transform.position + Vector3.up * -15, 0.5f).From().SetEase(Ease.OutBack);
+            // This uses transform.localPosition with DOLocalMove, so the start point is in the
+            // parent's local space.
+            transform.DOLocalMove(transform.localPosition + Vector3.up * -15, 0.5f).From().SetEase(Ease.OutBack);
             canvasGroup.DOFade(0, 0.3f).From();
         }
 
