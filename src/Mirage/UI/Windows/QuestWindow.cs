@@ -117,7 +117,7 @@ namespace Pelsara.Mirage.UI.Windows
             if (resetTimer.TotalSeconds <= 0 && !isRefreshing)
             {
                 isRefreshing = true;
-                StatusWindow.Show(questService.Reference.RefreshQuests().Then(_ => isRefreshing = false));
+                StatusWindow.Show(questService.Reference.RefreshQuests().Catch(ex => { isRefreshing = false; throw ex; }).Then(_ => isRefreshing = false));
             }
         }
 
