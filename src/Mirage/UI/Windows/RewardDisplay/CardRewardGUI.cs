@@ -165,6 +165,7 @@ public class CardRewardGUI : BaseRewardGUI
         for(int i = 0; i < cachedCardVisuals.Length; i++)
         {
             visualsManager.Reference.ReleaseCardVisuals(cachedCardVisuals[i]);
+            cachedCardVisuals[i] = null;
         }
 
         for (int i = 0; i < animationHolders.Length; i++)
