@@ -406,7 +406,10 @@ namespace Pelsara.Mirage.UI.Windows.RewardDisplay
             cardPackAnimatorController.gameObject.SetActive(false);
 
             for (var i = 0;i < cachedCardVisuals.Length;i++)
+            {
                 visualsManager.Reference.ReleaseCardVisuals(cachedCardVisuals[i]);
+                cachedCardVisuals[i] = null;
+            }
 
             for (var i = 0;i < animationHolders.Length;i++)
                 animationHolders[i].gameObject.SetActive(false);
