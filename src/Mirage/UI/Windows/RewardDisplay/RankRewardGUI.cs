@@ -84,9 +84,9 @@ namespace Pelsara.Mirage.UI.Windows.RewardDisplay
 
 				int oldRank = rankingService.Reference.GetRankForTrophyCount(oldTrophyCount);
 				int newRank = rankingService.Reference.GetRankForTrophyCount(newTrophyCount);
-				// Every trophy after the first is shown as a bonus trophy, whether the count is
-				// going up or down.
-				bool bonusTrophy = i > 0;
+				// Every gained trophy after the first is shown as a bonus trophy. Lost trophies
+				// are always shown as losses.
+				bool bonusTrophy = i > 0 && gaining;
 
 				// When losing, the rank drop plays before the trophy step. When gaining, the rank
 				// rise plays after it, at line 251.
