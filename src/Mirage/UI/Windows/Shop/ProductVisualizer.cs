@@ -55,6 +55,7 @@ namespace Pelsara.Mirage.UI.Windows.Shop
 		#endregion
 
 		Routine timerUpdateRoutine;
+		GameObject offerVisuals;
 
 		#region Event Handlers
 		void Awake() {
@@ -136,11 +137,16 @@ namespace Pelsara.Mirage.UI.Windows.Shop
 			}
 	    	
 			if(offerVisualsParent != null) {
+				if(offerVisuals != null) {
+					Destroy(offerVisuals);
+					offerVisuals = null;
+				}
 				// Offer art is optional and loaded by product id from Resources. If nothing is
 				// found, no art is added.
 				GameObject prefab = UnityEngine.Resources.Load<GameObject>("OfferVisuals/" + Item.ProductId);
 				if(prefab != null) {
 					GameObject go = Instantiate(prefab, offerVisualsParent, false) as GameObject;
+					offerVisuals = go;
 
 					SetToWidth(go);
 				}
