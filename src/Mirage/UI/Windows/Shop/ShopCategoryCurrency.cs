@@ -65,10 +65,10 @@ namespace Pelsara.Mirage.UI.Windows.Shop
 			}
 
 			// The best product is removed from the list so it does not also appear in the regular
-			// list. With no products it stays null and is still passed to the best-offer group.
+			// list. With no products it stays null and the best-offer group gets an empty list.
 			products.Remove(bestValueProduct);
 
-			this.bestOfferLayoutGroup.Populate<IProduct, ProductVisualizer>(new List<IProduct>() { bestValueProduct }, this.bestOfferVisualizerPrefab.gameObject);
+			this.bestOfferLayoutGroup.Populate<IProduct, ProductVisualizer>(bestValueProduct != null ? new List<IProduct>() { bestValueProduct } : new List<IProduct>(), this.bestOfferVisualizerPrefab.gameObject);
 			this.layoutGroup.Populate<IProduct, ProductVisualizer>(
 				products,
 				this.visualizerPrefab.gameObject);
