@@ -114,6 +114,11 @@ namespace Pelsara.Mirage.UI.Windows
 
         public void OnWindowHide()
         {
+            if (tabsPanel.PageView.Renderer == null)
+            {
+                return;
+            }
+
             // Unsubscribes what OnUserProductsReceived attached, so each show adds exactly one
             // handler.
             tabsPanel.PageView.Renderer.OnSelectedPageChanged -= OnShopTabChanged;
