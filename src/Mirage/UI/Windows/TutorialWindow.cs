@@ -82,6 +82,10 @@ namespace Pelsara.Mirage.UI.Windows
         //load all of the tutorials into a dictionary
         for (int i = 0; i < campaignStageTutorials.Length; i++)
         {
+            if (campaignStageTutorials[i] == null)
+            {
+                continue;
+            }
             // Add throws on duplicate stage IDs, so each stage may have one tutorial.
             stageTutorialsById.Add(campaignStageTutorials[i].StageID, campaignStageTutorials[i]);
         }
@@ -99,7 +103,7 @@ namespace Pelsara.Mirage.UI.Windows
       // The first available tutorial for this window in list order wins.
       for (int i = 0; i < windowTutorials.Length && nextTutorial == null; i++)
       {
-        if (windowId == windowTutorials[i].WindowID && windowTutorials[i].IsAvailable)
+        if (windowTutorials[i] != null && windowId == windowTutorials[i].WindowID && windowTutorials[i].IsAvailable)
         {
           nextTutorial = windowTutorials[i];
         }
@@ -111,7 +115,7 @@ namespace Pelsara.Mirage.UI.Windows
         for (int i = 0; i < specificTutorials.Length && nextTutorial == null; i++)
         {
           // Entries without a TutorialBase component are skipped rather than failing.
-          TutorialBase specificTutorial = specificTutorials[i].GetComponent<TutorialBase>();
+          TutorialBase specificTutorial = specificTutorials[i] != null ? specificTutorials[i].GetComponent<TutorialBase>() : null;
           if (specificTutorial == null)
           {
             continue;
@@ -282,8 +286,6 @@ namespace Pelsara.Mirage.UI.Windows
       {
         infoPopup.Close();
       }
-
-      Service<IWindowService>.Instance.GetWindow(WindowID.InfoPopupWindow).Close();
     }
 
     void OnCardDragBegin(CardVisuals visuals, PointerEventData pointerEventData)
