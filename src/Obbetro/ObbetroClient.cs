@@ -908,6 +908,8 @@ namespace Obbetro
 				}
 				else
 				{
+					lock (packetQueueLock)
+					{
 					if (currentPacket != null)
 					{
 
@@ -921,6 +923,8 @@ namespace Obbetro
 							currentPacket = null;
 						}
 						
+					}
+
 					}
 
 					return;
