@@ -121,11 +121,11 @@ namespace Obbetro
 
          // Sockets event handlers.
          List<Action<ObbetroEvent>> socketHandlers;
-         // Looks up the same dictionary again, so every callback for the type runs twice, each
-         // time with its own event object.
+         // Looks up the same dictionary again; the list already run above is skipped so each
+         // callback runs once per event.
          ObbetroEvent socketEvent2 = new ObbetroEvent(new JSONObject(data));
          this.handlers.TryGetValue((ObbetroEventType)type, out socketHandlers);
-         if (socketHandlers != null) {
+         if (socketHandlers != null && socketHandlers != handlers) {
              Debug.Log ("socketHandlers: "+ socketHandlers.Count);
              for (int i = 0; i < socketHandlers.Count; i++) {
                  socketHandlers[i](socketEvent2);
