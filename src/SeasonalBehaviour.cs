@@ -51,6 +51,11 @@ public abstract class SeasonalBehaviour : MonoBehaviour
 		OnAssignedWindowShow();
 	}
 
+	private void OnDestroy()
+	{
+		WindowService.OnShowWindowEvent -= OnWindowShown;
+	}
+
 	protected void DestroyAndStopListening()
 	{
 		WindowService.OnShowWindowEvent -= OnWindowShown;
