@@ -164,9 +164,8 @@ namespace Pelsara.Mirage.UI.Windows
 			if (friendData == null)
 			{
 				friendCanvas.DOFade(1f, 0.3f);
-				// From() tweens from 200 units above to the current position; this base uses the
-				// world y but tweens the local y.
-				friendCanvas.transform.DOLocalMoveY(friendCanvas.transform.position.y + 200f, 0.3f).From();
+				// From() tweens from 200 units above to the current local position.
+				friendCanvas.transform.DOLocalMoveY(friendCanvas.transform.localPosition.y + 200f, 0.3f).From();
 				return;
 			}
 
@@ -177,7 +176,7 @@ namespace Pelsara.Mirage.UI.Windows
 			friendCanvas.alpha = 0;
 			friendCanvas.DOFade(1f, 0.3f);
 
-			friendCanvas.transform.DOLocalMoveY(friendCanvas.transform.position.y - 200f, 0.3f)
+			friendCanvas.transform.DOLocalMoveY(friendCanvas.transform.localPosition.y - 200f, 0.3f)
 									.From()
 									.SetEase(Ease.OutBack);
 		}
