@@ -20,7 +20,8 @@ namespace Pelsara.Mirage.Analytics
 
         public void OnGameSceneStart()
         {
-            // Subscribes on every scene start; the handler is never removed here.
+            // Removed first, so a repeated scene start keeps a single subscription.
+            KongregateManager.eventPanelMessage -= OnKongregateEvent;
             KongregateManager.eventPanelMessage += OnKongregateEvent;
 
             var kongAPI = KongregateAPI.GetAPI();

@@ -28,6 +28,7 @@ namespace Scripts.Implementation.Graphics
         }
         public void OnGameSceneStart()
         {
+            this.gameService.Reference.OnGameInitializedEvent -= new System.Action(this.OnGameInitialized);
             this.gameService.Reference.OnGameInitializedEvent += new System.Action(this.OnGameInitialized);
         }
 

@@ -68,6 +68,7 @@ namespace Pelsara.Mirage.UI.Windows.Feedback
             if (showFeedbackMessage)
             {
                 // The request isn't shown at once; it waits until the player wins a game.
+                gameStateMachine.Reference.GetTransition<WinGameTransition>().OnStartTransitionEvent -= OnWinGameTransition;
                 gameStateMachine.Reference.GetTransition<WinGameTransition>().OnStartTransitionEvent += OnWinGameTransition;
             }
         }
