@@ -25,6 +25,11 @@ namespace Pelsara.Mirage.UI.Widgets.Buttons
             Instance.SetImage(sprite);
         }
 
+        private void OnDestroy()
+        {
+            localization.Reference.OnLanguageChangeEvent -= OnLanguageChanged;
+        }
+
         private void OnLanguageChanged(ILocalizationService localization)
         {
             Instance.SetText(localization.GetString(text));
