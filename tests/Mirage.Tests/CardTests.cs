@@ -6,12 +6,14 @@ using Pelsara.Mirage.Client;
 using Pelsara.Mirage.Multiplayer;
 using Pelsara.Mirage.Multiplayer.Socket.Messages;
 using Pelsara.Mirage.Resources;
+using Pelsara.Mirage.UI.CardVisualization;
 using Pelsara.Mirage.UI.Windows;
 using Pelsara.Mirage.UI.Visualizers;
 using Pelsara.Mirage.UI.Windows.Collection;
 using Promises;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Mirage.Tests
@@ -76,6 +78,8 @@ namespace Mirage.Tests
             CollectionCardVisualizer[] shown = null;
             Assert.True(GameSession.RunUntil(() => (shown = panel.GetComponentsInChildren<CollectionCardVisualizer>()).Length > 0));
             Assert.True(shown.Select(card => card.Item.Kingdom).Distinct().Count() > 1);
+            // The player's own cards show their art untinted.
+            Assert.All(panel.GetComponentsInChildren<CardVisualsArtDisplay>(), art => Assert.Equal(Color.white, art.transform.Find("cardArtImage").GetComponent<Image>().color));
         }
 
         private const string DeckEditorCards = GameSession.Windows + "DeckEditWindow/cardsPanel/";
@@ -127,6 +131,13 @@ namespace Mirage.Tests
             PlayerInput.Choose(GameSession.Find(DeckEditorCards + "sortDropdown/prefab(Clone)"), "Name");
 
             Assert.True(GameSession.RunUntil(() => !DeckEditorPage().SequenceEqual(byCost)));
+            string[] byName = DeckEditorPage();
+
+            // Opened again, the editor still names the sort its cards are in.
+            GameSession.Press(KeyCode.Escape);
+            OpenDeckEditor();
+            Assert.Equal("Name", GameSession.Find(DeckEditorCards + "sortDropdown/prefab(Clone)").GetComponent<TMPro.TMP_Dropdown>().captionText.text);
+            Assert.Equal(byName, DeckEditorPage());
         }
 
         [Fact]

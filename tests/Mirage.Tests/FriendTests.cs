@@ -104,9 +104,10 @@ namespace Mirage.Tests
 
             // The system hands the running game a friend link, as following one does; the deep link
             // service keeps it until the player's game info comes, which the menu asks for once the
-            // tutorial is done.
+            // tutorial is done. A link to a part the game has no name for is passed over.
             foreach (UnityDeeplinks links in UnityEngine.Object.FindObjectsOfType<UnityDeeplinks>())
             {
+                links.Launch("mirage://shop/1");
                 links.Launch("mirage://friends/" + uid);
             }
             Service<MultiplayerService>.Instance.SendPlayerGameInfoRequest();

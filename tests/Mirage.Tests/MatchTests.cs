@@ -47,9 +47,6 @@ namespace Mirage.Tests
         [Fact]
         public void CancelledMatchmakingStartsNoMatch()
         {
-            GameSession.Ready();
-            // The menu's debug deep link sends a friend request whose refusal cancels pending waits: let it pass first.
-            GameSession.RunUntil(() => false, 1.5f);
             GameSession.MenuUsable();
             Service<GameDataService>.Instance.GameType = GameType.Ranked;
             Action stopWaiting;
