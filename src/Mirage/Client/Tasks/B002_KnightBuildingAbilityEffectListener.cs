@@ -42,10 +42,10 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, System.Action onFinished)
         {
-            Vector3 startPosition = ago.Reference.GetTileVisuals(gameResult.SourceTile).transform.position +
+            Vector3 startPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position +
                                     Vector3.up * startHeightOffset;
             // Only the single AffectedTile is used, even when several tiles are listed.
-            Vector3 targetPosition = ago.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position +
+            Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position +
                                      Vector3.up * endHeightOffset;
 
             yield return RotateBuildingAimingPart(gameResult.SourceTile, targetPosition);

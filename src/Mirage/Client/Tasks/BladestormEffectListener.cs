@@ -34,13 +34,13 @@ namespace Pelsara.Mirage.Client.Tasks
             {
                 var tile = gameResult.AffectedTiles[i];
 
-                Vector3 position = ago.Reference.GetTileVisuals(tile).transform.position;
+                Vector3 position = visualsManager.Reference.GetTileVisuals(tile).transform.position;
 
                 // Tiles holding a base show their popup at the base model's position and not at
                 // the tile.
                 if (tile.Base != null)
                 {
-                    position = agp.Reference.GetEnemyBasePosition(tile.Base.Controller.GetPlayerType());
+                    position = abilityEffectsService.Reference.GetEnemyBasePosition(tile.Base.Controller.GetPlayerType());
                 }
 
                 ShowIconPopup(EffectIconPoolDataItem.Damage, position, gameResult.AffectedTileData[i]);

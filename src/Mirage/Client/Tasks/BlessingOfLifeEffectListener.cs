@@ -44,12 +44,12 @@ namespace Pelsara.Mirage.Client.Tasks
             for (var i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
                 Vector3 targetPosition =
-                    ago.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                    visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
                 // Healed bases use the acting player's base position.
                 if (gameResult.AffectedTiles[i].Base != null)
                 {
-                    targetPosition = agp.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+                    targetPosition = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
                 }
 
                 var damage = gameResult.AffectedTileData[i];

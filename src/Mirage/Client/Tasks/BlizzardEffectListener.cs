@@ -62,7 +62,7 @@ namespace Pelsara.Mirage.Client.Tasks
             {
                 // AffectedTileData is indexed in step with AffectedTiles, so both arrays must have
                 // the same length and order.
-                Vector3 popupPosition = ago.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                Vector3 popupPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                 ShowIconPopup(
                     Mirage.Pooling.EffectIconPoolDataItem.Damage,
                     popupPosition,

@@ -57,7 +57,7 @@ namespace Pelsara.Mirage.Client.Tasks
             Vector3[] fxPositions = new Vector3[gameResult.AffectedTiles.Length];
             // Tile 0 is the origin of every chain, so an empty AffectedTiles throws here; the
             // result must hold at least one tile.
-            fxPositions[0] = ago.Reference.GetTileVisuals(gameResult.AffectedTiles[0]).transform.position;
+            fxPositions[0] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[0]).transform.position;
 
             SpawnEffectAtPosition(
                 fxPositions[0],
@@ -69,7 +69,7 @@ namespace Pelsara.Mirage.Client.Tasks
             //Spawn main spell chains
             for (int i = 1; i < gameResult.AffectedTiles.Length; i++)
             {
-                fxPositions[i] = ago.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                fxPositions[i] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
                 SpawnChains(
                     fxPositions[0],

@@ -116,7 +116,7 @@ namespace Pelsara.Mirage.Client.Tasks
             // Popups appear on every affected tile, whether or not a building chain reached it.
             for(int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                Vector3 popupPosition = ago.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                Vector3 popupPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                 ShowIconPopup(EffectIconPoolDataItem.Heal, popupPosition, gameResult.AffectedTileData[i]);
             }
 
@@ -129,7 +129,7 @@ namespace Pelsara.Mirage.Client.Tasks
         IEnumerator ShowLink(Tile buildingTile, GenericAbilityEffectResult gameResult)
         {
             IntVector2 buildingCoordinates = buildingTile.Coordinates;
-            Vector3 buildingPosition = ago.Reference.GetTileVisuals(buildingTile).transform.position;
+            Vector3 buildingPosition = visualsManager.Reference.GetTileVisuals(buildingTile).transform.position;
             Vector3[] linkedTilePosition = new Vector3[gameResult.AffectedTiles.Length];
 
             for (int i = 0; i < linkedTilePosition.Length; i++)
@@ -146,7 +146,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
                 linkedTiles.Add(gameResult.AffectedTiles[i]);
 
-                linkedTilePosition[i] = ago.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                linkedTilePosition[i] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                 SpawnChains(
                     buildingPosition,
                     linkedTilePosition[i],

@@ -48,7 +48,7 @@ namespace Pelsara.Mirage.Client.Tasks
             Action onFinished)
         {
             //Spawn the effect on the source tile
-            Vector3 sourceTilePos = ago.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+            Vector3 sourceTilePos = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
 
             SpawnEffectAtPosition(
                 sourceTilePos,
@@ -63,7 +63,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                spawnPositions[i] = ago.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                spawnPositions[i] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                 SpawnEffectAtPosition(
                     spawnPositions[i],
                     VisualEffectsPoolDataItem.GenericSpawnShape,

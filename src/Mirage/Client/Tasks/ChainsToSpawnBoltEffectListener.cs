@@ -37,13 +37,13 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, Action onFinished) 
         {
-            var sourcePosition = ago.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+            var sourcePosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
             var chainsRoutines = new Routine[gameResult.SourceTiles.Length];
             // Starts at 1, so SourceTiles[0] gets no chain and chainsRoutines[0] stays null; the
             // main source is taken to be that tile.
             for (int i = 1; i < gameResult.SourceTiles.Length; i++)
             {
-                var chainsPosition = ago.Reference.GetTileVisuals(gameResult.SourceTiles[i]).transform.position;
+                var chainsPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTiles[i]).transform.position;
                 chainsRoutines[i] = SpawnChains(chainsPosition, sourcePosition, VisualEffectsPoolDataItem.GenericSpawnChains, 0.2f, 0.2f, 0f, chainsDuration);
             }
             yield return new WaitForRoutines(chainsRoutines);
@@ -54,7 +54,7 @@ namespace Pelsara.Mirage.Client.Tasks
             var boltPosition = new Vector3[gameResult.AffectedTiles.Length];
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                boltPosition[i] = ago.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                boltPosition[i] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                 boltRoutine[i] = FireBolt(sourcePosition, boltPosition[i], VisualEffectsPoolDataItem.GenericSpawnBolt, 0.5f, 0.1f, 0f, boltDuration, 2f);
             }
             yield return new WaitForRoutines(boltRoutine);

@@ -77,7 +77,7 @@ namespace Pelsara.Mirage.Client.Tasks
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
                 //Spawn net
-                Vector3 startPosition = ago.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                Vector3 startPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                 PoolMember effect = SimplePool.SpawnType(
                     VisualEffectsPoolDataItem.Confinement,
                     startPosition + Vector3.up * 0.1f,
@@ -90,7 +90,7 @@ namespace Pelsara.Mirage.Client.Tasks
                 // no pawns attached.
                 if (gameResult.AffectedTiles[i].Unit != null)
                 {
-                    Squad squad = ago.Reference.GetUnitVisuals(gameResult.AffectedTiles[i].Unit).Squad;
+                    Squad squad = visualsManager.Reference.GetUnitVisuals(gameResult.AffectedTiles[i].Unit).Squad;
                     for (int c = 0; c < squad.PawnList.Count; ++c)
                     {
                         pawnTransforms.Add(squad.PawnList[c].transform);
@@ -98,7 +98,7 @@ namespace Pelsara.Mirage.Client.Tasks
                 }
                 else if (gameResult.AffectedTiles[i].Hero != null)
                 {
-                    pawnTransforms.Add(ago.Reference.GetHeroVisuals(gameResult.AffectedTiles[i].Hero).SpawnedPawn.transform);
+                    pawnTransforms.Add(visualsManager.Reference.GetHeroVisuals(gameResult.AffectedTiles[i].Hero).SpawnedPawn.transform);
                 }
                 //Animate the pawns along with the net
                 routines[i] = Routine.Start(

@@ -66,7 +66,7 @@ namespace Pelsara.Mirage.Client.Tasks
             // the heal effects and popups.
             for (int i = 0; i < destPositions.Length; i++)
             {
-                destPositions[i] = ago.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                destPositions[i] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                 SpawnChains(
                     startPosition,
                     destPositions[i],

@@ -39,7 +39,7 @@ namespace Pelsara.Mirage.Client.Tasks
             var routines = new Routine[gameResult.AffectedTiles.Length];
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                var position = ago.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                var position = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                 // Lifted 0.1 above the tile, likely to keep the effect from clipping into the tile
                 // surface.
                 var effect = SimplePool.SpawnType(VisualEffectsPoolDataItem.CurseOfStrings, position + Vector3.up * 0.1f);
@@ -50,14 +50,14 @@ namespace Pelsara.Mirage.Client.Tasks
                 // spun, and an empty tile spins nothing.
                 if (gameResult.AffectedTiles[i].Unit != null)
                 {
-                    var squad = ago.Reference.GetUnitVisuals(gameResult.AffectedTiles[i].Unit).Squad;
+                    var squad = visualsManager.Reference.GetUnitVisuals(gameResult.AffectedTiles[i].Unit).Squad;
                     for(int j = 0; j < squad.PawnList.Count; j++)
                     {
                         transformList.Add(squad.PawnList[j].transform);
                     }
                 } else if (gameResult.AffectedTiles[i].Hero != null)
                 {
-                    transformList.Add(ago.Reference.GetHeroVisuals(gameResult.AffectedTiles[i].Hero).SpawnedPawn.transform);
+                    transformList.Add(visualsManager.Reference.GetHeroVisuals(gameResult.AffectedTiles[i].Hero).SpawnedPawn.transform);
                 }
                 Routine.Start(effect.GetComponent<ConvertRotator>().SetParentForRotationAnimation(transformList));
 

@@ -101,7 +101,7 @@ namespace Pelsara.Mirage.Client.Tasks
                 // same length and order.
                 var popUpValue = gameResult.AffectedTileData[i];
 
-                var targetPosition = ago.Reference.GetTileVisuals(affectedTile).transform.position;
+                var targetPosition = visualsManager.Reference.GetTileVisuals(affectedTile).transform.position;
                 // Popups for tiles with a base are placed at the player's position instead of at
                 // the tile.
                 if (affectedTile.Base != null)

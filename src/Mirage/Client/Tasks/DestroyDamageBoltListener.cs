@@ -39,7 +39,7 @@ namespace Pelsara.Mirage.Client.Tasks
             switch (gameResult.AbilityTriggerType)
             {
                 case AbilityTriggerType.OnPlay:
-                    startWorldPos = gameplayWindow.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+                    startWorldPos = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
                     break;
                 default:
                     startWorldPos = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
@@ -53,7 +53,7 @@ namespace Pelsara.Mirage.Client.Tasks
                 // Tiles holding a base aim at the player base position in the UI, not at the tile.
                 if (gameResult.AffectedTiles[i].Base != null)
                 {
-                    affectedWorldPos = gameplayWindow.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+                    affectedWorldPos = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
                 }
                 
 	            UnityEngine.Vector3 spawnPos = startWorldPos + UnityEngine.Vector3.up * 0.5f;

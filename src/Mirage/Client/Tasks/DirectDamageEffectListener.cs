@@ -37,7 +37,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, Action onFinished ) 
         {
-            var targetPosition = ago.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+            var targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
             var direction = Vector3.forward;
 
             // The effect faces forward for the local side and is flipped for the remote player, so

@@ -64,20 +64,20 @@ namespace Pelsara.Mirage.Client.Tasks
             // and does not hold up the bolts.
             Routine.WaitForSeconds(animationToDeathTime, () =>
             {
-                HeroVisuals heroVisuals = ago.Reference.GetHeroVisuals(gameResult.Source as Hero);
+                HeroVisuals heroVisuals = visualsManager.Reference.GetHeroVisuals(gameResult.Source as Hero);
                 heroVisuals.SpawnedPawn.KillPawn();
             });
             
             // The start position is read before the wait, while the source tile still holds the
             // hero visuals.
-            Vector3 startPosition = ago.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+            Vector3 startPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
 
             yield return new WaitForSeconds(animationToEffectTime);
             
             Routine[] routines = new Routine[gameResult.AffectedTiles.Length];
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                Vector3 targetPosition = ago.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                 // AffectedTileData is read by the same index as AffectedTiles, so the two arrays
                 // must stay the same length and in the same order.
                 int amount = gameResult.AffectedTileData[i];

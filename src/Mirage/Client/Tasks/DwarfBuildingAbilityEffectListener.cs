@@ -35,8 +35,8 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, Action onFinished) 
         {
-            var startPosition = ago.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
-            var targetPosition = ago.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+            var startPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+            var targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
             
             // The building animation gets a head start of animationToBoltTime before the bolt
             // leaves.

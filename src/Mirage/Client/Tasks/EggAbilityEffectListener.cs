@@ -38,7 +38,7 @@ namespace Pelsara.Mirage.Client.Tasks
             IAbilityEffectData destroyEffectData = gameResult[AbilityEffectType.Destroy];
 
             Building building = gameResult.SourceTile.Building;
-            Graphics.BuildingVisuals buildingVisuals = ago.Reference.GetBuildingVisuals(building);
+            Graphics.BuildingVisuals buildingVisuals = visualsManager.Reference.GetBuildingVisuals(building);
 
             // The building's own ability trigger drives the destruction animation.
             buildingVisuals.DestroyBuilding(buildingVisuals.BuildingObject.AbilityAnimationTrigger);

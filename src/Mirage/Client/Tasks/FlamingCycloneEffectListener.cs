@@ -46,13 +46,13 @@ namespace Pelsara.Mirage.Client.Tasks
         {
             var pushEffectData = gameResult[AbilityEffectType.Push];
             var damageEffectData = gameResult[AbilityEffectType.Damage];
-            var targetPosition = ago.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+            var targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
 
             //Get Wind effect Position
             var playerType = gameResult.Player.GetPlayerType();
             // The wind spawns in the target's column at the base's depth, then is moved one unit
             // toward the target.
-            var basePosition = agp.Reference.GetPlayerBasePosition(playerType);
+            var basePosition = abilityEffectsService.Reference.GetPlayerBasePosition(playerType);
             Vector3 windPosition = new Vector3();
             windPosition.x = targetPosition.x;
             windPosition.z = basePosition.z;
@@ -130,11 +130,11 @@ namespace Pelsara.Mirage.Client.Tasks
                     Vector3 tileObjectPosition = new Vector3();
                     if (tileObject is Unit)
                     {
-                        tileObjectPosition = ago.Reference.GetUnitVisuals(tileObject as Unit).WorldPosition;
+                        tileObjectPosition = visualsManager.Reference.GetUnitVisuals(tileObject as Unit).WorldPosition;
                     }
                     if (tileObject is Hero)
                     {
-                        tileObjectPosition = ago.Reference.GetHeroVisuals(tileObject as Hero).WorldPosition;
+                        tileObjectPosition = visualsManager.Reference.GetHeroVisuals(tileObject as Hero).WorldPosition;
                     }
 
                     // The hit is timed for the last step of the push; with delay 1, duration 1 and

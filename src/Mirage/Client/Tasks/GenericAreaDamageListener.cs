@@ -48,7 +48,7 @@ namespace Pelsara.Mirage.Client.Tasks
             //Damage
             for (int tileIndex = 0; tileIndex < gameResult.AffectedTiles.Length; tileIndex++)
             {
-                positions[tileIndex] = Board.Reference.GetTileVisuals(gameResult.AffectedTiles[tileIndex]).transform.position;
+                positions[tileIndex] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[tileIndex]).transform.position;
 
                 SpawnEffectAtTile(gameResult.AffectedTiles[tileIndex], VisualEffectsPoolDataItem.GenericDamageAffected, 0.1f);
             }

@@ -34,7 +34,7 @@ namespace Pelsara.Mirage.Client.Tasks
         private IEnumerator ShowArea(GenericAbilityEffectResult gameResult, Action onFinished)
         {
             Vector3 startPosition = Vector3.zero;
-            startPosition = Board.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+            startPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
 
             PoolMember damageEffect = SimplePool.SpawnType(VisualEffectsPoolDataItem.GenericDamageArea, startPosition + Vector3.up * 0.1f, Quaternion.identity);
             PlayAbilityEffect abilityEffect = damageEffect.GetComponent<PlayAbilityEffect>();
@@ -56,7 +56,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
             for (int tileIndex = 0; tileIndex < gameResult.AffectedTiles.Length; tileIndex++)
             {
-                Vector3 position = Board.Reference.GetTileVisuals(gameResult.AffectedTiles[tileIndex]).transform.position;
+                Vector3 position = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[tileIndex]).transform.position;
 
                 EffectIcon effectIcon = SimplePool.SpawnType(EffectIconPoolDataItem.Destroy, position).GetComponent<EffectIcon>();
                 // Each icon despawns itself after Show resolves, and that chained promise is what

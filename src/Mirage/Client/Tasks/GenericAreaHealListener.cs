@@ -53,7 +53,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
             for (int tileIndex = 0; tileIndex < gameResult.AffectedTiles.Length; tileIndex++)
             {
-                Vector3 position = Board.Reference.GetTileVisuals(gameResult.AffectedTiles[tileIndex]).transform.position;
+                Vector3 position = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[tileIndex]).transform.position;
 
                 // The heal amount for each tile is taken by the same index as AffectedTiles, so
                 // both arrays must line up.

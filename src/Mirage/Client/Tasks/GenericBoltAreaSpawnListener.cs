@@ -31,8 +31,8 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator FireBolt(GenericAbilityEffectResult gameResult, Action onFinished)
         {
-            Vector3 targetPosition = Board.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
-            Vector3 startPosition = PlayerTable.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+            Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+            Vector3 startPosition = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
 
             PoolMember boltEffect = SimplePool.SpawnType(VisualEffectsPoolDataItem.GenericSpellBolt, startPosition + Vector3.up * 0.5f);
             PlayBoltEffect playEffect = boltEffect.GetComponent<PlayBoltEffect>();
@@ -54,7 +54,7 @@ namespace Pelsara.Mirage.Client.Tasks
         private void ShowArea(GenericAbilityEffectResult gameResult)
         {
             Vector3 startPosition = Vector3.zero;
-            startPosition = Board.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+            startPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
 
             PoolMember damageEffect = SimplePool.SpawnType(VisualEffectsPoolDataItem.GenericAreaSpawn, startPosition + Vector3.up * 0.1f, Quaternion.identity);
             PlayAbilityEffect abilityEffect = damageEffect.GetComponent<PlayAbilityEffect>();

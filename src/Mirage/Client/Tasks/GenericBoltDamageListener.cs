@@ -64,7 +64,7 @@ namespace Pelsara.Mirage.Client.Tasks
                 // hit effect below.
                 if (gameResult.AffectedTiles[tileIndex].Building != null)
                 {
-                    Board.Reference.GetBuildingVisuals(gameResult.AffectedTiles[tileIndex].Building).BuildingObject.AttackForDuration(buildingShakeDuration);
+                    visualsManager.Reference.GetBuildingVisuals(gameResult.AffectedTiles[tileIndex].Building).BuildingObject.AttackForDuration(buildingShakeDuration);
                 }
 
                 //Spawn effect

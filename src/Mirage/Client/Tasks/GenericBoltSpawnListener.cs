@@ -43,18 +43,18 @@ namespace Pelsara.Mirage.Client.Tasks
             // base; any other trigger launches from the source tile.
             if (gameResult.AbilityTriggerType == Configs.AbilityTriggers.AbilityTriggerType.OnPlay || gameResult.SourceTile == null)
             {
-                startPosition = PlayerTable.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+                startPosition = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
             }
             else
             {
-                startPosition = Board.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+                startPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
             }
             Routine[] boltRoutines = new Routine[gameResult.AffectedTiles.Length];
             Vector3[] targetPositions = new Vector3[gameResult.AffectedTiles.Length];
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
 
-                targetPositions[i] = Board.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                targetPositions[i] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                 boltRoutines[i] = FireBolt(startPosition, targetPositions[i], VisualEffectsPoolDataItem.GenericSpawnBolt, 0.5f, 0.1f, duration: boltDuration);
             }
 

@@ -55,7 +55,7 @@ namespace Pelsara.Mirage.Client.Tasks
             SpawnEffectAtTile(gameResult.SourceTile, VisualEffectsPoolDataItem.HealEffectAffected);
             yield return new WaitForSeconds(effectToPopupTime);
 
-            var targetPosition = agent.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+            var targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
             ShowIconPopup(EffectIconPoolDataItem.Heal, targetPosition, gameResult.AffectedTileDataAmount);
             yield return new WaitForSeconds(popUpToFinishTime);
 

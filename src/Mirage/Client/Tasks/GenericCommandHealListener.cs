@@ -44,7 +44,7 @@ namespace Pelsara.Mirage.Client.Tasks
         {
             for (int tileIndex = 0; tileIndex < gameResult.AffectedTiles.Length; tileIndex++)
             {
-                Vector3 position = Board.Reference.GetTileVisuals(gameResult.AffectedTiles[tileIndex]).transform.position;
+                Vector3 position = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[tileIndex]).transform.position;
 
                 PoolMember effect = SimplePool.SpawnType(VisualEffectsPoolDataItem.HealEffectAffected, position + Vector3.up * 0.2f);
                 // The heal routines are not awaited; only the fixed 0.3s delay in this method
@@ -61,7 +61,7 @@ namespace Pelsara.Mirage.Client.Tasks
             Routine[] routines = new Routine[gameResult.AffectedTiles.Length];
             for (int tileIndex = 0; tileIndex < gameResult.AffectedTiles.Length; tileIndex++)
             {
-                Vector3 position = Board.Reference.GetTileVisuals(gameResult.AffectedTiles[tileIndex]).transform.position;
+                Vector3 position = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[tileIndex]).transform.position;
 
                 PoolMember effect = SimplePool.SpawnType(VisualEffectsPoolDataItem.GenericCommandAffected, position + Vector3.up * 0.2f);
                 PlayAbilityEffect abilityEffect = effect.GetComponent<PlayAbilityEffect>();

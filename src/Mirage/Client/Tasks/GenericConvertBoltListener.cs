@@ -43,7 +43,7 @@ namespace Pelsara.Mirage.Client.Tasks
       yield return new WaitForSeconds(boltDuration);
 
       for (int i = 0; i < gameResult.AffectedTiles.Length; i++) {
-        Vector3 position = ago.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+        Vector3 position = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
         PoolMember effect = SimplePool.SpawnType(Pooling.VisualEffectsPoolDataItem.GenericConvert, position + (Vector3.up * 0.1f));
         PlayAbilityEffect playAbilityEffect = effect.GetComponent<PlayAbilityEffect>();
         Routine.Start(playAbilityEffect.TriggerStartEffectRoutine(0f, turnToFinishTime));
@@ -52,12 +52,12 @@ namespace Pelsara.Mirage.Client.Tasks
         // A unit contributes every pawn of its squad; a hero contributes its single spawned pawn;
         // a tile with neither gets an empty list.
         if (gameResult.AffectedTiles[i].Unit != null) {
-          Squad squad = ago.Reference.GetUnitVisuals(gameResult.AffectedTiles[i].Unit).Squad;
+          Squad squad = visualsManager.Reference.GetUnitVisuals(gameResult.AffectedTiles[i].Unit).Squad;
           for (int tempIndex = 0; tempIndex < squad.PawnList.Count; tempIndex++) {
             objectsToRotationAnimate.Add(squad.PawnList[tempIndex].transform);
           }
         } else if (gameResult.AffectedTiles[i].Hero != null) {
-            objectsToRotationAnimate.Add(ago.Reference.GetHeroVisuals(gameResult.AffectedTiles[i].Hero).SpawnedPawn.transform);
+            objectsToRotationAnimate.Add(visualsManager.Reference.GetHeroVisuals(gameResult.AffectedTiles[i].Hero).SpawnedPawn.transform);
         }
         Routine.Start(effect.GetComponent<ConvertRotator>().SetParentForRotationAnimation(objectsToRotationAnimate));
       }

@@ -37,20 +37,20 @@ namespace Pelsara.Mirage.Client.Tasks
         // Abilities triggered on play come from the player's base rather than from a tile on the
         // board.
         case Configs.AbilityTriggers.AbilityTriggerType.OnPlay:
-          startPosition = agp.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+          startPosition = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
           break;
         default:
-          startPosition = ago.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+          startPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
           break;
       }
 
       List<IPromise> boltPromises = new List<IPromise>();
       
       for (int i = 0; i < gameResult.AffectedTiles.Length; i++) {
-        Vector3 targetPosition = ago.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+        Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
         // Tiles holding a base are aimed at the player base position instead of the tile itself.
         if (gameResult.AffectedTiles[i].Base != null) {
-          targetPosition = agp.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+          targetPosition = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
         }
         Vector3 spawnPosition = startPosition + Vector3.up * 0.5f;
         PlayBoltEffect bolt = SimplePool.SpawnType(Pooling.VisualEffectsPoolDataItem.GenericDamageBolt, spawnPosition).GetComponent<PlayBoltEffect>();

@@ -48,7 +48,7 @@ namespace Pelsara.Mirage.Client.Tasks
     private IEnumerator ShowLocalPlayerEffect(GenericAbilityEffectResult gameResult, Action onFinished)
     {
       Card card = ClientModel<Card>.FromId(gameResult.GenericValue);
-      CardVisuals visuals = ago.Reference.GetPersistentCardVisuals(card, CardVisuals.Size.Small);
+      CardVisuals visuals = visualsManager.Reference.GetPersistentCardVisuals(card, CardVisuals.Size.Small);
       // The tile effect stays up for the whole sequence; discardToHideTime is not added because
       // the tween wait covers it.
       float duration = abilityToShowTime + showToDiscardTime + hideToFinishTime;

@@ -25,14 +25,11 @@ namespace Pelsara.Mirage.Client.Tasks
 	public abstract class GenericEffectListener : AbilityEffectResultTask
 	{
 		protected ServiceReference<IGameService> gameService;
-		protected ServiceReference<VisualsManager> ago;
+		protected ServiceReference<VisualsManager> visualsManager;
 		protected ServiceReference<IWindowService> windowService;
-		protected ServiceReference<IAbilityEffectsService> agp;
+		protected ServiceReference<IAbilityEffectsService> abilityEffectsService;
 		protected ServiceReference<CameraController> cameraController;
 		protected ServiceReference<CameraEffects> cameraEffects;
-		// Subclasses also read the two services above under these names.
-		protected ServiceReference<VisualsManager> visualsManager, gameplayVisuals, Board, agent;
-		protected ServiceReference<IAbilityEffectsService> playerBaseVisuals, PlayerTable, gameplayWindow, playerCardVisualsController;
 
 		public abstract bool ShowTrigger{ get; }
 
@@ -70,7 +67,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 				if (unitSource != null)
 				{
-					UnitVisuals unitVisuals = ago.Reference.GetUnitVisuals(unitSource);
+					UnitVisuals unitVisuals = visualsManager.Reference.GetUnitVisuals(unitSource);
 					unitVisuals.TriggerAbilityTrigger(onFinished);
 
 					return;
@@ -78,7 +75,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 				if (heroSource != null)
 				{
-					HeroVisuals heroVisuals = ago.Reference.GetHeroVisuals(heroSource);
+					HeroVisuals heroVisuals = visualsManager.Reference.GetHeroVisuals(heroSource);
 					heroVisuals.TriggerAbilityTrigger(onFinished);
 
 					return;
@@ -104,7 +101,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 		protected Routine TriggerHeroAbilityAnimation(Hero hero)
 		{
-			HeroVisuals heroVisuals = ago.Reference.GetHeroVisuals(hero);
+			HeroVisuals heroVisuals = visualsManager.Reference.GetHeroVisuals(hero);
 			return heroVisuals.SpawnedPawn.TriggerAbilityAnimation();
 		}
 
@@ -117,7 +114,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			{
 				return null;
 			}
-			BuildingVisuals buildingVisuals = ago.Reference.GetBuildingVisuals(tile.Building);
+			BuildingVisuals buildingVisuals = visualsManager.Reference.GetBuildingVisuals(tile.Building);
 			return buildingVisuals.BuildingObject.TriggerAbilityAnimation();
 		}
 
@@ -127,7 +124,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			{
 				return null;
 			}
-			BuildingVisuals buildingVisuals = ago.Reference.GetBuildingVisuals(tile.Building);
+			BuildingVisuals buildingVisuals = visualsManager.Reference.GetBuildingVisuals(tile.Building);
 			return Routine.Start(buildingVisuals.BuildingObject.RotateAimPart(target));
 		}
 
@@ -137,7 +134,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			{
 				return null;
 			}
-			BuildingVisuals buildingVisuals = ago.Reference.GetBuildingVisuals(tile.Building);
+			BuildingVisuals buildingVisuals = visualsManager.Reference.GetBuildingVisuals(tile.Building);
 			return Routine.Start(buildingVisuals.BuildingObject.ResetAimPart());
 		}
 
@@ -154,11 +151,11 @@ namespace Pelsara.Mirage.Client.Tasks
 			}
 			if (tile.Base != null)
 			{
-				BaseVisuals baseVisuals = ago.Reference.GetBaseVisuals(tile.Base);
+				BaseVisuals baseVisuals = visualsManager.Reference.GetBaseVisuals(tile.Base);
 				return baseVisuals.GetComponent<BaseStrengthIndicator>().IndicatorPosition.position + Vector3.up * 0.1f;
 			}
 			PlayerType playerType = tile.TileObject.Controller.GetPlayerType();
-			return agp.Reference.GetPlayerBasePosition(playerType) - Vector3.up * 0.5f;
+			return abilityEffectsService.Reference.GetPlayerBasePosition(playerType) - Vector3.up * 0.5f;
 		}
 
 		/// <summary>
@@ -194,7 +191,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 		protected Routine SpawnEffectAtTile(Tile tile, VisualEffectsPoolDataItem effect, float verticalOffset = 0.1f, float delay = 0f, float duration = 1f)
 		{
-			var tilePosition = ago.Reference.GetTileVisuals(tile).transform.position;
+			var tilePosition = visualsManager.Reference.GetTileVisuals(tile).transform.position;
 			return SpawnEffectAtPosition(tilePosition, effect, verticalOffset, delay, duration);
 		}
 
@@ -249,10 +246,10 @@ namespace Pelsara.Mirage.Client.Tasks
 			{
 
 				case AbilityTriggerType.OnPlay:
-					start = agp.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+					start = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
 					break;
 				default:
-					start = ago.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+					start = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
 					break;
 			}
 			return start;
@@ -263,7 +260,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			var targets = new Vector3[gameResult.AffectedTiles.Length];
 			for (int i = 0; i < targets.Length; i++)
 			{
-				targets[i] = ago.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+				targets[i] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 				// Bases are aimed at their indicator rather than the tile centre, matching
 				// GetPlayerPositionFromTile.
 				if (gameResult.AffectedTiles[i].Base != null)
@@ -332,7 +329,7 @@ namespace Pelsara.Mirage.Client.Tasks
 		protected void FireManaBolt(Vector3 startPosition, PlayerType playerType, float duration = 0)
 		{
 			Vector3 targetPosition = GetWorldPositionFromUI(playerType);
-			var uiMan = agp.Reference.GetManaDisplayControllerForPlayer(playerType);
+			var uiMan = abilityEffectsService.Reference.GetManaDisplayControllerForPlayer(playerType);
 			// Pending mana is reserved before the bolt flies; the shown value only rises when the
 			// bolt routine finishes.
 			uiMan.AddPendingMana();
@@ -361,7 +358,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 		protected Routine SpawnStatusEffectAtTile(Tile tile, VisualEffectsPoolDataItem effect, float verticalOffset = 0.1f, float delay = 0)
 		{
-			var tilePosition = ago.Reference.GetTileVisuals(tile).transform.position + Vector3.up * verticalOffset;
+			var tilePosition = visualsManager.Reference.GetTileVisuals(tile).transform.position + Vector3.up * verticalOffset;
 			var member = SimplePool.SpawnType(effect, tilePosition, Quaternion.identity);
 			var porter = member.GetComponent<PlayStatusEffect>();
 			var routine = Routine.Start(porter.TriggerStartEffectRoutine(tile, delay));
@@ -407,17 +404,17 @@ namespace Pelsara.Mirage.Client.Tasks
 		/// </summary>
 		protected Routine PushEffect(Tile sourceTile, Tile targetTile, VisualEffectsPoolDataItem effect, float effectDuration = 1f, float pushDuration = 1f)
 		{
-			var tilePosition = ago.Reference.GetTileVisuals(sourceTile).transform.position;
-			var targetPosition = ago.Reference.GetTileVisuals(targetTile).transform.position;
+			var tilePosition = visualsManager.Reference.GetTileVisuals(sourceTile).transform.position;
+			var targetPosition = visualsManager.Reference.GetTileVisuals(targetTile).transform.position;
 			SpawnEffectAtPosition(tilePosition, effect, duration: effectDuration, lookAt: true, lookAtPosition: targetPosition);
 			Routine pushing = null;
 			if (sourceTile.Unit != null)
 			{
-				pushing = ago.Reference.GetUnitVisuals(sourceTile.Unit).OnTileObjectPushed(targetPosition, pushDuration);
+				pushing = visualsManager.Reference.GetUnitVisuals(sourceTile.Unit).OnTileObjectPushed(targetPosition, pushDuration);
 			}
 			if (sourceTile.Hero != null)
 			{
-				pushing = Routine.Start(ago.Reference.GetHeroVisuals(sourceTile.Hero).Push(targetPosition, pushDuration));
+				pushing = Routine.Start(visualsManager.Reference.GetHeroVisuals(sourceTile.Hero).Push(targetPosition, pushDuration));
 			}
 			return pushing;
 		}
@@ -428,7 +425,7 @@ namespace Pelsara.Mirage.Client.Tasks
 		/// </summary>
 		protected Vector3 GetWorldPositionFromUI(PlayerType playerType)
 		{
-			RectTransform icon = agp.Reference.GetManaIconForPlayer(playerType);
+			RectTransform icon = abilityEffectsService.Reference.GetManaIconForPlayer(playerType);
 			Vector3 iconCenter = windowService.Reference.UICamera.WorldToScreenPoint(icon.position);
 			return GetPositionFromScreenPoint(cameraController.Reference.ActiveCamera, iconCenter, -10);
 		}

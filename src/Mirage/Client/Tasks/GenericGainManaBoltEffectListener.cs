@@ -85,10 +85,10 @@ namespace Pelsara.Mirage.Client.Tasks
             PlayerType playerType = gameResult.Player.GetPlayerType();
             Vector3 playerPosition = GetWorldPositionFromUI(playerType);
 
-            ManaDisplayController manaDisplayController = gameplayWindow.Reference.LocalManaDisplayController;
+            ManaDisplayController manaDisplayController = abilityEffectsService.Reference.LocalManaDisplayController;
             if (playerType == PlayerType.RemotePlayer)
             {
-                manaDisplayController = gameplayWindow.Reference.RemoteManaDisplayController;
+                manaDisplayController = abilityEffectsService.Reference.RemoteManaDisplayController;
             }
 
             // Pending mana is registered before the bolt flies; IncreaseManaValue runs when it

@@ -48,7 +48,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			var targetPositions = new Vector3[gameResult.AffectedTiles.Length];
 			for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
 			{
-				targetPositions[i] = gameplayVisuals.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+				targetPositions[i] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 				SpawnChains(startPosition, targetPositions[i], VisualEffectsPoolDataItem.KindredsGraceChain, delay: 0.2f, duration: chainsDuration);
 			}
 			yield return new WaitForSeconds(startToImpactTime);

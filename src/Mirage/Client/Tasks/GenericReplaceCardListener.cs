@@ -67,7 +67,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			string[] cards = gameResult.GenericValue.Split(',');
 			Card card      = ClientModel<Card>.FromId(cards[0]);
 
-			CardVisuals visuals = gameplayVisuals.Reference.GetPersistentCardVisuals(card, CardVisuals.Size.Small);
+			CardVisuals visuals = visualsManager.Reference.GetPersistentCardVisuals(card, CardVisuals.Size.Small);
 
 			// Show effect on the tile
 			float duration = abilityToShowTime + showToDiscardTime + drawToHideTime;

@@ -39,13 +39,13 @@ namespace Pelsara.Mirage.Client.Tasks
 
 			for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
 			{
-				Vector3 targetPosition = gameplayVisuals.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+				Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
 				// A tile holding a base draws at the acting player's base position rather than at
 				// the tile itself.
 				if (gameResult.AffectedTiles[i].Base != null)
 				{
-					targetPosition = playerBaseVisuals.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+					targetPosition = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
 				}
 
 				// AffectedTileData must line up index for index with AffectedTiles.
@@ -77,7 +77,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			Building building = tile.Building;
 			if (building != null)
 			{
-				gameplayVisuals.Reference.GetBuildingVisuals(building).BuildingObject.AttackForDuration(0.5f);
+				visualsManager.Reference.GetBuildingVisuals(building).BuildingObject.AttackForDuration(0.5f);
 			}
 
 			return Promise.Resolved();

@@ -37,13 +37,13 @@ namespace Pelsara.Mirage.Client.Tasks
 
 			for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
 			{
-				Vector3 targetPosition = gameplayVisuals.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+				Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
 				// Base tiles target the acting player's base position, not the one stored for the
 				// tile.
 				if (gameResult.AffectedTiles[i].Base != null)
 				{
-					targetPosition = playerBaseVisuals.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+					targetPosition = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
 				}
 
 				// Holds the heal amount for this tile, matched to AffectedTiles by index.

@@ -37,12 +37,12 @@ namespace Pelsara.Mirage.Client.Tasks
 
 			for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
 			{
-				Vector3 targetPosition = gameplayVisuals.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+				Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
 				if (gameResult.AffectedTiles[i].Base != null)
 				{
 					// Base tiles use the acting player's base position.
-					targetPosition = playerBaseVisuals.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+					targetPosition = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
 				}
 
 				// The heal amount is looked up by the same index as AffectedTiles.

@@ -41,23 +41,23 @@ namespace Pelsara.Mirage.Client.Tasks
 				// Abilities triggered on play start from the player's base; all others start from
 				// the source tile.
 				case AbilityTriggerType.OnPlay:
-					startPosition = playerBaseVisuals.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+					startPosition = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
 					break;
 				default:
-					startPosition = gameplayVisuals.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+					startPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
 					break;
 			}
 
 			for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
 			{
-				Vector3 targetPosition = gameplayVisuals.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+				Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
 				if (gameResult.AffectedTiles[i].Base != null)
 				{
 					// A base target uses the base of that base's controller, which may differ from
 					// the acting player.
 					PlayerType type = gameResult.AffectedTiles[i].Base.Controller.GetPlayerType();
-					targetPosition = playerBaseVisuals.Reference.GetPlayerBasePosition(type);
+					targetPosition = abilityEffectsService.Reference.GetPlayerBasePosition(type);
 				}
 
 				Vector3 boltStartPosition = startPosition + Vector3.up * 0.5f;

@@ -32,17 +32,17 @@ namespace Pelsara.Mirage.Client.Tasks
 			switch (gameResult.AbilityTriggerType)
 			{
 				case AbilityTriggerType.OnPlay:
-					startPosition = playerBaseVisuals.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+					startPosition = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
 					break;
 				default:
-					startPosition = gameplayVisuals.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+					startPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
 					break;
 			}
 
 			// The bolt flies to the base of the source tile's controller, not necessarily the
 			// acting player's.
 			PlayerType playerType = gameResult.SourceTile.TileObject.Controller.GetPlayerType();
-			Vector3 targetPosition = playerBaseVisuals.Reference.GetPlayerBasePosition(playerType);
+			Vector3 targetPosition = abilityEffectsService.Reference.GetPlayerBasePosition(playerType);
 
 			Vector3 boltStartPosition = startPosition + Vector3.up * 0.5f;
 

@@ -62,9 +62,9 @@ namespace Pelsara.Mirage.Client.Tasks {
 
         private void ShowBolt(GenericAbilityEffectResult gameResult, Vector3 boltStartPosition) {
             var playerPosition = GetWorldPositionFromUI(gameResult.Player.GetPlayerType());
-            var manaDisplayController = playerCardVisualsController.Reference.LocalManaDisplayController;
+            var manaDisplayController = abilityEffectsService.Reference.LocalManaDisplayController;
             if (gameResult.Player.GetPlayerType() == Configs.Players.PlayerType.RemotePlayer)
-                manaDisplayController = playerCardVisualsController.Reference.RemoteManaDisplayController;
+                manaDisplayController = abilityEffectsService.Reference.RemoteManaDisplayController;
 
             // Pending mana is added first, and the shown value is only raised when the bolt
             // routine finishes, so the display counts each bolt once on arrival.

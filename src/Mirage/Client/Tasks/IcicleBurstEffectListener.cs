@@ -25,7 +25,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, Action onFinished)
         {
-            var targetPosition = agent.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+            var targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
             SpawnEffectAtPosition(targetPosition, VisualEffectsPoolDataItem.IcicleBurst, 0f, 0f, 3f);
             yield return new WaitForSeconds(effectToFinishTime);
 

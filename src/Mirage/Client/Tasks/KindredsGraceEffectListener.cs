@@ -42,7 +42,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator ShowLink(GenericAbilityEffectResult gameResult, Action onFinished)
         {
-            var startPosition = agent.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+            var startPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
 
             var tiles = new List<Tile>();
             var tilePositions = new Dictionary<Tile, Vector3>();
@@ -50,7 +50,7 @@ namespace Pelsara.Mirage.Client.Tasks
             {
                 var tile = gameResult.AffectedTiles[t];
                 tiles.Add(tile);
-                var pos = agent.Reference.GetTileVisuals(gameResult.AffectedTiles[t]).transform.position;
+                var pos = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[t]).transform.position;
                 tilePositions.Add(tile, pos);
             }
 
@@ -101,7 +101,7 @@ namespace Pelsara.Mirage.Client.Tasks
             Vector3[] tilesPositions = new Vector3[gameResult.AffectedTiles.Length];
             for (int t = 0; t < gameResult.AffectedTiles.Length; t++)
             {
-                tilesPositions[t] = agent.Reference.GetTileVisuals(gameResult.AffectedTiles[t]).transform.position;
+                tilesPositions[t] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[t]).transform.position;
                 SpawnEffectAtPosition(tilesPositions[t], VisualEffectsPoolDataItem.HealEffectAffected);
             }
             yield return new WaitForSeconds(affectedToPopupTime);

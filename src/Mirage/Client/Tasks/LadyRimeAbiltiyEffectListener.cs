@@ -49,7 +49,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator BoltAndHeal(GenericAbilityEffectResult gameResult, Action onFinished)
         {
-            HeroPawn heroPawn = ago.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
+            HeroPawn heroPawn = visualsManager.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
 
             //START
             heroPawn.StartAbilityLoop(2);
@@ -77,7 +77,7 @@ namespace Pelsara.Mirage.Client.Tasks
             gameResult.AbilityIterator++;
             // The popup goes to the affected tile, while the bolts and the heal effect go to the
             // source tile.
-            Vector3 targetPosition = ago.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+            Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
 
             for (int i = 0; i < amount; i++)
             {
@@ -121,7 +121,7 @@ namespace Pelsara.Mirage.Client.Tasks
             PlayerType playerType = gameResult.Player.GetPlayerType();
             Vector3 playerPosition = GetWorldPositionFromUI(playerType);
 
-            Vector3 targetPosition = ago.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+            Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
 
             // Bolts aim 1.2 units above the tile, near the hero's body instead of its feet.
             targetPosition += 1.2f * Vector3.up;

@@ -138,10 +138,10 @@ namespace Pelsara.Mirage.Client.Tasks
 				// A tile with no unit or hero keeps the zero vector, so its hit effect and popup
 				// appear at the world origin.
 				if (tileObject is Unit) {
-					worldPosition = ago.Reference.GetUnitVisuals(tileObject as Unit).WorldPosition;
+					worldPosition = visualsManager.Reference.GetUnitVisuals(tileObject as Unit).WorldPosition;
 				}
 				if (tileObject is Hero) {
-					worldPosition = ago.Reference.GetHeroVisuals(tileObject as Hero).WorldPosition;
+					worldPosition = visualsManager.Reference.GetHeroVisuals(tileObject as Hero).WorldPosition;
 				}
 				
 				SpawnEffectAtPosition(worldPosition, VisualEffectsPoolDataItem.PushDamageHit, 0.1f);

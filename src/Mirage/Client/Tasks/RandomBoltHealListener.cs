@@ -37,7 +37,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 			List<Vector3> positions = new List<Vector3>();
 			for (int iTile = 0; iTile < gameResult.AffectedTiles.Length; iTile++) {
-				Vector3 position = ago.Reference.GetTileVisuals(gameResult.AffectedTiles[iTile]).transform.position;
+				Vector3 position = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[iTile]).transform.position;
 				if (gameResult.AffectedTiles[iTile].Base != null) {
 					position = GetPlayerPositionFromTile(gameResult.AffectedTiles[iTile]);
 				}

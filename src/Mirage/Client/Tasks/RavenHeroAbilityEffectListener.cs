@@ -36,7 +36,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator ShowEffect(Results.GenericAbilityEffectResult gameResult, Action onFinished)
         {
-            Graphics.HeroPawn heroPawn = ago.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
+            Graphics.HeroPawn heroPawn = visualsManager.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
 
             heroPawn.StartAbilityLoop(3, 4);
 
@@ -48,7 +48,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                positions[i] = ago.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                positions[i] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
                 // The random x and z values give a flat direction of unit length. It is zero only
                 // in the rare case where both values are zero.

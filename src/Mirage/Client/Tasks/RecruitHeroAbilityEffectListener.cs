@@ -65,7 +65,7 @@ namespace Pelsara.Mirage.Client.Tasks
             // can find it.
             cardConfigManager.Reference.AddCardTemplate(template);
 
-            CardVisuals visuals = ago.Reference.GetCardVisuals(template, CardVisuals.Size.Small);
+            CardVisuals visuals = visualsManager.Reference.GetCardVisuals(template, CardVisuals.Size.Small);
 
             Routine.Start(ShowEffect(gameResult, visuals, onFinished));
         }
@@ -135,7 +135,7 @@ namespace Pelsara.Mirage.Client.Tasks
             yield return new WaitForSeconds(deckToFinishTime);
             // The visuals are released only after the move and the final pause. Releasing them
             // earlier would cut the tween short.
-            ago.Reference.ReleaseCardVisuals(visuals);
+            visualsManager.Reference.ReleaseCardVisuals(visuals);
         }
 
         private IEnumerator RemotePlayerCardExit(CardVisuals visuals)
@@ -154,7 +154,7 @@ namespace Pelsara.Mirage.Client.Tasks
                     false)
                 .WaitForCompletion();
 
-            ago.Reference.ReleaseCardVisuals(visuals);
+            visualsManager.Reference.ReleaseCardVisuals(visuals);
         }
 
         private UnitCardTemplate GenerateUnitCardTemplate(JSONObject cardTemplateData)

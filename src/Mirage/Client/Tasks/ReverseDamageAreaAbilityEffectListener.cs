@@ -36,7 +36,7 @@ namespace Pelsara.Mirage.Client.Tasks
             // AffectedTile.
             SpawnEffectAtTile(gameResult.SourceTile, VisualEffectsPoolDataItem.ReverseDamageArea);
             yield return new WaitForSeconds(effectToPopupTime);           
-            var targetPosition = ago.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;          
+            var targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;          
             // One damage popup, for AffectedTileDataAmount, shown after effectToPopupTime.
             ShowIconPopup(EffectIconPoolDataItem.Damage, targetPosition, gameResult.AffectedTileDataAmount);
             yield return new WaitForSeconds(popUpToFinishTime);

@@ -47,9 +47,9 @@ namespace Pelsara.Mirage.Client.Tasks
         /// </summary>
         private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, Action onFinished)
         {
-            var startPosition = ago.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+            var startPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
             startPosition.y += startHeightOffset;
-            var targetPosition = ago.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+            var targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
             targetPosition.y += endHeightOffset;
 
             // A tile holding a base aims at the player position instead of the height-offset tile

@@ -52,7 +52,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 		private IEnumerator ShowAbility(GenericAbilityEffectResult gameResult, Action onFinished)
 		{
-			HeroPawn heroPawn = ago.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
+			HeroPawn heroPawn = visualsManager.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
 
 			// The same loop indices must be passed to EndAbilityLoop later, or the loop is left
 			// running.

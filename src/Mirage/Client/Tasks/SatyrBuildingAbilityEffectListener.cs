@@ -49,7 +49,7 @@ namespace Pelsara.Mirage.Client.Tasks
             var positions = new Vector3[gameResult.AffectedTiles.Length];
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
-                positions[i] = ago.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
+                positions[i] = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
                 SpawnEffectAtPosition(positions[i], VisualEffectsPoolDataItem.HealEffectAffected);
             }
 

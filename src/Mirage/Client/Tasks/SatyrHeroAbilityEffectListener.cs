@@ -51,7 +51,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 			string[] values = gameResult.GenericValue.Split(',');
 
-			CardVisuals visuals = ago.Reference.GetPersistentCardVisuals(ClientModel<Card>.FromId(values[0]));
+			CardVisuals visuals = visualsManager.Reference.GetPersistentCardVisuals(ClientModel<Card>.FromId(values[0]));
 
 			Routine.Start(ShowEffect(gameResult, visuals, onFinished));
 		}
@@ -101,7 +101,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 			yield return tween.WaitForCompletion();
 
-			ago.Reference.ReleaseCardVisuals(visuals);
+			visualsManager.Reference.ReleaseCardVisuals(visuals);
 		}
 	}
 }

@@ -76,7 +76,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			IAbilityEffectData moveEffectData = gameResult[AbilityEffectType.Move];
 			IAbilityEffectData pushEffectData = gameResult[AbilityEffectType.Push];
 
-			HeroVisuals heroVisuals = ago.Reference.GetHeroVisuals(gameResult.SourceTile.Hero);
+			HeroVisuals heroVisuals = visualsManager.Reference.GetHeroVisuals(gameResult.SourceTile.Hero);
 
 			// Entry 1 of the move tiles is the destination, so a single entry means there is no
 			// move to animate.
@@ -166,9 +166,9 @@ namespace Pelsara.Mirage.Client.Tasks
 				// origin.
 				Vector3 worldPosition = default(Vector3);
 				if (obj is Unit)
-					worldPosition = ago.Reference.GetUnitVisuals(obj as Unit).WorldPosition;
+					worldPosition = visualsManager.Reference.GetUnitVisuals(obj as Unit).WorldPosition;
 				else if (obj is Hero)
-					worldPosition = ago.Reference.GetHeroVisuals(obj as Hero).WorldPosition;
+					worldPosition = visualsManager.Reference.GetHeroVisuals(obj as Hero).WorldPosition;
 
 				SpawnEffectAtPosition(worldPosition, VisualEffectsPoolDataItem.PushDamageHit);
 				ShowIconPopup(EffectIconPoolDataItem.Damage, worldPosition, damageEffectData.GetAmount(i));

@@ -52,7 +52,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			yield return new WaitForSeconds(animationToEffectTime);
 
             // Only AffectedTile is used, even when AffectedTiles holds more than one tile.
-            Vector3 position = ago.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+            Vector3 position = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
 
 			SpawnEffectAtPosition(position, VisualEffectsPoolDataItem.SirenHeroCharmed);
 

@@ -61,7 +61,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 		private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, Action onFinished)
 		{
-			HeroPawn heroPawn = ago.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
+			HeroPawn heroPawn = visualsManager.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
 			// The indices 2, 3, 4 must match the EndAbilityLoop call below.
 			heroPawn.StartAbilityLoop(new int[] { 2, 3, 4 });
 
@@ -104,7 +104,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			Card card = gameResult.Player.Hand.Find(c => c.TemplateID == gameResult.GenericValue || c.Id == gameResult.GenericValue);
 			if (card != null)
 			{
-				visuals = ago.Reference.GetPersistentCardVisuals(card);
+				visuals = visualsManager.Reference.GetPersistentCardVisuals(card);
 				isInHand = true;
 			}
 			else
@@ -112,7 +112,7 @@ namespace Pelsara.Mirage.Client.Tasks
 				// A card not found in the hand is built from its template as temporary Big visuals
 				// drawn out of the bin.
 				CardTemplate template = cardConfigManager.Reference.GetCardTemplate(gameResult.GenericValue, gameResult.GenericAmount);
-				visuals = ago.Reference.GetCardVisuals(template, CardVisuals.Size.Big);
+				visuals = visualsManager.Reference.GetCardVisuals(template, CardVisuals.Size.Big);
 				isInHand = false;
 			}
 
@@ -140,7 +140,7 @@ namespace Pelsara.Mirage.Client.Tasks
 			// Only the temporary visuals are released here; visuals for hand cards are persistent
 			// and kept.
 			if (!isInHand)
-				ago.Reference.ReleaseCardVisuals(visuals);
+				visualsManager.Reference.ReleaseCardVisuals(visuals);
 		}
 	}
 }

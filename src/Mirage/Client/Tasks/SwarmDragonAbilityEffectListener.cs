@@ -83,7 +83,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 			// The hero is looked up from the move data, or from the result's source tile when there
 			// is no move data.
-			HeroVisuals heroVisuals = ago.Reference.GetHeroVisuals((moveEffectData != null ? moveEffectData.FirstSourceTile : gameResult.SourceTile).Hero);
+			HeroVisuals heroVisuals = visualsManager.Reference.GetHeroVisuals((moveEffectData != null ? moveEffectData.FirstSourceTile : gameResult.SourceTile).Hero);
 
 			if (moveEffectData != null && moveEffectData.AffectedTiles.Count > 1)
 				heroVisuals.MoveUnit(moveEffectData.AffectedTiles[1], () => { });
@@ -92,7 +92,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
 			for (int i = 0; i < healEffectData.AffectedTiles.Count; i++)
 			{
-				Vector3 targetPosition = ago.Reference.GetTileVisuals(healEffectData.AffectedTiles[i]).transform.position;
+				Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(healEffectData.AffectedTiles[i]).transform.position;
 				
 				Routine.WaitForSeconds(timeBeforeBolt, () =>
 				{

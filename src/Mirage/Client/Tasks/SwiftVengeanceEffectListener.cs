@@ -38,9 +38,9 @@ namespace Pelsara.Mirage.Client.Tasks
             var damageToBase = gameResult.AffectedTileDataAmount;
             gameResult.AbilityIterator += 1;
 
-            var targetPosition = ago.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+            var targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
             var playerType = gameResult.Player.GetPlayerType();
-            var basePosition = agp.Reference.GetPlayerBasePosition(playerType);
+            var basePosition = abilityEffectsService.Reference.GetPlayerBasePosition(playerType);
 
             // The crack sits on the ground (y = 0) in line with the base along z, under the
             // target's x. Example: target (3, 1, 5), base z = -4 gives (3, 0, -4).

@@ -56,7 +56,7 @@ namespace Pelsara.Mirage.Client.Tasks
         private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, Action onFinished)
         {
             // Move
-            targetPosition = agent.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+            targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
             // The iterator is raised around the jump and lowered again after it, so the heal below
             // reads the same entry as before the move.
             gameResult.AbilityIterator++;
@@ -65,7 +65,7 @@ namespace Pelsara.Mirage.Client.Tasks
             if (gameResult.AffectedTiles.Length > 1)
             {
                 // If target has an extra tile, take it as move target
-                targetPosition = agent.Reference.GetTileVisuals(gameResult.AffectedTiles[1]).transform.position;
+                targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[1]).transform.position;
                 Routine jumpEffect = Routine.Start(DoJump(gameResult));
                 yield return jumpEffect;
             }
@@ -83,7 +83,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator DoJump(GenericAbilityEffectResult gameResult)
         {
-            HeroVisuals hero = agent.Reference.GetHeroVisuals(gameResult.SourceTile.Hero);
+            HeroVisuals hero = visualsManager.Reference.GetHeroVisuals(gameResult.SourceTile.Hero);
             hero.SpawnedPawn.LookAtTarget(targetPosition, lookAtDuration);
             yield return new WaitForSeconds(lookAtDuration);
 

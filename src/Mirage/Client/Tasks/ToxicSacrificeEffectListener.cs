@@ -37,7 +37,7 @@ namespace Pelsara.Mirage.Client.Tasks
             // AbilityIterator is raised so AffectedTile refers to the sacrificed unit, then
             // restored before targets are collected.
             gameResult.AbilityIterator += 1;
-            var sourcePosition = ago.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
+            var sourcePosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTile).transform.position;
             SpawnEffectAtPosition(sourcePosition, VisualEffectsPoolDataItem.ToxicSacrificeAffected, 0.1f, 0f, effectDuration);
 
             yield return new WaitForSeconds(effectToBoltTime);

@@ -42,7 +42,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, Action onFinished)
         {
-            var startPosition = ago.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
+            var startPosition = visualsManager.Reference.GetTileVisuals(gameResult.SourceTile).transform.position;
             // The bolt always targets the affected player's base, whatever is on the affected
             // tile.
             var basePosition = GetPlayerPositionFromTile(gameResult.AffectedTile);

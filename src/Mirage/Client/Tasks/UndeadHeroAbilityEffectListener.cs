@@ -52,7 +52,7 @@ namespace Pelsara.Mirage.Client.Tasks
 
         private IEnumerator ShowEffect(GenericAbilityEffectResult gameResult, Action onFinished)
         {
-            var heroPawn = agent.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
+            var heroPawn = visualsManager.Reference.GetHeroVisuals(gameResult.SourceTile.Hero).SpawnedPawn;
             // The value passed to StartAbilityLoop must match the one passed to EndAbilityLoop
             // below so the same loop is stopped.
             heroPawn.StartAbilityLoop(2);
@@ -80,13 +80,13 @@ namespace Pelsara.Mirage.Client.Tasks
             var cardInHand = gameResult.Player.Hand.Find(c => c.TemplateID == gameResult.GenericValue || c.Id == gameResult.GenericValue);
             if (cardInHand != null)
             {
-                visuals = agent.Reference.GetPersistentCardVisuals(cardInHand);
+                visuals = visualsManager.Reference.GetPersistentCardVisuals(cardInHand);
                 isInHand = true;
             }
             else
             {
                 var template = cardConfigManager.Reference.GetCardTemplate(gameResult.GenericValue, gameResult.GenericAmount);
-                visuals = agent.Reference.GetCardVisuals(template, CardVisuals.Size.Big);
+                visuals = visualsManager.Reference.GetCardVisuals(template, CardVisuals.Size.Big);
                 isInHand = false;
             }
 
@@ -108,7 +108,7 @@ namespace Pelsara.Mirage.Client.Tasks
             yield return new WaitForSeconds(playerCardPlayToFinishTime);
             // Only visuals created here are released; hand visuals stay owned by the hand.
             if (!isInHand)
-                agent.Reference.ReleaseCardVisuals(visuals);
+                visualsManager.Reference.ReleaseCardVisuals(visuals);
         }
     }
 }

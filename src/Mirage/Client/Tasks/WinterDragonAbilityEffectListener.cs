@@ -59,8 +59,8 @@ namespace Pelsara.Mirage.Client.Tasks
             // animation and audio play.
             if (destroyEffectData.AffectedTiles.Count > 0)
             {
-                var startPosition = agent.Reference.GetTileVisuals(destroyEffectData.FirstSourceTile).transform.position;
-                var targetPosition = agent.Reference.GetTileVisuals(destroyEffectData.AffectedTiles.Last()).transform.position;
+                var startPosition = visualsManager.Reference.GetTileVisuals(destroyEffectData.FirstSourceTile).transform.position;
+                var targetPosition = visualsManager.Reference.GetTileVisuals(destroyEffectData.AffectedTiles.Last()).transform.position;
                 FireBolt(startPosition, targetPosition, boltEffect, 0f, 0f, 0f, 1f, 0f, false, false, true, speed);
                 int distance = destroyEffectData.FirstSourceTile.Coordinates.y;
                 for (int i = 0; i < destroyEffectData.AffectedTiles.Count; ++i)
