@@ -10,7 +10,7 @@ using Pelsara.Mirage.Client.Results;
 public abstract class ResultGroup<TGroup>
 {
     protected Action<TGroup, Action> callback;
-    protected ServiceReference<IGameService> ags;
+    protected ServiceReference<IGameService> gameService;
     protected GameResultQueue resultQueue;
 
     public ResultGroup(Action<TGroup, Action> callback)
@@ -18,7 +18,7 @@ public abstract class ResultGroup<TGroup>
         this.callback = callback;
         // The queue is read in the constructor, so the game service must be available before any
         // group is created.
-        resultQueue = ags.Reference.GameResultQueue;
+        resultQueue = gameService.Reference.GameResultQueue;
     }
 
     public abstract void RemoveListeners();

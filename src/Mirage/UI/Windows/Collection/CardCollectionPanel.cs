@@ -33,7 +33,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection {
 		private ServiceReference<IDeckManager> deckManager;
 		private ServiceReference<GameDataService> gameData;
 		private ServiceReference<ResolutionService> resolutionService;
-		private ServiceReference<PlatformService> platfoService;
+		private ServiceReference<PlatformService> platformService;
 
 		private RectTransform cachedRectTransform;
 
@@ -129,7 +129,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection {
 			this.deckManager = new ServiceReference<IDeckManager>();
 			this.gameData = new ServiceReference<GameDataService>();
 			this.resolutionService = new ServiceReference<ResolutionService>();
-			this.platfoService = new ServiceReference<PlatformService>();
+			this.platformService = new ServiceReference<PlatformService>();
 		}
 
 		private void Awake() {
@@ -322,7 +322,7 @@ namespace Pelsara.Mirage.UI.Windows.Collection {
 		}
 
 		protected virtual void OnCardClicked(CardVisuals cardVisuals, CollectionCard card, PointerEventData pointerEventData) {
-			if (platfoService.Reference.IsDesktop) {
+			if (platformService.Reference.IsDesktop) {
 				switch (pointerEventData.button) {
 					case PointerEventData.InputButton.Left:
 						break;
