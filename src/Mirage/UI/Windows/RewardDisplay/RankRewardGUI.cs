@@ -89,7 +89,7 @@ namespace Pelsara.Mirage.UI.Windows.RewardDisplay
 				bool bonusTrophy = i > 0 && gaining;
 
 				// When losing, the rank drop plays before the trophy step. When gaining, the rank
-				// rise plays after it, at line 251.
+				// rise plays after it, below.
 				if (oldRank != newRank && !gaining)
 				{
 					rankSequence.Add(RankAnimationStep.LoseRank);
