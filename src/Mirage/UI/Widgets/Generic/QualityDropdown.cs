@@ -36,6 +36,9 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
             { "Medium", "options_quality_medium" },
             { "High", "options_quality_high" }
         };
+
+        /// <summary>The quality level of each dropdown entry, in entry order.</summary>
+        private readonly List<int> optionQualityLevels = new List<int>();
         
         public void Start()
         {
@@ -78,6 +81,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
             // Clearing first keeps entries from piling up, since this runs on init, on every show
             // and on every language change.
             dropdown.ClearOptions();
+            optionQualityLevels.Clear();
 
             for (int i = 0; i < QualitySettings.names.Length; i++)
             {
@@ -89,6 +93,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
                 string key = this.qualityLevelToLocalizationKey[QualitySettings.names[i]];
                 
                 dropdown.options.Add(new TMP_Dropdown.OptionData(localization.Reference.GetString(key)));
+                optionQualityLevels.Add(i);
 
                 if (i == QualitySettings.GetQualityLevel())
                 {
@@ -124,7 +129,7 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
         {
             // The pick is saved before it is applied, because UpdateQualityAccordingToSaveData
             // reads the level back from storage.
-            DataStorage<OptionsDataKey>.SetData(OptionsDataKey.QualityLevel, DropdownIndexToQualityLevel(index));
+            DataStorage<OptionsDataKey>.SetData(OptionsDataKey.QualityLevel, optionQualityLevels[index]);
             dropdown.value = index;
             UpdateQualityAccordingToSaveData();
             UpdateDisplayedValue();
@@ -133,27 +138,6 @@ namespace Pelsara.Mirage.UI.Widgets.Generic
         public void OnBackButtonPressed()
         {
             dropdown.Hide();
-        }
-
-        private int DropdownIndexToQualityLevel(int index)
-        {
-            int count = 0;
-            for (int i = 0; i < QualitySettings.names.Length; i++)
-            {
-                if (!this.qualityLevelToLocalizationKey.ContainsKey(QualitySettings.names[i]))
-                {
-                    continue;
-                }
-
-                if (count == index)
-                {
-                    return i;
-                }
-
-                count++;
-            }
-
-            return QualitySettings.GetQualityLevel();
         }
     }
 }
