@@ -18,6 +18,7 @@ using Pelsara.Mirage.Resources;
 using Pelsara.Mirage.Rewards;
 using Pelsara.Mirage.StateMachine.Game;
 using Pelsara.Mirage.UI.Visualizers;
+using Pelsara.Mirage.UI.Windows.Gameplay;
 using Promises;
 using TMPro;
 using UnityEngine;
@@ -68,6 +69,8 @@ namespace Mirage.Tests
             Player player = game.LocalPlayer;
             // The arena shows a tile on each square; each base shows its strength.
             Assert.Equal(game.GameBoard.Count, UnityEngine.Object.FindObjectsOfType<TileVisuals>().Length);
+            // The board sits on its own area, from the arena's origin, in either side's view.
+            Assert.Equal(0f, Enumerable.Range(0, game.GameBoard.Count).Min(i => Service<IGrid>.Instance.CoordinatesToWorldPosition(game.GameBoard[i].Coordinates).x));
             Base local = Enumerable.Range(0, game.GameBoard.Count).Select(i => game.GameBoard[i].TileObject).OfType<Base>().Single(b => b.Controller == player);
             Assert.Equal(local.Strength.ToString(), GameSession.Find("Board/localBase/label")?.GetComponent<TMP_Text>().text);
             Assert.NotNull(GameSession.Find("Board/remoteBase/label"));
@@ -236,11 +239,18 @@ namespace Mirage.Tests
             var results = new List<GameResult>();
             game.GameResultQueue.AddResultListener<CardRecycled>(results.Add);
             game.GameResultQueue.AddResultListener<CardDrawn>(results.Add);
+            var played = new List<bool>();
+            Action<CardVisuals, bool> dragEnded = (visuals, onField) => played.Add(onField);
+            CardDragPointer pointer = Service<PlayerCardVisualsController>.Instance.CardDragPointer;
+            pointer.OnCardDragEnd += dragEnded;
 
             // The player drags the card from the hand onto the bin, which shows once the card is picked up;
             // the bin shows the recycle through the result queue, as the hand shows the draw.
             Assert.True(GameSession.Drag(GameSession.InHand(card), Hud + "playerCards/binController/dropbox"));
             Assert.True(GameSession.RunUntil(() => results.Count == 2));
+            // The drag ends as not played: the card went to the bin, not onto the field.
+            pointer.OnCardDragEnd -= dragEnded;
+            Assert.Equal(new[] { false }, played);
             Assert.Same(card, Assert.IsType<CardRecycled>(results[0]).Card);
             Assert.Same(game.LocalPlayer, Assert.IsType<CardDrawn>(results[1]).Card.Owner);
             Assert.DoesNotContain(card, game.LocalPlayer.Hand);

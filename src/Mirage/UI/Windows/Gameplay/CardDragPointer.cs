@@ -226,7 +226,7 @@ namespace Pelsara.Mirage.UI.Windows.Gameplay {
 
       // The end event is raised before DragCleanup on purpose, because DragCleanup nulls
       // draggedCard and the handler receives draggedCard as its argument.
-      DispatchOnCardDragEnd(true);
+      DispatchOnCardDragEnd(currentDragOver == DragOver.Field);
       DragCleanup();
       cardDragVisualization.Cancel();
     }
