@@ -219,10 +219,8 @@ namespace Pelsara.Mirage.Multiplayer
                                     data.Content[cardId] = 0;
                                 }
                                 
-                                // This adds to addedCards here, and the loop below adds the same
-                                // card again from data.Content. So each card in this case counts 2
-                                // towards addedCards.
-                                addedCards[cardId] = addedCards[cardId] + 1;
+                                // The loop below counts the card towards addedCards from
+                                // data.Content.
                                 data.Content[cardId] = data.Content[cardId] + 1;
                             }
                             shuffleCards = false;
