@@ -167,6 +167,7 @@ namespace Pelsara.Mirage.UI.Windows
         
         selectedDeck = deckManager.Reference.GetDeck(lastDeckId);
         cardIdsForChangeCheck = new List<string>(selectedDeck.CardIds);
+        oldDeckName = String.Empty;
       }
 
       nameField.text = selectedDeck.Name;
@@ -416,7 +417,14 @@ namespace Pelsara.Mirage.UI.Windows
       if (visuals != null)
       {
         DeckEditCollectionCard deckCollectionCard = cardsPanel.GetVisualizer(collectionCard);
-        deckCollectionCard.ReturnCard(visuals);
+        if (deckCollectionCard != null)
+        {
+          deckCollectionCard.ReturnCard(visuals);
+        }
+        else
+        {
+          visualsManager.Reference.ReleaseCardVisuals(visuals);
+        }
       }
     }
 
