@@ -4,7 +4,7 @@ using System.Reflection;
 
 public class ReflectiveStringFormatter
 {
-	public void Format(string str, object target)
+	public string Format(string str, object target)
 	{
 		Type targetType = target.GetType();
 		FieldInfo[] fields = targetType.GetFields();
@@ -29,5 +29,6 @@ public class ReflectiveStringFormatter
 			}
 		}
 
+		return str;
 	}
 }
