@@ -50,10 +50,10 @@ namespace Pelsara.Mirage.Client.Tasks
             for (int i = 0; i < gameResult.AffectedTiles.Length; i++)
             {
                 UnityEngine.Vector3 affectedWorldPos = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
-                // Tiles holding a base aim at the player base position in the UI, not at the tile.
+                // Tiles holding a base aim at their controller's base position in the UI, not at the tile.
                 if (gameResult.AffectedTiles[i].Base != null)
                 {
-                    affectedWorldPos = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+                    affectedWorldPos = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.AffectedTiles[i].Base.Controller.GetPlayerType());
                 }
                 
 	            UnityEngine.Vector3 spawnPos = startWorldPos + UnityEngine.Vector3.up * 0.5f;

@@ -48,9 +48,9 @@ namespace Pelsara.Mirage.Client.Tasks
       
       for (int i = 0; i < gameResult.AffectedTiles.Length; i++) {
         Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
-        // Tiles holding a base are aimed at the player base position instead of the tile itself.
+        // Tiles holding a base are aimed at their controller's base position instead of the tile itself.
         if (gameResult.AffectedTiles[i].Base != null) {
-          targetPosition = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+          targetPosition = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.AffectedTiles[i].Base.Controller.GetPlayerType());
         }
         Vector3 spawnPosition = startPosition + Vector3.up * 0.5f;
         PlayBoltEffect bolt = SimplePool.SpawnType(Pooling.VisualEffectsPoolDataItem.GenericDamageBolt, spawnPosition).GetComponent<PlayBoltEffect>();

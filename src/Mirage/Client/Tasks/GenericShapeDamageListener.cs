@@ -41,11 +41,11 @@ namespace Pelsara.Mirage.Client.Tasks
 			{
 				Vector3 targetPosition = visualsManager.Reference.GetTileVisuals(gameResult.AffectedTiles[i]).transform.position;
 
-				// A tile holding a base draws at the acting player's base position rather than at
-				// the tile itself.
+				// A tile holding a base draws at its controller's base position rather than at the
+				// tile itself.
 				if (gameResult.AffectedTiles[i].Base != null)
 				{
-					targetPosition = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.Player.GetPlayerType());
+					targetPosition = abilityEffectsService.Reference.GetPlayerBasePosition(gameResult.AffectedTiles[i].Base.Controller.GetPlayerType());
 				}
 
 				// AffectedTileData must line up index for index with AffectedTiles.
