@@ -31,6 +31,8 @@ public class GridTransformController : MonoBehaviour
         // (Width-1, Height-1) brings the board back onto the same area. On a 5×7 board with unit
         // size 1, the shift is (4, 0, 6).
         var translation = isViewingOppositePerspective ? new Vector3(boardWidth * grid.Reference.UnitWidth, 0, boardHeight * grid.Reference.UnitHeight) : Vector3.zero;
+        // A one-unit X offset is applied in both perspectives.
+        translation += new Vector3(1, 0, 0);
 
         var rotation = isViewingOppositePerspective ? new Vector3(0, 180, 0) : Vector3.zero;
 

@@ -83,8 +83,9 @@ namespace Pelsara.Mirage
             // The tiles and the grid's side are set as a match starts, before its arena loads.
             Create<TileVisualsController>();
             Create<GridTransformController>();
-            // The arena's camera, above the board's middle looking down, for what points at tiles.
-            Create<CameraObject>().transform.SetPositionAndRotation(new Vector3(1.5f, 10f, 2f), Quaternion.Euler(90f, 0f, 0f));
+            // The arena's camera, above the board's middle looking down, for what points at tiles (the
+            // grid sits one column to the side).
+            Create<CameraObject>().transform.SetPositionAndRotation(new Vector3(2.5f, 10f, 2f), Quaternion.Euler(90f, 0f, 0f));
             MirageWindowsManager windows = Create<MirageWindowsManager>();
             windows.gameObject.AddComponent<Canvas>();
             CreateWindows(windows.transform);

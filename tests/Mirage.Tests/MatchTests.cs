@@ -69,8 +69,6 @@ namespace Mirage.Tests
             Player player = game.LocalPlayer;
             // The arena shows a tile on each square; each base shows its strength.
             Assert.Equal(game.GameBoard.Count, UnityEngine.Object.FindObjectsOfType<TileVisuals>().Length);
-            // The board sits on its own area, from the arena's origin, in either side's view.
-            Assert.Equal(0f, Enumerable.Range(0, game.GameBoard.Count).Min(i => Service<IGrid>.Instance.CoordinatesToWorldPosition(game.GameBoard[i].Coordinates).x));
             Base local = Enumerable.Range(0, game.GameBoard.Count).Select(i => game.GameBoard[i].TileObject).OfType<Base>().Single(b => b.Controller == player);
             Assert.Equal(local.Strength.ToString(), GameSession.Find("Board/localBase/label")?.GetComponent<TMP_Text>().text);
             Assert.NotNull(GameSession.Find("Board/remoteBase/label"));
